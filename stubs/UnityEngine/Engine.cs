@@ -63,6 +63,9 @@ namespace UnityEngine
 		public static void RegisterResource(string path, Object asset) { resources[path] = asset; }
 		internal static Object FindResource(string path) { Object o; return resources.TryGetValue(path, out o) ? o : null; }
 
+		/// <summary>Called at the start of every frame on the frame loop's thread (the network stand-ins deliver what arrived here).</summary>
+		public static event Action frameStarted;
+
 		/// <summary>Runs an action on the frame loop's thread at the start of the next frame.</summary>
 		public static void RunOnMainThread(Action action) { lock (mainThreadQueue) mainThreadQueue.Add(action); }
 
@@ -313,6 +316,7 @@ namespace UnityEngine
 			{
 				foreach (var a in queued) Guard(a);
 				Time.Advance(frameStep);
+				if (frameStarted != null) Guard(frameStarted);
 				RunStarts();
 				fixedAccumulator += frameStep * Time.timeScale;
 				while (fixedAccumulator >= Time.fixedDeltaTime - 1e-6f && Time.timeScale > 0f)
