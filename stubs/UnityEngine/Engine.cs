@@ -62,6 +62,8 @@ namespace UnityEngine
 		}
 		public static void RegisterResource(string path, Object asset) { resources[path] = asset; }
 		internal static Object FindResource(string path) { Object o; return resources.TryGetValue(path, out o) ? o : null; }
+		/// <summary>A registered prefab by its name (Network.Instantiate names prefabs this way between peers).</summary>
+		internal static GameObject FindPrefab(string name) { return resources.Values.OfType<GameObject>().FirstOrDefault(g => g.name == name); }
 
 		/// <summary>Called at the start of every frame on the frame loop's thread (the network stand-ins deliver what arrived here).</summary>
 		public static event Action frameStarted;
