@@ -222,8 +222,8 @@ namespace UnityEngine
 					mb.invokes.Clear();
 					if (mb.awoken && !go.isAsset) Messages.Call(mb, "OnDestroy", null);
 				}
-				c.destroyed = true;
 			}
+			foreach (var c in go.components) c.destroyed = true;
 			go.destroyed = true;
 		}
 
