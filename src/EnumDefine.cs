@@ -19,7 +19,8 @@ public enum State
     Event,
     HouseAd,
     VideoAd,
-    InterstitialAd
+    InterstitialAd,
+    TransitionScene
 }
 
 public enum World

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using NGUIX;
-using GASCore;
 
 public class EventManager : MonoBehaviour {
   public enum EventType {

@@ -70,7 +70,7 @@ public class ExpansionManager : MonoBehaviour
 		get
 		{
 			foreach(WorldInfo wi in worldInfosDict.Values)
-				if(wi.world != World.Approach && !wi.isOwned) return true;
+				if(wi.world != World.Original && !wi.isOwned) return true;
 	
 			return false;
 		}
@@ -81,7 +81,7 @@ public class ExpansionManager : MonoBehaviour
 		get
 		{
 			foreach(WorldInfo wi in worldInfosDict.Values)
-				if(wi.world != World.Approach && wi.isOwned) return true;
+				if(wi.world != World.Original && wi.isOwned) return true;
 	
 			return false;
 		}

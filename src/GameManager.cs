@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using SnowBattle;
-using GASCore;
-using NGUIX;
 using System.Collections.Generic;
-using GAKit;
 
 public class GameManager : MonoBehaviour {
   const string PREFS_SENSITIVITY = "SensivitySetting";

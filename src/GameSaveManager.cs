@@ -336,7 +336,7 @@ public class GameSaveManager : MonoBehaviour
 	
 	private void SaveOnline(SyncBehaviour syncBehaviour){
 		// DontSync changes only memory; nothing is uploaded.
-		if (syncBehaviour == SyncBehaviour.DontSync) {
+		if (syncBehaviour == SyncBehaviour.NoSync) {
 			return;
 		}
 		if (!PlayGameServices.isSignedIn()) {

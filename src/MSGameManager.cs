@@ -36,7 +36,7 @@ public class MSGameManager : MonoBehaviour
 			{
 				foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes)
 				{
-					if (plane.myStats == LayerManager.StatsLayer.Life100)
+					if (plane.myStats == MSOnlinePlane.PlaneStats.Gaming)
 					{
 						return plane;
 					}

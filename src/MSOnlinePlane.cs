@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using P31RestKit.SimpleJSON;
 using System.Linq;
 
 public class MSOnlinePlane : MonoBehaviour {

@@ -355,7 +355,7 @@ public class MasterServerMatch : MonoBehaviour {
 			foreach (MSOnlinePlane plane in MSOnlinePlane.allPlanes) {
 				// Destroyed planes leave null entries, which are skipped.
 				if( plane == null ) continue; // didn't find this plane, is null
-				if( plane.myStats == MSOnlinePlane.Stats.ALIVE ){                               // still alive
+				if( plane.myStats == MSOnlinePlane.PlaneStats.Gaming ){                               // still alive
 					return false;
 				}
 			}

@@ -10,15 +10,15 @@ public class MoneyManager : MonoBehaviour {
     /// written with the third argument false, while the lifetime total below is saved to the cloud.
     /// </summary>
     public static int coins {
-        get { return GameSaveManager.GetInt(GAMESAVE_COINS, 0); }
+        get { return GameSaveManager.GetInt(GAMESAVE_COINS, 0, false); }
         set { GameSaveManager.SetInt(GAMESAVE_COINS, value, false); }
     }
 	/// <summary>
 	/// Only grows. Spending never lowers it, and it feeds the leaderboard and achievements.
 	/// </summary>
 	private static int totalCoinsCollected {
-		get { return GameSaveManager.GetInt(GAMESAVE_TOTAL_COINS_COLLECTED, 0, isSavedInCloud: true); }
-		set { GameSaveManager.SetInt(GAMESAVE_TOTAL_COINS_COLLECTED, value, isSavedInCloud: true); }
+		get { return GameSaveManager.GetInt(GAMESAVE_TOTAL_COINS_COLLECTED, 0, isServerGameSave: true); }
+		set { GameSaveManager.SetInt(GAMESAVE_TOTAL_COINS_COLLECTED, value, isServerGameSave: true); }
 	}
         
     int _offlineCoins = 0;

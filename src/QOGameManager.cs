@@ -41,7 +41,7 @@ public class QOGameManager : MonoBehaviour {
 			if(MSOnlinePlane.useWeapon){
 				
 				foreach(MSOnlinePlane plane in MSOnlinePlane.allPlanes){
-					if(plane.myStats == PlayerStats.PlayerAlive)
+					if(plane.myStats == MSOnlinePlane.PlaneStats.Gaming)
 						return plane;
 				}
 				return _lastWinner;

@@ -687,7 +687,7 @@ public class QuickOnlineGameManager : MonoBehaviour
 			{
 				if( p != null )
 				{
-					if( p.myStats == MG.Stat.Alive )
+					if( p.myStats == MSOnlinePlane.PlaneStats.Gaming )
 					{
 						return false;
 					}
@@ -708,7 +708,7 @@ public class QuickOnlineGameManager : MonoBehaviour
 			{
 				if( p != null )
 				{
-					if( p.myStats == MG.Stat.Alive )
+					if( p.myStats == MSOnlinePlane.PlaneStats.Gaming )
 					{
 						num++;
 					}

@@ -29,7 +29,7 @@ public class RewardManager : MonoBehaviour {
             // exact match turns it back: 25 gives 1. A value matching no threshold leaves -2, so
             // the save is read again on the next access.
             if (_rewardedSuvivalRewardIndex == -2) {
-                int seconds = GameSaveManager.GetInt(GAMESAVE_REWARDED_SURVIVAL_SECONDS, 0, isSavedInCloud: true);
+                int seconds = GameSaveManager.GetInt(GAMESAVE_REWARDED_SURVIVAL_SECONDS, 0, isServerGameSave: true);
                 
                 if (seconds <= 0)
                     _rewardedSuvivalRewardIndex = -1;
@@ -50,7 +50,7 @@ public class RewardManager : MonoBehaviour {
         // Value must be 0 to 4, since it indexes the threshold that gets saved.
         set { 
             _rewardedSuvivalRewardIndex = value;
-            GameSaveManager.SetInt(GAMESAVE_REWARDED_SURVIVAL_SECONDS, SURVIVAL_REWARD_REQUIRES[value], isSavedInCloud: true);
+            GameSaveManager.SetInt(GAMESAVE_REWARDED_SURVIVAL_SECONDS, SURVIVAL_REWARD_REQUIRES[value], isServerGameSave: true);
         }
     }
     
@@ -78,9 +78,9 @@ public class RewardManager : MonoBehaviour {
     public static void Init() {
         if (!_isInitialized) {
             if (GameManager.isNewInstall) {
-                GameSaveManager.SetString(GAMESAVE_REWARDED_UPGRADE_VERSION, TrackedBundleVersion.Current.version, isSavedInCloud: true);
+                GameSaveManager.SetString(GAMESAVE_REWARDED_UPGRADE_VERSION, TrackedBundleVersion.Current.version, isServerGameSave: true);
             } else {
-                string versionString = GameSaveManager.GetString(GAMESAVE_REWARDED_UPGRADE_VERSION, string.Empty, isSavedInCloud: true);
+                string versionString = GameSaveManager.GetString(GAMESAVE_REWARDED_UPGRADE_VERSION, string.Empty, isServerGameSave: true);
                 
                 if (string.IsNullOrEmpty(versionString))
                     _hasVersionUpgradeReward = false;
@@ -129,7 +129,7 @@ public class RewardManager : MonoBehaviour {
         UIMessageBox.ShowSmallMessageBox(StringHelper.Localize("Received {0}", "" + VERSION_UPGRADE_REWARD_COINS + "G"), OnRewardFinish, true, VERSION_UPGRADE_REWARD_COINS);
         // Cleared and the current version saved, so this upgrade is never rewarded twice.
         _hasVersionUpgradeReward = false;
-        GameSaveManager.SetString(GAMESAVE_REWARDED_UPGRADE_VERSION, TrackedBundleVersion.Current.version, isSavedInCloud: true);
+        GameSaveManager.SetString(GAMESAVE_REWARDED_UPGRADE_VERSION, TrackedBundleVersion.Current.version, isServerGameSave: true);
     }
     
     /// <summary>

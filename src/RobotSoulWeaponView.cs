@@ -52,7 +52,7 @@ public class RobotSoulWeaponView : MonoBehaviour
 		if (soulWeapon != null)
 		{
 			// Every state other than Show hides the weapon.
-			if (myPlaneModel.mySoulWeaponState == MSOnlinePlane.SoulWeaponState.Show)
+			if (myPlaneModel.mySoulWeaponState == MSOnlinePlane.WeaponState.Show)
 			{
 				soulWeapon.SetActive(true);
 			}

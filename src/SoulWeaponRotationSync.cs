@@ -28,7 +28,7 @@ public class SoulWeaponRotationSync : RotationSyn
 	
 	public void ChangeInSwitchState (object obj, System.EventArgs e)
 	{
-		if(myPlaneModel.myStats == OnlinePlaneController.PlaneStats.Init)
+		if(myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Gaming)
 		{
 			Reset();
 		}

@@ -55,7 +55,7 @@ public class SoulWeaponView : MonoBehaviour
 	{
 		if(soulWeapon != null)
 		{
-			if(myPlaneModel.mySoulWeaponState == MSOnlinePlane.SoulWeaponState.Show)
+			if(myPlaneModel.mySoulWeaponState == MSOnlinePlane.WeaponState.Show)
 			{
 				soulWeapon.SetActive(true);
 			}

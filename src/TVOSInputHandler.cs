@@ -54,7 +54,7 @@ public class TVOSInputHandler : MonoBehaviour
         {
             // All four conditions must hold; any registered pop-up handler blocks every screen
             // behind it, so a pop-up handler left in the list keeps this screen unresponsive.
-            return _targetState != State.Null
+            return _targetState != State.None
                    && StateManager.Compare(_targetState)
                    && (_targetGO != null ? _targetGO.activeSelf : _myGO.activeSelf)
                    && !TVOSInputPopUpHandler.activePopUp;
@@ -70,7 +70,7 @@ public class TVOSInputHandler : MonoBehaviour
     {
         Destroy(this);
         _myGO = gameObject;
-        if (_targetState == State.Null)
+        if (_targetState == State.None)
             Debug.Log(name + " TVOSInputHandler component's _targetState was not set!");
 
         // Validate current button group

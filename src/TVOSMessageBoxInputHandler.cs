@@ -53,7 +53,7 @@ public class TVOSMessageBoxInputHandler : MonoBehaviour
 		_messageBoxHandlers.Add( this );
 
 		// The first button gets focus immediately, so a click works without any swipe.
-		_currentButton = _buttonGroup.GetCurrentButton( selectFirst: true );
+		_currentButton = _buttonGroup.GetCurrentButton( firstButton: true );
 		EasyInputHelper.On_ClickEnd += ButtonEventHandler;
 		EasyInputHelper.On_SwipeDetected += SwipeEventHandler;
 	}
@@ -102,7 +102,7 @@ public class TVOSMessageBoxInputHandler : MonoBehaviour
 	protected virtual void ButtonEventHandler( ButtonClick inputClick )
 	{
 		// Only quick presses of the left button that have a focused button are acted on.
-		if( inputClick.clickType != EasyInputConstants.CLICK_TYPE.QuickPress || inputClick.button != EasyInputConstants.MOUSE_BUTTON.Left || _currentButton == null ) return;
+		if( inputClick.clickType != EasyInputConstants.CLICK_TYPE.QuickPress || inputClick.button != EasyInputConstants.CONTROLLER_BUTTON.AButton || _currentButton == null ) return;
 
 		if( !_allowInput ) {
 			if( _lastMessageBoxHandler == this ) 

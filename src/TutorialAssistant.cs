@@ -117,7 +117,7 @@ public class TutorialAssistant : MonoBehaviour {
 
         // Being in skipState at startup marks the step done straight away, even if the logic never
         // started.
-        if ( skipState != State.NONE )
+        if ( skipState != State.None )
         {
             if ( StateManager.Compare(skipState) )
             {

@@ -402,7 +402,7 @@ public class TutorialClick : TutorialAssistant
 	{
 		// With no end trigger the click ends the step at once; otherwise completion waits for the
 		// trigger.
-		if (endTrigger == Trigger.None)
+		if (endTrigger == Trigger.NONE)
 		{
 			base.OnLogicDone();
 		}

@@ -35,7 +35,7 @@ public class UIConfirm : MonoBehaviour
 	static UnityEngine.Events.UnityAction _onOKClickAction;
 	static UnityEngine.Events.UnityAction _onCancelClickAction;
 
-	public static void ShowAsk(string text, UnityEngine.Events.UnityAction onOKClick, UnityEngine.Events.UnityAction cancleClk)
+	public static void ShowAsk(string text, UnityEngine.Events.UnityAction onOKClick, UnityEngine.Events.UnityAction cancleClk = null)
 	{
 		_instance.gameObject.SetActive( true );
 

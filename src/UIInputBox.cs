@@ -1,4 +1,3 @@
-using NoHumanity;
 using UnityEngine;
 
 /// <summary>

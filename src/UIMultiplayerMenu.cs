@@ -100,7 +100,7 @@ public class UIMultiplayerMenu : MonoBehaviour {
 	public void ShowWeaponShop()
 	{
 		ToggleMenu(false);
-		UIShopsController.ToggleWeaponShop(uiback: true);
+		UIShopsController.ToggleWeaponShop(Show);
 	}
 
 	public void ShowHelpInfo()

@@ -71,7 +71,7 @@ public class UICoinShopSlot : UIShopSlot
         
         // The payment value is a tenth of the coins with integer division, e.g. 250 coins gives
         // 25.
-        UIMessageBox.ShowSmallMessageBox(StringHelper.Localize("Received {0}", "" + coinsValue + "G"), noText: true, payment: (coinsValue / 10));
+        UIMessageBox.ShowSmallMessageBox(StringHelper.Localize("Received {0}", "" + coinsValue + "G"), isReward: true, coinsAmount: (coinsValue / 10));
 
         MoneyManager.AddCoins(coinsValue);
 

@@ -37,7 +37,7 @@ public class WeaponSyn : RotationSyn {
 
     public void ChangeInSwitchState(object obj, System.EventArgs e) {
         // The reset runs only when the plane returns to Normal.
-        if (myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Normal) {
+        if (myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Gaming) {
             Reset();
         }
     }

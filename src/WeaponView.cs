@@ -45,7 +45,7 @@ public class WeaponView : MonoBehaviour {
     public void ChangeInWeaponState(object obj, System.EventArgs e) {
         // The weapon is shown again only when it is Off while the plane is Normal. Hide conceals
         // it, and other states leave it unchanged.
-        if (myPlaneModel.myWeaponState == MSOnlinePlane.WeaponState.Off && myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Normal) {
+        if (myPlaneModel.myWeaponState == MSOnlinePlane.WeaponState.Show && myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Gaming) {
             if (weaponGO != null)
                 weaponGO.SetActive(true);
         }
@@ -61,7 +61,7 @@ public class WeaponView : MonoBehaviour {
             // Normal.
             myRigidbody2D.isKinematic = true;
         }
-        if (myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Normal) {
+        if (myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Gaming) {
             myRigidbody2D.isKinematic = false;
         }
     }

@@ -36,7 +36,7 @@ public class WorldInfo : MonoBehaviour
 		get
 		{
 			// Earth is always owned, so it never needs to be saved.
-			if (world == World.Earth)
+			if (world == World.Original)
 				return true;
 			return GameSaveManager.GetIntList (GAMESAVE_OWNED_EXPANSIONS).Contains ((int)world);
 		}

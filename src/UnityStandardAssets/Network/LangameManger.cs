@@ -238,7 +238,7 @@ if (_debugMode) Debug.Log("LangameManager:ResetRounds()");
 		public bool isAllPlanesDied {
 			get {
 				foreach (var plane in OnlinePlaneController.allPlanes) {
-					if (plane != null && plane.myStats == OnlinePlaneController.Stats.Normal) {
+					if (plane != null && plane.myStats == OnlinePlaneController.PlaneStats.Gaming) {
 						return false;
 					}
 				}
