@@ -1,6 +1,11 @@
 using UnityEngine;
 
 public class AudioPlay : MonoBehaviour {
+    /// <summary>
+    /// Indexes into sounds.
+    /// </summary>
+    public enum Channel { SFX1 = 1, SFX3 = 3 }
+
     public AudioSource[] sounds;
 
     /// <summary>

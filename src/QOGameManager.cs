@@ -137,7 +137,7 @@ public class QOGameManager : MonoBehaviour {
 		if(isSingleGame){
 			UIEmotions.Hide();
 			ObjectsGenerator.instance.SetBulletTarget(QuickOnlineGameManager.instance.myPlane.transform);
-			ToggleTimer.Toggle(true);
+			UIGamePlay.Toggle(true);
 			GameManager.StartSingleGame();
 		}else{
 			RPCToggleEmotion(true);
@@ -169,7 +169,7 @@ public class QOGameManager : MonoBehaviour {
 		}
 
 		RPCPrepareEndMSGame();
-		ToggleTimer.Toggle(false);
+		UIGamePlay.Toggle(false);
 
 		StartCoroutine(ServerEndLanGameCoroutine());
 	}
