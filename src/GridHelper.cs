@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -10,19 +11,14 @@ public class GridHelper : MonoBehaviour
 
 	public void Relocate()
 	{
-		int count = 0;
-		for (int i = 0; i < transform.childCount; i++)
+		List<Transform> shown = new List<Transform>();
+		foreach (Transform child in transform)
 		{
-			if (transform.GetChild(i).gameObject.activeSelf) count++;
+			if (child.gameObject.activeSelf) shown.Add(child);
 		}
-
-		int index = 0;
-		for (int i = 0; i < transform.childCount; i++)
+		for (int i = 0; i < shown.Count; i++)
 		{
-			Transform child = transform.GetChild(i);
-			if (!child.gameObject.activeSelf) continue;
-			child.localPosition = new Vector3((index - (count - 1) * 0.5f) * cellWidth, 0f, 0f);
-			index++;
+			shown[i].localPosition = new Vector3((i - (shown.Count - 1) * 0.5f) * cellWidth, 0f, 0f);
 		}
 	}
 }
