@@ -13,6 +13,7 @@ namespace UnityEngine
 		public bool orthographic = true;
 		public float fieldOfView = 60f;
 		public float depth;
+		public Rect rect = new Rect(0f, 0f, 1f, 1f);
 		public int cullingMask = -1;
 		public Color backgroundColor = Color.black;
 		public RenderTexture targetTexture;
@@ -214,6 +215,7 @@ namespace UnityEngine
 
 	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8 }
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+	public enum AnimationPlayMode { Stop, Queue, Mix }
 
 	public class AnimationClip : Object
 	{
@@ -229,6 +231,7 @@ namespace UnityEngine
 		public AnimationClip clip;
 		public float speed = 1f;
 		public float weight = 1f;
+		public int layer;
 		public bool enabled;
 		public WrapMode wrapMode;
 		public float length { get { return clip != null ? clip.length : 1f; } }
@@ -282,6 +285,7 @@ namespace UnityEngine
 			return true;
 		}
 		public bool Play(PlayMode mode) { return Play(); }
+		public bool Play(string name, AnimationPlayMode mode) { return Play(name); }
 		public void CrossFade(string name) { Play(name); }
 		public void CrossFade(string name, float fadeLength) { Play(name); }
 		public void Stop() { foreach (var s in states.Values) s.enabled = false; }

@@ -80,4 +80,9 @@ namespace UnityEngine.UI
 	}
 
 	public class Canvas : Behaviour { }
+
+	public class VerticalLayoutGroup : Behaviour
+	{
+		public TextAnchor childAlignment;
+	}
 }
