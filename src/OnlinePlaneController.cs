@@ -4,7 +4,7 @@ using UnityEngine.Networking;
 using System.Collections.Generic;
 using UnityStandardAssets.Network;
 
-public class OnlinePlaneController : NetworkBehaviour
+public partial class OnlinePlaneController : NetworkBehaviour
 {
     #region Class Variables
     private const float JOYSTICK_SPEED = 2f;

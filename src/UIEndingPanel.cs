@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// Round and final result panels for networked matches, fed either by UNet client RPCs or directly
 /// with a master-server plane.
 /// </summary>
-public class UIEndingPanel : NetworkBehaviour {
+public partial class UIEndingPanel : NetworkBehaviour {
 	public RectTransform playerListScoreTransform;
 	public GameObject playerScoreSlotPrefab;
 

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityStandardAssets.Network {
 
-	public class LangameManger : NetworkBehaviour {
+	public partial class LangameManger : NetworkBehaviour {
 		public static LangameManger instance;
 		public static OnlinePlaneController lastWinner;
 
