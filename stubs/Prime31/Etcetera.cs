@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Etcetera (Android native share sheet and review prompt): records what was asked; no dialog opens, so none answers.
+// Stand-in for Prime31's Etcetera (Android native share sheet and review prompt): records what was asked; a review prompt is answered as dismissed.
 using System;
 using UnityEngine;
 
@@ -10,11 +10,17 @@ namespace Prime31
 		{
 			Engine.Record("Etcetera", "shareWithNativeShareIntent subject=" + subject + " image=" + fullPathToImage + " text=" + text);
 		}
+
+		/// <summary>The prompt is recorded and answered as dismissed: the market does not open.</summary>
+		public static void askForReviewNow(string title, string message)
+		{
+			Engine.Record("Etcetera", "askForReviewNow " + title + ": " + message + " (dismissed)");
+		}
 	}
 
 	public static class EtceteraAndroidManager
 	{
-		/// <summary>Raised when the player picks "rate" in a review prompt; no prompt is shown here, so it is never raised.</summary>
+		/// <summary>Raised when the player picks "rate" in a review prompt; prompts here are dismissed, so it is never raised.</summary>
 		public static event Action askForReviewWillOpenMarketEvent;
 	}
 }
