@@ -111,10 +111,11 @@ namespace Prime31
 
 		public static bool isSignedIn() { return signedIn; }
 
-		/// <summary>Keeps the player's best value per leaderboard (one player here, so always rank 1; every time scope reads all-time).</summary>
+		/// <summary>Keeps the signed-in player's best value per leaderboard (one player here, so always rank 1; every time scope reads all-time).</summary>
 		public static void submitScore(string leaderboardId, long score)
 		{
-			Engine.Record("PlayGames", "submitScore " + leaderboardId + " " + score);
+			Engine.Record("PlayGames", "submitScore " + leaderboardId + " " + score + (signedIn ? "" : " refused: not signed in"));
+			if (!signedIn) return;
 			var account = Load();
 			long best;
 			if (!account.bestScores.TryGetValue(leaderboardId, out best) || score > best) account.bestScores[leaderboardId] = score;
