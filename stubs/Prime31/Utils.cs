@@ -1,4 +1,5 @@
-// Stand-in for Prime31's Utils: logs an object (its fields, as JSON).
+// Stand-in for Prime31's Utils: logs an object (its fields, as JSON), and fires an event that may have no listener.
+using System;
 using System.Text.Json;
 using UnityEngine;
 
@@ -11,6 +12,14 @@ namespace Prime31
 		public static void logObject(object obj)
 		{
 			Debug.Log(obj == null ? "null" : JsonSerializer.Serialize(obj, obj.GetType(), json));
+		}
+	}
+
+	public static class ActionExtensions
+	{
+		public static void fire(this Action handler)
+		{
+			if (handler != null) handler();
 		}
 	}
 }

@@ -240,6 +240,7 @@ namespace UnityEngine
 			try { root = CloneTree(srcGo, map); }
 			finally { buildingAsset = was; }
 			root.name = srcGo.name + "(Clone)";
+			root.prefab = srcGo.isAsset ? srcGo : srcGo.prefab;
 			foreach (var pair in map)
 				if (pair.Key is Component sc) Serialization.CopyFields(sc, (Component)pair.Value, map);
 			if (position.HasValue)

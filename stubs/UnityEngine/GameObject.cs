@@ -12,7 +12,8 @@ namespace UnityEngine
 		internal bool dontDestroyOnLoad;
 		/// <summary>A prefab or other asset: never in the scene, never updated.</summary>
 		internal bool isAsset;
-		internal bool awakened;
+		/// <summary>The prefab this object was instantiated from, if any.</summary>
+		internal GameObject prefab;
 		Transform tf;
 
 		public GameObject() : this("New Game Object") { }

@@ -55,7 +55,7 @@ namespace UnityEngine.Networking
 		internal override GameObject FindPrefab(string assetName)
 		{
 			if (lobbyPlayerPrefab != null && lobbyPlayerPrefab.name == assetName) return lobbyPlayerPrefab.gameObject;
-			return gamePlayerPrefab != null && gamePlayerPrefab.name == assetName ? gamePlayerPrefab : null;
+			return gamePlayerPrefab != null && gamePlayerPrefab.name == assetName ? gamePlayerPrefab : base.FindPrefab(assetName);
 		}
 	}
 

@@ -42,6 +42,6 @@ namespace UnityEngine.Networking
 		public virtual void OnClientSceneChanged(NetworkConnection conn) { }
 
 		internal virtual void OnServerReady(NetworkConnection conn) { }
-		internal virtual GameObject FindPrefab(string assetName) { return null; }
+		internal virtual GameObject FindPrefab(string assetName) { return Engine.FindPrefab(assetName); }
 	}
 }

@@ -238,6 +238,11 @@ namespace UnityEngine.Networking
 			foreach (var b in id.behaviours) b.OnStartClient();
 		}
 
+		/// <summary>Creates an object instantiated from a registered prefab on every ready client.</summary>
+		public static void Spawn(GameObject obj) { Spawn(obj, obj.prefab, null); }
+
+		public static void Destroy(GameObject obj) { Destroy(obj.GetComponent<NetworkIdentity>()); }
+
 		static void Destroy(NetworkIdentity id)
 		{
 			spawned.Remove(id.netId);
