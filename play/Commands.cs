@@ -67,7 +67,7 @@ public static class Commands
 		var input = go.GetComponent<UIInput>();
 		if (slider != null) slider.value = Number(value);
 		else if (popup != null) popup.value = value.Replace('_', ' ');
-		else if (input != null) { input.value = value; input.Submit(); }
+		else if (input != null) input.value = value;
 		else Console.WriteLine("nothing to set at " + rest.Substring(0, space));
 	}
 
@@ -83,10 +83,10 @@ public static class Commands
 	static void Describe(Transform tf, string path, StringBuilder text)
 	{
 		var label = tf.GetComponent<UILabel>();
-		if (label != null && label.enabled && label.alpha > 0f && !string.IsNullOrEmpty(label.text))
+		if (label != null && label.enabled && label.color.a > 0f && !string.IsNullOrEmpty(label.text))
 			text.Append(path).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
 		var sprite = tf.GetComponent<UISprite>();
-		if (sprite != null && sprite.enabled && sprite.alpha > 0f && !string.IsNullOrEmpty(sprite.spriteName))
+		if (sprite != null && sprite.enabled && sprite.color.a > 0f && !string.IsNullOrEmpty(sprite.spriteName))
 			text.Append(path).Append(" [sprite ").Append(sprite.spriteName).Append("]\n");
 		var button = tf.GetComponent<UIButton>();
 		if (button != null && button.enabled)

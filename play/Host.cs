@@ -27,7 +27,7 @@ public static class Host
 	/// <summary>Points the game at the server stand-ins on 127.0.0.1, starting them here when none answers.</summary>
 	public static void StartServers(int webPort, int masterPort)
 	{
-		if (!Answers(webPort)) WebServer.Start(webPort);
+		if (!Answers(webPort)) new WebServer().Start(webPort);
 		if (!Answers(masterPort)) MasterServerStandIn.Start(masterPort);
 		ServerSettings.DOMAIN = WebServer.Domain(webPort);
 	}

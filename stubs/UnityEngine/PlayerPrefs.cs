@@ -103,8 +103,20 @@ namespace UnityEngine
 			asset.name = name;
 			return asset;
 		}
-		public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-		public static Object Load(string path, Type type) { var o = Load(path); return o != null && type.IsInstanceOfType(o) ? o : null; }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		/// <summary>Art that is not here (a sprite, texture, sound, material) loads as a blank placeholder.</summary>
+		public static Object Load(string path, Type type)
+		{
+			var o = Load(path);
+			if (o != null && type.IsInstanceOfType(o)) return o;
+			if (type == typeof(Sprite) || type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(AudioClip) || type == typeof(Material))
+			{
+				var blank = (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type);
+				blank.name = Path.GetFileName(path);
+				return blank;
+			}
+			return null;
+		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
 	}
 

@@ -1,0 +1,63 @@
+// Test helpers: boot the game through the start's own scene builders, on a fresh data folder, and type input as a player would.
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Game
+{
+	public const int WebPort = 18480;
+
+	/// <summary>A fresh install: an empty data folder, the saves loaded from it, the servers on loopback, NewMain loaded.</summary>
+	public static void Boot(string scene = "NewMain", bool freshData = true)
+	{
+		UnityEngine.Debug.enabled = Environment.GetEnvironmentVariable("GAME_TEST_LOG") == "1";
+		Engine.printRecords = false;
+		Engine.Reset();
+		if (freshData)
+		{
+			Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+			GameSaveManager.Load(true);
+			GameSaveManager.Load(false);
+		}
+		Host.StartServers(WebPort, StandInServers.MasterServerStandIn.DefaultPort);
+		Scenes.Register();
+		Engine.LoadScene(scene);
+		Run(1f);
+	}
+
+	/// <summary>Runs the frames of the given game seconds, a little slower than real time allows, so replies from the servers on loopback arrive as they would.</summary>
+	public static void Run(float seconds)
+	{
+		RunUntil(() => false, seconds);
+	}
+
+	public static bool RunUntil(Func<bool> condition, float seconds)
+	{
+		float end = Time.unscaledTime + seconds;
+		while (!condition())
+		{
+			if (Time.unscaledTime >= end - 1e-4f || Engine.quitRequested) return false;
+			Engine.Step();
+			Thread.Sleep(1);
+		}
+		return true;
+	}
+
+	/// <summary>Types one line into the start, then lets its wait (if any) and a few frames pass.</summary>
+	public static void Type(string line)
+	{
+		Run(Commands.Run(line) + 0.1f);
+	}
+
+	public static string Screen { get { return Commands.Show(); } }
+
+	/// <summary>Runs frames until the screen shows the text (or the seconds run out).</summary>
+	public static bool WaitFor(string text, float seconds = 5f)
+	{
+		return RunUntil(() => Screen.Contains(text), seconds);
+	}
+}
