@@ -55,9 +55,16 @@ public static class Game
 
 	public static string Screen { get { return Commands.Show(); } }
 
-	/// <summary>Runs frames until the screen shows the text (or the seconds run out).</summary>
-	public static bool WaitFor(string text, float seconds = 5f)
+	/// <summary>Runs frames until the screen shows the text, or the seconds of real time run out (replies from loopback servers).</summary>
+	public static bool WaitFor(string text, float seconds = 10f)
 	{
-		return RunUntil(() => Screen.Contains(text), seconds);
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!Screen.Contains(text))
+		{
+			if (clock.Elapsed.TotalSeconds > seconds) return false;
+			Engine.Step();
+			Thread.Sleep(2);
+		}
+		return true;
 	}
 }
