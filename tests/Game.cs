@@ -11,12 +11,16 @@ public static class Game
 {
 	public const int WebPort = 18480;
 
-	/// <summary>A fresh install: an empty data folder, the saves loaded from it, the servers on loopback, NewMain loaded.</summary>
+	/// <summary>
+	/// Loads the scene on an empty data folder with the saves loaded from it, the servers on loopback. The tests share
+	/// one launch: what the game keeps across scene loads (the permanent managers) stays, as when a player returns to a scene.
+	/// </summary>
 	public static void Boot(string scene = "NewMain", bool freshData = true)
 	{
 		UnityEngine.Debug.enabled = Environment.GetEnvironmentVariable("GAME_TEST_LOG") == "1";
 		Engine.printRecords = false;
-		Engine.Reset();
+		Engine.exceptions.Clear();
+		lock (Engine.records) Engine.records.Clear();
 		if (freshData)
 		{
 			Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));

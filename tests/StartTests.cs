@@ -11,7 +11,7 @@ public class StartTests
 		Assert.True(DatabaseManager.GetItems<FlyerItem>().Count >= 2 && DatabaseManager.GetItems<TokenItem>().Count >= 2 && DatabaseManager.GetItems<WeaponItem>().Count >= 2);
 		Assert.True(StateManager.Compare(State.MainMenu));
 		Assert.Contains("UI Root/MainMenu/Buttons/1PlayButton/Label: Play", Game.Screen);
-		Assert.Contains("UI Root/Top/Coins: 50", Game.Screen);
+		Assert.Contains("UI Root/Top/Coins: " + MoneyManager.coins, Game.Screen);
 		Assert.True(Game.WaitFor("This is an illegal game copy"));
 		Assert.Empty(Engine.exceptions);
 	}
