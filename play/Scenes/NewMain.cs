@@ -25,7 +25,23 @@ public static partial class Scenes
 		Child<Camera>(root, "Camera").gameObject.AddComponent<UICamera>();
 		MainMenu(root);
 		Dialogs(root);
+		SingleGame(managers, root);
+		Shops(root);
+		WorldsAndClaw(root);
+		TutorialsAndEvents(managers, root);
+		SettingsAndLeaderboards(managers, root);
+		AdsAndSharing(managers, root);
+		Online(managers, root);
 	}
+
+	// Each part of the scene is built in its own file (NewMain.<Part>.cs).
+	static partial void SingleGame(GameObject managers, GameObject root);
+	static partial void Shops(GameObject root);
+	static partial void WorldsAndClaw(GameObject root);
+	static partial void TutorialsAndEvents(GameObject managers, GameObject root);
+	static partial void SettingsAndLeaderboards(GameObject managers, GameObject root);
+	static partial void AdsAndSharing(GameObject managers, GameObject root);
+	static partial void Online(GameObject managers, GameObject root);
 
 	static void MainMenu(GameObject root)
 	{

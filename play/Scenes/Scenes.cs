@@ -11,7 +11,15 @@ public static partial class Scenes
 		registered = true;
 		Engine.RegisterScene("NewMain", NewMain);
 		Prefabs();
+		OtherScenes();
 	}
+
+	/// <summary>The other scenes and the prefabs of each part of the game, in their own files.</summary>
+	static partial void OtherScenes();
+	static partial void GamePrefabs(GameObject permanents);
+	static partial void ShopPrefabs();
+	static partial void WorldPrefabs(GameObject permanents);
+	static partial void TutorialPrefabs();
 
 	/// <summary>The prefabs under Resources/ and those the scenes' inspector fields hold.</summary>
 	static void Prefabs()
@@ -34,8 +42,12 @@ public static partial class Scenes
 			Build.Set(playGames, "_killsLeaderbardIdAndroid", "kills");
 			Build.Set(playGames, "_coinsLeaderbardIdAndroid", "coins");
 			Build.Child<UmengManager>(go, "UmengManager");
+			GamePrefabs(go);
+			WorldPrefabs(go);
 			foreach (var pool in new[] { "Bullet", "Coin", "Perm" })
 				Build.Set(Build.Child<PathologicalGames.SpawnPool>(go, pool), "poolName", pool);
 		});
+		ShopPrefabs();
+		TutorialPrefabs();
 	}
 }
