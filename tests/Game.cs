@@ -9,7 +9,17 @@ using Xunit;
 
 public static class Game
 {
-	public const int WebPort = 18480;
+	/// <summary>A free port per test run, so test runs side by side don't share a web server.</summary>
+	public static readonly int WebPort = FreePort();
+
+	static int FreePort()
+	{
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
 
 	/// <summary>
 	/// Loads the scene on an empty data folder with the saves loaded from it, the servers on loopback. The tests share
