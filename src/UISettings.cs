@@ -76,7 +76,6 @@ public class UISettings : MonoBehaviour {
         UpdateAudioButtonLabel();
         UpdateFaceCamButtonLabel();
 		CheckHideSettingsNew();
-		DestroyFaceCamButton();
     }
 
 	void OnEnable() {
