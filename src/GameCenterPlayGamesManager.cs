@@ -207,9 +207,9 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 			Utils.logObject(scores);
 		}
 
-		// With an empty list the world cannot be found from scores[0]. The fetch chain for that
-		// world then stops, with the scope left unmarked.
-		if (scores.Count <= 0)
+		// With an empty list, or an id of no world, the world cannot be found from scores[0]. The
+		// fetch chain for that world then stops, with the scope left unmarked.
+		if (scores.Count <= 0 || GPGScore2World(scores[0]) == World._LastDoNotUse)
 		{
 			return;
 		}
@@ -274,7 +274,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 	static void DoCurrentPlayerScoreLoaded (World world, LeaderboardScore myServerLeaderboardScore)
 	{
 		// Only the first server score per world in a session is applied; the flags reset in Awake.
-		if (_isMyScoreRetrivedArray[(int)world])
+		if (world == World._LastDoNotUse || _isMyScoreRetrivedArray[(int)world])
 		{
 			return;
 		}
@@ -624,7 +624,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 			return World.Kills;
 		}
 		Debug.LogWarning("GameCenterPlayGames:GPGScore2World - Cannot find world with leaderboard id=" + score.leaderboardId); 
-		// Callers index the size-7 arrays with this result.
+		// Callers skip this result rather than index the size-7 arrays with it.
 		return World._LastDoNotUse;
 	}
 
