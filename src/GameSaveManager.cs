@@ -335,7 +335,7 @@ public class GameSaveManager : MonoBehaviour
 	}
 	
 	private void SaveOnline(SyncBehaviour syncBehaviour){
-		// DontSync changes only memory; nothing is uploaded.
+		// NoSync changes only memory; nothing is uploaded.
 		if (syncBehaviour == SyncBehaviour.NoSync) {
 			return;
 		}
