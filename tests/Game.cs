@@ -81,4 +81,10 @@ public static class Game
 		}
 		return true;
 	}
+
+	/// <summary>Lets a test go on in the shared launch after an earlier test quit it (as the next start would).</summary>
+	public static void ClearQuit()
+	{
+		typeof(Engine).GetProperty(nameof(Engine.quitRequested)).SetValue(null, false);
+	}
 }
