@@ -30,6 +30,7 @@ public static class Game
 		UnityEngine.Debug.enabled = Environment.GetEnvironmentVariable("GAME_TEST_LOG") == "1";
 		Engine.printRecords = false;
 		Engine.exceptions.Clear();
+		Engine.quitRequested = false;
 		lock (Engine.records) Engine.records.Clear();
 		if (freshData)
 		{
@@ -80,11 +81,5 @@ public static class Game
 			Thread.Sleep(2);
 		}
 		return true;
-	}
-
-	/// <summary>Lets a test go on in the shared launch after an earlier test quit it (as the next start would).</summary>
-	public static void ClearQuit()
-	{
-		typeof(Engine).GetProperty(nameof(Engine.quitRequested)).SetValue(null, false);
 	}
 }

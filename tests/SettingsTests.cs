@@ -18,7 +18,6 @@ public class SettingsTests
 
 	static void Boot()
 	{
-		Game.ClearQuit();
 		Game.Boot();
 	}
 

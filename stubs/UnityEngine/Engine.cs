@@ -30,7 +30,8 @@ namespace UnityEngine
 		public static readonly List<string> sceneOrder = new List<string>();
 		/// <summary>Exceptions thrown by the game's scripts (Unity logs them and goes on).</summary>
 		public static readonly List<Exception> exceptions = new List<Exception>();
-		public static bool quitRequested { get; internal set; }
+		/// <summary>Set when the game quits; a test that goes on in the same launch clears it.</summary>
+		public static bool quitRequested { get; set; }
 		public static event Action<string> sceneLoaded;
 
 		internal static void Register(GameObject go) { if (!go.isAsset) objects.Add(go); }
