@@ -113,6 +113,7 @@ namespace UnityEngine
 			{
 				var blank = (Object)Activator.CreateInstance(type == typeof(Texture) ? typeof(Texture2D) : type);
 				blank.name = Path.GetFileName(path);
+				if (blank is Sprite sprite) sprite.texture.name = blank.name;
 				return blank;
 			}
 			return null;
