@@ -40,10 +40,20 @@ public static class Commands
 
 	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
-	/// <summary>Finds an active object by its full path from a root ("UI Root/MainMenu/Play"), or by name.</summary>
+	/// <summary>Finds an active object by its full path from a root ("UI Root/MainMenu/Play"), or by name; "Slot#2" is the second active sibling named "Slot", as `show` prints it.</summary>
 	public static GameObject Find(string path)
 	{
-		return GameObject.Find(path.Contains("/") ? "/" + path.TrimStart('/') : path);
+		if (!path.Contains("#")) return GameObject.Find(path.Contains("/") ? "/" + path.TrimStart('/') : path);
+		Transform at = null;
+		foreach (var part in path.Trim('/').Split('/'))
+		{
+			int hash = part.LastIndexOf('#'), n;
+			if (hash < 0 || !int.TryParse(part.Substring(hash + 1), out n)) { n = 1; hash = part.Length; }
+			var level = at == null ? Engine.Roots().Select(g => g.transform) : at.Cast<Transform>();
+			at = level.Where(t => t.gameObject.activeSelf && t.name == part.Substring(0, hash)).Skip(n - 1).FirstOrDefault();
+			if (at == null) return null;
+		}
+		return at.gameObject.activeInHierarchy ? at.gameObject : null;
 	}
 
 	/// <summary>A tap: NGUI's OnClick message, and uGUI's pointer click.</summary>
@@ -88,6 +98,9 @@ public static class Commands
 		var sprite = tf.GetComponent<UISprite>();
 		if (sprite != null && sprite.enabled && sprite.color.a > 0f && !string.IsNullOrEmpty(sprite.spriteName))
 			text.Append(path).Append(" [sprite ").Append(sprite.spriteName).Append("]\n");
+		var texture = tf.GetComponent<UITexture>();
+		if (texture != null && texture.enabled && texture.color.a > 0f && texture.mainTexture != null && !string.IsNullOrEmpty(texture.mainTexture.name))
+			text.Append(path).Append(" [texture ").Append(texture.mainTexture.name).Append(texture.color.r + texture.color.g + texture.color.b > 0f ? "]\n" : ", dark]\n");
 		var button = tf.GetComponent<UIButton>();
 		if (button != null && button.enabled)
 			text.Append(path).Append(button.isEnabled ? " (button)\n" : " (button, disabled)\n");
@@ -97,7 +110,12 @@ public static class Commands
 		if (ui != null && ui.enabled && !string.IsNullOrEmpty(ui.text)) text.Append(path).Append(": ").Append(ui.text).Append('\n');
 		var uiButton = tf.GetComponent<UnityEngine.UI.Button>();
 		if (uiButton != null && uiButton.enabled) text.Append(path).Append(uiButton.interactable ? " (button)\n" : " (button, disabled)\n");
+		var named = new System.Collections.Generic.Dictionary<string, int>();
 		foreach (Transform child in tf)
-			if (child.gameObject.activeSelf) Describe(child, path + "/" + child.name, text);
+			if (child.gameObject.activeSelf)
+			{
+				named[child.name] = named.TryGetValue(child.name, out var n) ? n + 1 : 1;
+				Describe(child, path + "/" + child.name + (named[child.name] > 1 ? "#" + named[child.name] : ""), text);
+			}
 	}
 }
