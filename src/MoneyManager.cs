@@ -4,6 +4,7 @@ public class MoneyManager : MonoBehaviour {
 	
 	private const string GAMESAVE_COINS = "coins";
 	private const string GAMESAVE_TOTAL_COINS_COLLECTED = "totalCoinsCollected";
+	private const string PREF_START_BONUS_GIVEN = "StartBonusGiven";
     
     /// <summary>
     /// The balance lives only in GameSaveManager, and every read and write goes through it. It is
@@ -28,8 +29,9 @@ public class MoneyManager : MonoBehaviour {
     }
     
     void Init() {
-        // New installs start with 50 coins.
-        if (GameManager.isNewInstall) {
+        // New installs start with 50 coins, once.
+        if (GameManager.isNewInstall && PlayerPrefs.GetInt(PREF_START_BONUS_GIVEN) == 0) {
+            PlayerPrefs.SetInt(PREF_START_BONUS_GIVEN, 1);
             AddCoins(50);
             GameAnalytics.CoinsStartBonus(50);
         }
