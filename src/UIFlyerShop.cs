@@ -391,6 +391,7 @@ public class UIFlyerShop : UIShop
 	/// </summary>
 	public void SetRedeemButton(bool isOwned = false, bool hasToken = false)
 	{
+		_redeemButtonLabel.text = "Redeem".Localize();
 		if (!isOwned && !hasToken)
 		{
 			ToggleButtonObject(_redeemButtonGO, true);
@@ -457,6 +458,16 @@ public class UIFlyerShop : UIShop
 			// re-layout.
 			_redeemAndInfoBtnSorter.repositionNow = true;
 		}
+	}
+
+
+	/// <summary>
+	/// An unowned ship without a ticket is bought through billing when the store lists a price for it.
+	/// </summary>
+	public void SetBuyButton(string price)
+	{
+		_redeemButtonLabel.text = price;
+		ToggleButtonWorkable(_redeemButtonGO, !string.IsNullOrEmpty(price));
 	}
 
 
@@ -621,11 +632,21 @@ public class UIFlyerShop : UIShop
 					}
 					UpdateCurrentPage();
 				}
+				else if (!_isProcessingIAP)
+				{
+					_isProcessingIAP = true;
+					BillingManager.Purchase(TokenManager.GetIAPProductId(_currentFlyerItemGroup.rank), OnIAPTokenRedeemSucceed, OnIAPRedeemFailed);
+				}
 			}
 			else if (_currentFlyerItemGroup.isClawPrize == true)
 			{
 				UIShopsController.instance.HideCurrentShopNoCallback();
 				UIClawMachine.Show(UIMainMenu.Show);
+			}
+			else if (_currentFlyerItemGroup.isExtraPrize && !_isProcessingIAP)
+			{
+				_isProcessingIAP = true;
+				BillingManager.Purchase(_currentFlyerItemGroup.unlockKey, OnIAPExtraShipRedeemSucceed, OnIAPRedeemFailed);
 			}
 		}
 		else

@@ -355,7 +355,8 @@ public class UIFlyerShopSlot : UIShopSlot
     }
 
     /// <summary>
-    /// Redeem is enabled only for an unowned ranked ship with at least one token of its rank.
+    /// Redeem is enabled for an unowned ranked ship with at least one token of its rank; without one
+    /// (or for an extra ship) the button buys it through billing when the store lists its price.
     /// </summary>
     public void CheckRedeemable()
     {
@@ -374,10 +375,12 @@ public class UIFlyerShopSlot : UIShopSlot
             {
                 // buy it with tokens
                 _flyerShop.SetRedeemButton(false, TokenManager.GetTokenAmount(item.rank) > 0);
+                if (TokenManager.GetTokenAmount(item.rank) <= 0) _flyerShop.SetBuyButton(TokenManager.GetIAPPriceString(item.rank));
             }
             else
             {
                 _flyerShop.SetRedeemButton(false, false);
+                if (!item.isLikeOrRateShip) _flyerShop.SetBuyButton(BillingManager.GetProductPriceString(item.unlockKey));
             }
         }
     }
