@@ -35,7 +35,7 @@ public static partial class Scenes
 			go.AddComponent<MoneyManager>();
 			go.AddComponent<TokenManager>();
 			go.AddComponent<AdsManager>();
-			go.AddComponent<BillingManager>();
+			Build.Set(go.AddComponent<BillingManager>(), "_productIds", ShopProductIds());
 			go.AddComponent<EveryplayManager>();
 			var playGames = go.AddComponent<GameCenterPlayGamesManager>();
 			Build.Set(playGames, "_survivalLeaderboardIdAndroidArray", new[] { "survival_0", "survival_1", "survival_2", "survival_3", "survival_4", "survival_5", "survival_6" });
