@@ -14,12 +14,12 @@ public static partial class Scenes
 		var worldPrefix = (string)typeof(UIExpansions).GetField("PREFIX_PRODUCT_ID_EXPANSION", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 		var worlds = Enum.GetNames(typeof(World)).Where(w => !w.StartsWith("_")).Select(w => worldPrefix + w.ToLower());
 		var tickets = new[] { 15, 25, 35, 45, 55 }.Select(rank => "ticket_" + rank);
-		return ShopCoinPacks.Select(p => p.Item1).Concat(tickets).Concat(worlds).Append(starterPack).ToArray();
+		return ShopCoinPacks.Select(p => p.Item1).Concat(tickets).Concat(worlds).Append(starterPack).Append("extra_ship_1").ToArray();
 	}
 
 	static readonly (string, int)[] ShopCoinPacks = { ("coins_pack_1", 500), ("coins_pack_2", 1500), ("coins_pack_3", 5000) };
 
-	static readonly string[] ShopShipNames = { "SSMRG-2", "Comet", "Arrow", "Falcon", "Paper Plane", "Hornet", "Raven", "Titan", "Thumbs Up", "Five Stars", "Claw Cat", "Claw Dog" };
+	static readonly string[] ShopShipNames = { "SSMRG-2", "Comet", "Arrow", "Falcon", "Paper Plane", "Hornet", "Raven", "Titan", "Thumbs Up", "Five Stars", "Claw Cat", "Claw Dog", "Star Courier" };
 
 	static partial void ShopPrefabs()
 	{
