@@ -132,6 +132,7 @@ namespace UnityEngine
 		{
 			foreach (var c in go.components.ToArray())
 				if (c is MonoBehaviour mb && !mb.destroyed) WakeBehaviour(mb);
+				else if (c is Animation a && go.activeInHierarchy) a.Activated();
 			if (recurse)
 				foreach (var child in go.transform.children.ToArray())
 					if (child.gameObject.activeInHierarchy) Awaken(child.gameObject, true);
@@ -334,6 +335,7 @@ namespace UnityEngine
 				}
 				ForEachActive("Update");
 				ResumeCoroutines(Coroutine.Phase.Update);
+				Animation.SampleAll();
 				RunInvokes();
 				ForEachActive("LateUpdate");
 				ResumeCoroutines(Coroutine.Phase.EndOfFrame);

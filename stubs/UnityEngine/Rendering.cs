@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -222,11 +223,50 @@ namespace UnityEngine
 		public float length = 1f;
 		public WrapMode wrapMode;
 		public bool legacy = true;
+		internal readonly List<AnimationEvent> events = new List<AnimationEvent>();
+		internal readonly List<KeyValuePair<string[], AnimationCurve>> curves = new List<KeyValuePair<string[], AnimationCurve>>();
+		internal bool animates { get { return events.Count > 0 || curves.Count > 0; } }
+		public void AddEvent(AnimationEvent evt) { events.Add(evt); }
+		/// <summary>Legacy clips animate a component's "m_Enabled" or the GameObject's "m_IsActive" here.</summary>
+		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
+		{
+			curves.Add(new KeyValuePair<string[], AnimationCurve>(new[] { relativePath, type.AssemblyQualifiedName, propertyName }, curve));
+		}
+	}
+
+	public class AnimationEvent
+	{
+		public float time;
+		public string functionName;
+	}
+
+	[Serializable]
+	public struct Keyframe
+	{
+		public float time, value;
+		public Keyframe(float time, float value) { this.time = time; this.value = value; }
+	}
+
+	[Serializable]
+	public class AnimationCurve
+	{
+		public Keyframe[] keys;
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+		public float Evaluate(float time)
+		{
+			if (keys == null || keys.Length == 0) return 0f;
+			if (time < keys[0].time) return keys[0].value;
+			for (int i = 1; i < keys.Length; i++)
+				if (time < keys[i].time)
+					return Mathf.Lerp(keys[i - 1].value, keys[i].value, (time - keys[i - 1].time) / (keys[i].time - keys[i - 1].time));
+			return keys[keys.Length - 1].value;
+		}
 	}
 
 	public class AnimationState
 	{
 		internal float startedAt = float.NegativeInfinity;
+		internal float sampled = -1f;
 		public string name;
 		public AnimationClip clip;
 		public float speed = 1f;
@@ -282,6 +322,7 @@ namespace UnityEngine
 			var s = this[name];
 			s.enabled = true;
 			s.time = 0f;
+			s.sampled = -1f;
 			return true;
 		}
 		public bool Play(PlayMode mode) { return Play(); }
@@ -294,6 +335,46 @@ namespace UnityEngine
 		public void Rewind(string name) { this[name].time = 0f; }
 		public void Sample() { }
 		public IEnumerator GetEnumerator() { return states.Values.GetEnumerator(); }
+
+		/// <summary>On activation the default clip plays by itself when it has keys or events (playAutomatically).</summary>
+		internal void Activated()
+		{
+			if (playAutomatically && enabled && clip != null && clip.animates) Play();
+		}
+
+		/// <summary>After Update: the playing clips' curves are applied and the events passed since the last frame are sent.</summary>
+		internal static void SampleAll()
+		{
+			foreach (var go in Engine.LiveObjects())
+				foreach (var c in go.components.ToArray())
+					if (c is Animation a && a.enabled && go.activeInHierarchy) a.Sample(go);
+		}
+
+		void Sample(GameObject go)
+		{
+			foreach (var s in states.Values.ToList())
+			{
+				if (!s.enabled || s.clip == null || !s.clip.animates) continue;
+				bool loop = s.wrapMode == WrapMode.Loop || s.wrapMode == WrapMode.PingPong;
+				float t = loop ? s.time % s.length : Mathf.Min(s.time, s.length);
+				if (t == s.sampled) continue;
+				float from = loop && t < s.sampled ? -1f : s.sampled;
+				s.sampled = t;
+				foreach (var curve in s.clip.curves) Apply(curve.Key, curve.Value.Evaluate(t) > 0.5f);
+				foreach (var e in s.clip.events.ToList())
+					if (e.time > from && e.time <= t && go.activeInHierarchy) go.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
+			}
+		}
+
+		void Apply(string[] binding, bool on)
+		{
+			var target = binding[0].Length == 0 ? transform : transform.Find(binding[0]);
+			if (target == null) return;
+			if (binding[2] == "m_IsActive") { target.gameObject.SetActive(on); return; }
+			var c = target.GetComponent(Type.GetType(binding[1]));
+			if (c is Behaviour b) b.enabled = on;
+			else if (c is Renderer r) r.enabled = on;
+		}
 	}
 
 	[StandIn]
