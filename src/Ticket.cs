@@ -42,8 +42,6 @@ public class Ticket : MonoBehaviour
         ticketTrans.position = newPos; // ticket spawn position
 
         TokenManager.CollectTicket(ticketTrans);
-
-        Collect();
     }
 
     public void Collect()
