@@ -256,6 +256,7 @@ public class GameManager : MonoBehaviour {
   }
 
   public static void StartSingleGame() {
+    UISidePanels.Reset(ScoreManager.myTimeScore);
     GameAnalytics.StartShipEvent(FlyerManager.currentFlyerName);
     GameAnalytics.StartSingleGameEvent(QuickOnlineGameManager.isPracticeMode);
 
@@ -282,6 +283,7 @@ public class GameManager : MonoBehaviour {
     var finalScore = finalGameTime;
     ScoreManager.ReportScore(finalScore);
     UISingleEnding.SetHighScore(ScoreManager.myTimeScore);
+    UISidePanels.UpdateSlider(finalScore, ScoreManager.myTimeScore);
 
     GameCenterPlayGamesManager.ReportSurvivedSecondsAchievements(finalScore);
 

@@ -41,6 +41,9 @@ public class UISidePanels : MonoBehaviour {
     // score:current | higshSocre:max
     public static void UpdateSlider(float score, float highScore)
     {
+        if (instance == null) return;
+        instance._currentScoreLabel.text = score.ToString("F");
+        instance._scoreSlider.value = score / highScore;
     }
 
     // hide/show highScore label
