@@ -1,0 +1,204 @@
+using System.Linq;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+public class SingleGameTests
+{
+	static MSOnlinePlane plane { get { return QuickOnlineGameManager.instance.myPlane; } }
+	static ObjectsGenerator generator { get { return ObjectsGenerator.instance; } }
+
+	/// <summary>Boots to the main menu (the practice mode of a new install), lets the test set up its save, and taps Play.</summary>
+	static void StartRound(System.Action setUp = null)
+	{
+		EndRound();
+		Game.Boot();
+		FlyerManager.UpdateAllFlyerItemGroups();
+		setUp?.Invoke();
+		Game.Run(1.5f);
+		Game.Type("click UI Root/MainMenu/Buttons/1PlayButton");
+		Assert.True(Game.RunUntil(() => QuickOnlineGameManager.instance.qoGameManager != null, 2f));
+	}
+
+	/// <summary>The local server and the pools are per process: a round left running would hold them for the next test.</summary>
+	static void EndRound()
+	{
+		if (PoolManager.Pools.ContainsKey("Coin")) CoinsGenerator.DespawnAllCoins();
+		Network.Disconnect();
+		MSOnlinePlane.allPlanes.Clear();
+		GameManager.SetGameOver();
+	}
+
+	static Transform[] Live<T>(string pool) where T : Component
+	{
+		return PoolManager.Pools[pool].GetComponentsInChildren<T>().Select(c => c.transform).ToArray();
+	}
+
+	[Fact]
+	public void PlayStartsALocalRoundWhoseHazardsRampWhileThePlaneFollowsTheDrag()
+	{
+		StartRound();
+		try
+		{
+			Assert.True(Network.isServer && plane.isMine && PlayerController.instance.transform == plane.transform);
+			Assert.True(StateManager.Compare(State.LanGame) && QOGameManager.isSingleGame);
+			plane.GetComponent<Collider2D>().enabled = false;
+			Game.Run(1.2f);
+			Assert.Matches(@"UI Root/GamePlay/Score: 1\.\d\d", Game.Screen);
+			// At first 100 - 70 bullets at most, each aimed at the plane from an edge.
+			Assert.Equal(30, generator.totalBullets);
+			var aimed = Live<BulletLogic>("Bullet").Last();
+			Assert.True(Vector2.Dot(aimed.GetComponent<Rigidbody2D>().velocity, -(Vector2)aimed.position) > 0f);
+
+			Game.Type("drag 300 600");
+			Game.Type("drag 400 650");
+			Game.Run(0.3f);
+			// 100 px right and 50 up is (1, 0.5) world units, doubled by the default sensitivity of 0.5.
+			Assert.Equal(2f, plane.transform.position.x, 1);
+			Assert.Equal(1f, plane.transform.position.y, 1);
+			Game.Type("release");
+
+			bool laser = false, beam = false;
+			Game.RunUntil(() =>
+			{
+				foreach (var l in Live<LaserLogic>("Bullet")) { laser = true; beam |= l.GetComponent<Collider2D>().enabled; }
+				return GameManager.gameTime > 11f;
+			}, 20f);
+			Assert.True(laser && beam);
+			Assert.True(ObjectsGenerator.eventsCount >= 2);
+			Assert.Equal(1.1f, generator.bulletSpeedMultiplier);
+			Assert.Equal(70, generator.bulletNumOffset);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { EndRound(); }
+	}
+
+	[Fact]
+	public void CoinsMoneyBagsTicketsAndComboPartsPayOutInPlay()
+	{
+		StartRound(() =>
+		{
+			var paperPlane = FlyerDatabase.GetItem(8);
+			FlyerDatabase.GetItem(4).Unlock();
+			paperPlane.Unlock();
+			paperPlane.combo.Unlock();
+			FlyerManager.currentFlyerItem = paperPlane;
+		});
+		try
+		{
+			Assert.True(plane.canActivateCombo);
+			// Only the worlds' coin events, which then alternate: the money bag at 3 s, the coin fever at 9 s.
+			generator.bulletPerSecond = 0;
+			generator.laserBurstSize = 0;
+			generator.eventsAnimations = new[] { generator.eventsAnimations[1], generator.eventsAnimations[2] };
+			int coins = MoneyManager.coins, start = coins, tickets = TokenManager.GetTokenAmount(15);
+
+			Game.Type("drag 300 600");
+			Game.Type("drag 300 450");
+			Assert.True(Game.RunUntil(() => MoneyManager.coins == coins + 5, 6f));
+			Assert.Contains("GainCoinPopUp(Clone)/CoinInfo/Amount: x1", Game.Screen);
+			Assert.Contains(Live<BulletLogic>("Bullet"), b => b.GetComponent<PVPKillerNotifier>()?.killerPlane == plane);
+
+			Game.Type("drag 300 750");
+			Assert.True(Game.RunUntil(() => MoneyManager.coins >= coins + 10, 8f));
+
+			Assert.True(Game.RunUntil(() => TokenManager.GetTokenAmount(15) == tickets + 1, 8f));
+			Assert.Contains("Ticket1(Clone)/Icon [sprite ticket1]", Game.Screen);
+			// Every rank-25 ship is owned: coins instead of the ticket, 2 x the world's difficulty.
+			Game.Type("drag 350 600");
+			coins = MoneyManager.coins;
+			Assert.True(Game.RunUntil(() => GameManager.gameTime > 25.1f, 12f));
+			Assert.Equal(coins + 2 * ExpansionManager.curWorldInfo.difficultyRating, MoneyManager.coins);
+			Assert.Equal(0, TokenManager.GetTokenAmount(25));
+			Assert.Equal(MoneyManager.coins - start, plane.totalCoinEarned);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			EndRound();
+			FlyerManager.currentFlyerItem = FlyerDatabase.GetItem(3);
+		}
+	}
+
+	[Fact]
+	public void AHitEndsTheRoundOnTheEndingThenRestartAndMenuWork()
+	{
+		StartRound(() =>
+		{
+			GameManager.totalPlayedAllTime = 23;
+			foreach (var ship in DatabaseManager.GetItems<FlyerItem>().Take(10)) ship.Unlock();
+		});
+		try
+		{
+			generator.maxBullets = 0;
+			Game.Type("drag 300 600");
+			Game.Type("drag 400 650");
+			Game.Type("release");
+			generator.SpawnOneLaser(plane.transform.position, 0f);
+			Assert.True(Game.RunUntil(() => UISingleEnding.instance.gameObject.activeSelf, 3f));
+			Assert.Equal(MSOnlinePlane.PlaneStats.Died, plane.myStats);
+			string time = GameManager.finalGameTime.ToString("F");
+			Assert.Contains("UI Root/SidePanels/CurrentScore: " + time, Game.Screen);
+			Assert.Contains("UI Root/SingleEnding/HighScore: " + time + "s", Game.Screen);
+			Assert.Equal(GameManager.finalScore, ScoreManager.myScore);
+			Assert.Contains(Engine.records, r => r.Value == "submitScore survival_0 " + GameManager.finalScore);
+			Assert.Contains(Engine.records, r => r.Value.StartsWith("incrementAchievement"));
+
+			Game.Type("click UI Root/SingleEnding/Buttons/RestartButton");
+			Assert.False(UISingleEnding.instance.gameObject.activeSelf);
+			Assert.Equal(MSOnlinePlane.PlaneStats.Gaming, plane.myStats);
+			generator.maxBullets = 100;
+			Assert.True(Game.RunUntil(() => UISingleEnding.instance.gameObject.activeSelf, 10f));
+			Assert.Equal(25, GameManager.totalPlayedAllTime);
+
+			var asked = typeof(AdsManager).GetField("_lastInterstitialAdShownTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			asked.SetValue(null, 0f);
+			Game.Type("click UI Root/SingleEnding/Buttons/HomeButton");
+			Game.Run(0.5f);
+			Assert.True(StateManager.Compare(State.MainMenu) && !Network.isServer);
+			Assert.Contains("UI Root/MainMenu/Buttons/1PlayButton/Label: Play", Game.Screen);
+			Assert.NotEqual(0f, (float)asked.GetValue(null));
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { EndRound(); }
+	}
+
+	[Fact]
+	public void PartyNeedsFiveShipsAndTheModePickerOpensTheSingleFrontPage()
+	{
+		EndRound();
+		Game.Boot();
+		Game.Run(1f);
+		Game.Type("click UI Root/MainMenu/Buttons/2PracticeModeToggle");
+		Assert.Contains("Obtain total 5 spaceships", Game.Screen);
+		Assert.True(QuickOnlineGameManager.isPracticeMode);
+		Assert.Contains("UI Root/MainMenu/Buttons/2PracticeModeToggle/Practice: Practice", Game.Screen);
+
+		foreach (int id in new[] { 1, 2, 4, 5 }) FlyerDatabase.GetItem(id).Unlock();
+		Game.Type("click UI Root/MainMenu/Buttons/2PracticeModeToggle");
+		Assert.False(QuickOnlineGameManager.isPracticeMode);
+		Assert.Contains("UI Root/MainMenu/Buttons/2PracticeModeToggle/Party: Party", Game.Screen);
+		Assert.Contains("UI Root/MainMenu/Buttons/4WeaponShopButton (button)", Game.Screen);
+		Game.Type("click UI Root/MainMenu/Buttons/2PracticeModeToggle");
+		Assert.True(QuickOnlineGameManager.isPracticeMode);
+
+		Game.Type("click UI Root/GameMode/SingleButton");
+		Assert.DoesNotContain("UI Root/GameMode/", Game.Screen);
+		Assert.True(StateManager.Compare(State.SingleEnding));
+		Assert.Contains("UI Root/SingleEnding/Buttons/RestartButton (button)", Game.Screen);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void TheQuickOnlineGameSceneStartsItsRoundByItself()
+	{
+		EndRound();
+		Game.Boot("QuickOnlineGame");
+		try
+		{
+			Assert.True(Game.RunUntil(() => QuickOnlineGameManager.instance.qoGameManager != null, 4f));
+			Assert.True(StateManager.Compare(State.LanGame));
+		}
+		finally { EndRound(); }
+	}
+}
