@@ -151,6 +151,8 @@ public class SingleGameTests
 			Assert.True(Game.RunUntil(() => UISingleEnding.instance.gameObject.activeSelf, 10f));
 			Assert.Equal(25, GameManager.totalPlayedAllTime);
 
+			// The ads manager lives once per launch: an earlier test may have removed ads or shown one.
+			typeof(AdsManager).GetProperty("removedAd").SetValue(null, false);
 			var asked = typeof(AdsManager).GetField("_lastInterstitialAdShownTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 			asked.SetValue(null, 0f);
 			Game.Type("click UI Root/SingleEnding/Buttons/HomeButton");

@@ -7,7 +7,6 @@ public static partial class Scenes
 {
 	static GameObject planePrefab, qoGameManagerPrefab, bulletPrefab, laserPrefab, coinPrefab, nightCoinPrefab;
 
-	static readonly string[] ShipNames = { "SSMRG-2", "Comet", "Arrow", "Falcon", "Paper Plane", "Hornet", "Raven", "Titan", "Thumbs Up", "Five Stars", "Claw Cat", "Claw Dog" };
 	static readonly string[] WeaponNames = { "Blaster", "Twin Gun", "Rocket Pod" };
 
 	static partial void GamePrefabs(GameObject permanents)
@@ -61,7 +60,7 @@ public static partial class Scenes
 
 		var explosion = Engine.Prefab("Prefabs/DefaultExplosionParticleEffect", go => go.AddComponent<ParticleSystem>());
 		var perm = Engine.Prefab("Game/Perm", go => go.AddComponent<SpriteRenderer>());
-		foreach (var name in ShipNames)
+		foreach (var name in ShopShipNames)
 		{
 			var ship = Engine.Prefab("Prefabs/Ships/" + name, go =>
 			{
