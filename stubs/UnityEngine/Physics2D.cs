@@ -1,4 +1,4 @@
-// Stand-in for Unity's 2D physics: velocity moves bodies; overlapping circle/box colliders send OnTriggerEnter2D / OnCollisionEnter2D once per contact.
+// Stand-in for Unity's 2D physics: velocity moves bodies; overlapping circle/box colliders (a box turned with its object against a circle) send OnTriggerEnter2D / OnCollisionEnter2D once per contact.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -214,9 +214,10 @@ namespace UnityEngine
 			}
 			var box = (BoxCollider2D)c;
 			var half = box.WorldHalf;
-			var cc = c.WorldCenter;
-			var nearest = new Vector2(Mathf.Clamp(center.x, cc.x - half.x, cc.x + half.x), Mathf.Clamp(center.y, cc.y - half.y, cc.y + half.y));
-			return (nearest - center).sqrMagnitude <= radius * radius;
+			// In the box's own frame, so a box turns with its object.
+			var local = (Vector2)(Quaternion.Inverse(c.transform.rotation) * (Vector3)(center - c.WorldCenter));
+			var nearest = new Vector2(Mathf.Clamp(local.x, -half.x, half.x), Mathf.Clamp(local.y, -half.y, half.y));
+			return (nearest - local).sqrMagnitude <= radius * radius;
 		}
 
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) { return OverlapCircleAll(point, radius, -1); }
