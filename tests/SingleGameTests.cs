@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using PathologicalGames;
 using UnityEngine;
 using Xunit;
@@ -11,23 +12,44 @@ public class SingleGameTests
 	/// <summary>Boots to the main menu (the practice mode of a new install), lets the test set up its save, and taps Play.</summary>
 	static void StartRound(System.Action setUp = null)
 	{
-		EndRound();
-		Game.Boot();
-		FlyerManager.UpdateAllFlyerItemGroups();
+		Boot();
 		setUp?.Invoke();
 		Game.Run(1.5f);
 		Game.Type("click UI Root/MainMenu/Buttons/1PlayButton");
 		Assert.True(Game.RunUntil(() => QuickOnlineGameManager.instance.qoGameManager != null, 2f));
 	}
 
-	/// <summary>The local server and the pools are per process: a round left running would hold them for the next test.</summary>
+	static void Boot(string scene = "NewMain")
+	{
+		EndRound();
+		Game.Boot(scene);
+		FlyerManager.UpdateAllFlyerItemGroups();
+	}
+
+	/// <summary>
+	/// The local server, the pools and what the game reads once a launch from the save (games played, tickets, ship groups, new ships)
+	/// outlive a scene: the next test must find them as a new install has them.
+	/// </summary>
 	static void EndRound()
 	{
+		Commands.Run("release");
 		if (PoolManager.Pools.ContainsKey("Coin")) CoinsGenerator.DespawnAllCoins();
 		Network.Disconnect();
 		MSOnlinePlane.allPlanes.Clear();
 		GameManager.SetGameOver();
+		if (!booted) { booted = true; return; }
+		const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+		typeof(GameManager).GetField("_totalPlayedAllTime", hidden).SetValue(null, -1);
+		typeof(FlyerManager).GetField("_unequippedNewShips", hidden).SetValue(null, null);
+		foreach (var token in DatabaseManager.GetItems<TokenItem>()) typeof(TokenItem).GetField("_numOwned", hidden).SetValue(token, -1);
+		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
+		GameSaveManager.Load(true);
+		GameSaveManager.Load(false);
+		FlyerManager.UpdateAllFlyerItemGroups();
+		FlyerManager.currentFlyerItem = FlyerDatabase.GetItem(3);
 	}
+
+	static bool booted;
 
 	static Transform[] Live<T>(string pool) where T : Component
 	{
@@ -42,6 +64,8 @@ public class SingleGameTests
 		{
 			Assert.True(Network.isServer && plane.isMine && PlayerController.instance.transform == plane.transform);
 			Assert.True(StateManager.Compare(State.LanGame) && QOGameManager.isSingleGame);
+			Assert.Equal(FlyerManager.currentFlyerItem.name + "(Clone)", plane.GetComponentInChildren<SpaceShip>().name);
+			Assert.Equal(WeaponManager.currentWeaponItem.id, plane.weaponID);
 			plane.GetComponent<Collider2D>().enabled = false;
 			Game.Run(1.2f);
 			Assert.Matches(@"UI Root/GamePlay/Score: 1\.\d\d", Game.Screen);
@@ -83,14 +107,14 @@ public class SingleGameTests
 			paperPlane.Unlock();
 			paperPlane.combo.Unlock();
 			FlyerManager.currentFlyerItem = paperPlane;
-		});
-		try
-		{
-			Assert.True(plane.canActivateCombo);
 			// Only the worlds' coin events, which then alternate: the money bag at 3 s, the coin fever at 9 s.
 			generator.bulletPerSecond = 0;
 			generator.laserBurstSize = 0;
 			generator.eventsAnimations = new[] { generator.eventsAnimations[1], generator.eventsAnimations[2] };
+		});
+		try
+		{
+			Assert.True(plane.canActivateCombo);
 			int coins = MoneyManager.coins, start = coins, tickets = TokenManager.GetTokenAmount(15);
 
 			Game.Type("drag 300 600");
@@ -113,11 +137,7 @@ public class SingleGameTests
 			Assert.Equal(MoneyManager.coins - start, plane.totalCoinEarned);
 			Assert.Empty(Engine.exceptions);
 		}
-		finally
-		{
-			EndRound();
-			FlyerManager.currentFlyerItem = FlyerDatabase.GetItem(3);
-		}
+		finally { EndRound(); }
 	}
 
 	[Fact]
@@ -168,34 +188,37 @@ public class SingleGameTests
 	[Fact]
 	public void PartyNeedsFiveShipsAndTheModePickerOpensTheSingleFrontPage()
 	{
-		EndRound();
-		Game.Boot();
-		Game.Run(1f);
-		Game.Type("click UI Root/MainMenu/Buttons/2PracticeModeToggle");
-		Assert.Contains("Obtain total 5 spaceships", Game.Screen);
-		Assert.True(QuickOnlineGameManager.isPracticeMode);
-		Assert.Contains("UI Root/MainMenu/Buttons/2PracticeModeToggle/Practice: Practice", Game.Screen);
+		Boot();
+		try
+		{
+			Game.Run(1f);
+			Game.Type("click UI Root/MainMenu/Buttons/2PracticeModeToggle");
+			Assert.Contains("Obtain total 5 spaceships", Game.Screen);
+			Assert.True(QuickOnlineGameManager.isPracticeMode);
+			Assert.Contains("UI Root/MainMenu/Buttons/2PracticeModeToggle/Practice: Practice", Game.Screen);
+			Assert.DoesNotContain("4WeaponShopButton", Game.Screen);
 
-		foreach (int id in new[] { 1, 2, 4, 5 }) FlyerDatabase.GetItem(id).Unlock();
-		Game.Type("click UI Root/MainMenu/Buttons/2PracticeModeToggle");
-		Assert.False(QuickOnlineGameManager.isPracticeMode);
-		Assert.Contains("UI Root/MainMenu/Buttons/2PracticeModeToggle/Party: Party", Game.Screen);
-		Assert.Contains("UI Root/MainMenu/Buttons/4WeaponShopButton (button)", Game.Screen);
-		Game.Type("click UI Root/MainMenu/Buttons/2PracticeModeToggle");
-		Assert.True(QuickOnlineGameManager.isPracticeMode);
+			foreach (int id in new[] { 1, 2, 4, 5 }) FlyerDatabase.GetItem(id).Unlock();
+			Game.Type("click UI Root/MainMenu/Buttons/2PracticeModeToggle");
+			Assert.False(QuickOnlineGameManager.isPracticeMode);
+			Assert.Contains("UI Root/MainMenu/Buttons/2PracticeModeToggle/Party: Party", Game.Screen);
+			Assert.Contains("UI Root/MainMenu/Buttons/4WeaponShopButton (button)", Game.Screen);
+			Game.Type("click UI Root/MainMenu/Buttons/2PracticeModeToggle");
+			Assert.True(QuickOnlineGameManager.isPracticeMode);
 
-		Game.Type("click UI Root/GameMode/SingleButton");
-		Assert.DoesNotContain("UI Root/GameMode/", Game.Screen);
-		Assert.True(StateManager.Compare(State.SingleEnding));
-		Assert.Contains("UI Root/SingleEnding/Buttons/RestartButton (button)", Game.Screen);
-		Assert.Empty(Engine.exceptions);
+			Game.Type("click UI Root/GameMode/SingleButton");
+			Assert.DoesNotContain("UI Root/GameMode/", Game.Screen);
+			Assert.True(StateManager.Compare(State.SingleEnding));
+			Assert.Contains("UI Root/SingleEnding/Buttons/RestartButton (button)", Game.Screen);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { EndRound(); }
 	}
 
 	[Fact]
 	public void TheQuickOnlineGameSceneStartsItsRoundByItself()
 	{
-		EndRound();
-		Game.Boot("QuickOnlineGame");
+		Boot("QuickOnlineGame");
 		try
 		{
 			Assert.True(Game.RunUntil(() => QuickOnlineGameManager.instance.qoGameManager != null, 4f));
