@@ -57,7 +57,9 @@ public static partial class Scenes
 
 		var side = Go("SidePanels", root).AddComponent<UISidePanels>();
 		Set(side, "_highScoreLabel", Label(side.gameObject, "HighScore"));
-		Set(side, "_scoreSlider", Child<UISlider>(side.gameObject, "ScoreSlider"));
+		var slider = Child<UISlider>(side.gameObject, "ScoreSlider");
+		slider.value = 0f;
+		Set(side, "_scoreSlider", slider);
 		Set(side, "_currentScoreLabel", Label(side.gameObject, "CurrentScore"));
 		Set(side, "_killedByLabel", Label(side.gameObject, "KilledBy"));
 
