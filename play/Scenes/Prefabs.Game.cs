@@ -1,5 +1,4 @@
 // The single game's assets: the plane and the round's manager (network-instantiated), hazards, coins, tickets, the coin pop-up, ships, weapons, souls, and one world per World.
-using System;
 using UnityEngine;
 using static Build;
 
