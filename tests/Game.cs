@@ -1,6 +1,8 @@
 // Test helpers: boot the game through the start's own scene builders, on a fresh data folder, and type input as a player would.
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -23,25 +25,42 @@ public static class Game
 
 	/// <summary>
 	/// Loads the scene on an empty data folder with the saves loaded from it, the servers on loopback. The tests share
-	/// one launch: what the game keeps across scene loads (the permanent managers) stays, as when a player returns to a scene.
+	/// one launch: what the game keeps across scene loads (the permanent managers) stays, as when a player returns to a
+	/// scene; what it reads from the save once a launch is read again, as a new install has it. prepare runs on the new
+	/// data folder before the scene loads (e.g. a saved setting).
 	/// </summary>
-	public static void Boot(string scene = "NewMain", bool freshData = true)
+	public static void Boot(string scene = "NewMain", Action prepare = null)
 	{
 		UnityEngine.Debug.enabled = Environment.GetEnvironmentVariable("GAME_TEST_LOG") == "1";
 		Engine.printRecords = false;
 		Engine.exceptions.Clear();
 		Engine.quitRequested = false;
 		lock (Engine.records) Engine.records.Clear();
-		if (freshData)
-		{
-			Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
-			GameSaveManager.Load(true);
-			GameSaveManager.Load(false);
-		}
+		Commands.Run("release");
+		Network.Disconnect();
+		MSOnlinePlane.allPlanes.Clear();
+		if (PathologicalGames.PoolManager.Pools.ContainsKey("Coin")) CoinsGenerator.DespawnAllCoins();
+		Application.SetPersistentDataPath(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")));
+		GameSaveManager.Load(true);
+		GameSaveManager.Load(false);
+		ForgetLaunchCaches();
+		prepare?.Invoke();
 		Host.StartServers(WebPort, StandInServers.MasterServerStandIn.DefaultPort);
 		Scenes.Register();
 		Engine.LoadScene(scene);
 		Run(1f);
+	}
+
+	/// <summary>What the game reads from the save once a launch and keeps: games played, tickets, new ships, ship groups, ads removed.</summary>
+	static void ForgetLaunchCaches()
+	{
+		const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
+		typeof(GameManager).GetField("_totalPlayedAllTime", hidden).SetValue(null, -1);
+		typeof(FlyerManager).GetField("_unequippedNewShips", hidden).SetValue(null, null);
+		DatabaseManager.Init();
+		foreach (var token in DatabaseManager.GetItems<TokenItem>()) typeof(TokenItem).GetField("_numOwned", hidden).SetValue(token, -1);
+		FlyerManager.UpdateAllFlyerItemGroups();
+		typeof(AdsManager).GetProperty("removedAd").SetValue(null, false);
 	}
 
 	/// <summary>Runs the frames of the given game seconds, a little slower than real time allows, so replies from the servers on loopback arrive as they would.</summary>

@@ -23,33 +23,17 @@ public class SingleGameTests
 	{
 		EndRound();
 		Game.Boot(scene);
-		FlyerManager.UpdateAllFlyerItemGroups();
 	}
 
-	/// <summary>
-	/// The local server, the pools and what the game reads once a launch from the save (games played, tickets, ship groups, new ships)
-	/// outlive a scene: the next test must find them as a new install has them.
-	/// </summary>
+	/// <summary>Leaves the round: the local server, the held finger and the planes outlive a scene.</summary>
 	static void EndRound()
 	{
 		Commands.Run("release");
-		if (PoolManager.Pools.ContainsKey("Coin")) CoinsGenerator.DespawnAllCoins();
 		Network.Disconnect();
 		MSOnlinePlane.allPlanes.Clear();
 		GameManager.SetGameOver();
-		if (!booted) { booted = true; return; }
-		const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
-		typeof(GameManager).GetField("_totalPlayedAllTime", hidden).SetValue(null, -1);
-		typeof(FlyerManager).GetField("_unequippedNewShips", hidden).SetValue(null, null);
-		foreach (var token in DatabaseManager.GetItems<TokenItem>()) typeof(TokenItem).GetField("_numOwned", hidden).SetValue(token, -1);
-		Application.SetPersistentDataPath(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N")));
-		GameSaveManager.Load(true);
-		GameSaveManager.Load(false);
-		FlyerManager.UpdateAllFlyerItemGroups();
-		FlyerManager.currentFlyerItem = FlyerDatabase.GetItem(3);
 	}
 
-	static bool booted;
 
 	static Transform[] Live<T>(string pool) where T : Component
 	{
