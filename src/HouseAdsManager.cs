@@ -105,7 +105,8 @@ public class HouseAdsManager : MonoBehaviour
 	private void OnGetHouseAdsInfoFail(string error)
 	{
 		// On fetch failure the ads cached from earlier launches are used, so an ad can still show
-		// offline.
+		// offline; no texture is loaded later.
+		_isAllTexturesLoaded = true;
 		StartCoroutine(ShowHouseAdCoroutine(GetFirstValidHouseAd()));
 	}
 	
@@ -380,7 +381,7 @@ public class HouseAdsManager : MonoBehaviour
 	{
 		if(_debugMode) Debug.Log(string.Format("HouseAdsManager:ShowHouseAdCoroutine({0})", hai));
 
-		if(!canShowHouseAd || hai == null)
+		if(!canShowHouseAd || hai == null || (_isAllTexturesLoaded && hai.texture == null))
 		{
 			// Update house ads
 			AddHouseAdsWaited();
