@@ -19,7 +19,11 @@ namespace Prime31
 		}
 
 		public static void cacheInterstitial(string location) { Engine.Record("Chartboost", "cacheInterstitial " + location + ": " + NoFill); }
-		public static bool hasCachedInterstitial(string location) { return false; }
+		public static bool hasCachedInterstitial(string location)
+		{
+			Engine.Record("Chartboost", "hasCachedInterstitial " + location + ": no");
+			return false;
+		}
 		public static void showInterstitial(string location) { Engine.Record("Chartboost", "showInterstitial " + location + ": nothing cached"); }
 
 		public static void cacheMoreApps(string location) { Engine.Record("Chartboost", "cacheMoreApps " + location + ": " + NoFill); }

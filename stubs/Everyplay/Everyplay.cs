@@ -8,10 +8,11 @@ public static class Everyplay
 
 	public static event Action<bool> ReadyForRecording;
 	public static event Action<bool> FaceCamRecordingPermission;
-	/// <summary>Raised when a shared video starts uploading; the sharing modal shows nothing here, so it is never raised.</summary>
+	/// <summary>Raised a frame after the sharing modal opens on a recorded video: the player uploads it.</summary>
 	public static event Action<int> UploadDidStart;
 
 	static bool initialized, recording, faceCamPermission, faceCamSession;
+	static int videos;
 
 	/// <summary>Recording is ready a frame later; ReadyForRecording is raised once.</summary>
 	public static void Initialize()
@@ -34,12 +35,18 @@ public static class Everyplay
 	public static void StopRecording()
 	{
 		Engine.Record("Everyplay", "StopRecording");
+		if (recording) videos++;
 		recording = false;
 	}
 
 	public static void SetMetadata(string key, object value) { Engine.Record("Everyplay", "SetMetadata " + key + "=" + value); }
 	public static void PlayLastRecording() { Engine.Record("Everyplay", "PlayLastRecording"); }
-	public static void ShowSharingModal() { Engine.Record("Everyplay", "ShowSharingModal"); }
+	public static void ShowSharingModal()
+	{
+		Engine.Record("Everyplay", "ShowSharingModal" + (videos > 0 ? ": upload of video " + videos : ": no video"));
+		int video = videos;
+		if (video > 0) Engine.RunOnMainThread(() => UploadDidStart?.Invoke(video));
+	}
 
 	public static void FaceCamRequestRecordingPermission()
 	{
