@@ -38,7 +38,7 @@ public static partial class Scenes
 			go.AddComponent<PermanentsManager>();
 			go.AddComponent<MoneyManager>();
 			go.AddComponent<TokenManager>();
-			go.AddComponent<AdsManager>();
+			Build.Set(go.AddComponent<AdsManager>(), "_isBannerAdEnabled", true);
 			Build.Set(go.AddComponent<BillingManager>(), "_productIds", ShopProductIds());
 			go.AddComponent<EveryplayManager>();
 			var playGames = go.AddComponent<GameCenterPlayGamesManager>();
