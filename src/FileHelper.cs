@@ -21,6 +21,7 @@ public static class FileHelper
 		if (!File.Exists(path)) return null;
 		Texture2D texture = new Texture2D(2, 2);
 		texture.LoadImage(File.ReadAllBytes(path));
+		texture.name = Path.GetFileName(path);
 		return texture;
 	}
 }

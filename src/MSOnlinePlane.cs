@@ -259,6 +259,7 @@ public class MSOnlinePlane : MonoBehaviour {
 
             if ( m_killerPlane == null ) {
                 RPCDoDying(false);
+                if ( QuickOnlineGameManager.isPracticeMode ) StatsManager.UpdateKillerStats( coll.gameObject );
                 
                 // ANALYTICS
                 GameAnalytics.DieEnemyEvent( ExpansionManager.curActiveWorld.ToString(), coll.gameObject.name );
