@@ -1,4 +1,5 @@
 // The single game's assets: the plane and the round's manager (network-instantiated), hazards, coins, tickets, the coin pop-up, ships, weapons, souls, and one world per World.
+using System.Collections.Generic;
 using UnityEngine;
 using static Build;
 
@@ -148,6 +149,7 @@ public static partial class Scenes
 	static partial void WorldPrefabs(GameObject permanents)
 	{
 		var difficulty = new[] { 3, 3, 4, 4, 5, 5, 3 };
+		var bosses = new[] { (2, "Dinosaur"), (5, "Octopus"), (6, "OperaHouse"), (8, "EyeBall"), (7, "PunkBoy"), (4, "GiantHand"), (3, "Dandelion") };
 		var worlds = new WorldInfo[(int)World._LastDoNotUse];
 		for (var w = World.Original; w < World._LastDoNotUse; w++)
 		{
@@ -163,7 +165,7 @@ public static partial class Scenes
 				worldInfo.intervalEvents = world == World.BulletHell ? 4f : 6f;
 				worldInfo.propsPrefab = props;
 				var events = Go("Events", go);
-				worldInfo.eventsAnimations = new[] { Gunners(events), Fever(events), MoneyBag(events) };
+				worldInfo.eventsAnimations = new[] { Gunners(events), Fever(events), MoneyBag(events), Boss(events, bosses[(int)world]) };
 				if (world == World.Ocean) worldInfo.laserSpawner = Child<OceanLaserSpawner>(go, "LaserSpawner");
 				else if (world == World.BigBang) worldInfo.laserSpawner = Child<ZoomLaserSpawner>(go, "LaserSpawner");
 				else if (world == World.LaserChallenge)
@@ -209,6 +211,24 @@ public static partial class Scenes
 		ev.GetComponent<CircleCollider2D>().radius = 0.35f;
 		Clip(ev, "MoneyBagBonus", 1f);
 		return Event(ev, 5f);
+	}
+
+	/// <summary>A boss of the world (one of the side panel's killers): its event shows it at a random edge for a few seconds.</summary>
+	static Animation Boss(GameObject events, (int, string) killer)
+	{
+		var (killerId, name) = killer;
+		var ev = Go("Boss", events, false);
+		var boss = ev.AddComponent<BossHandler>();
+		var body = Go(name, ev, false);
+		body.AddComponent<KillerScript>().killerId = killerId;
+		Trigger<CircleCollider2D>(body).radius = 1.2f;
+		body.AddComponent<SpriteRenderer>();
+		Clip(body, name, 4f, true).SetCurve("", typeof(GameObject), "m_IsActive", Step(4f, 0f));
+		Set(boss, "_bossAnim", body.GetComponent<Animation>());
+		Set(boss, "_anchors", new List<BossHandler.BossAnchor> { BossHandler.BossAnchor.Top, BossHandler.BossAnchor.Bottom, BossHandler.BossAnchor.Left, BossHandler.BossAnchor.Right });
+		var animation = Event(ev, 5f);
+		animation.clip.AddEvent(new AnimationEvent { time = 0f, functionName = "PlayBossAnim" });
+		return animation;
 	}
 
 	static Animation Event(GameObject ev, float length)
