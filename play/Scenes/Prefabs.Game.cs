@@ -219,7 +219,7 @@ public static partial class Scenes
 		var (killerId, name) = killer;
 		var ev = Go("Boss", events, false);
 		var boss = ev.AddComponent<BossHandler>();
-		var body = Go(name, ev, false);
+		var body = Go(name, Go("Offsetter", ev), false);
 		body.AddComponent<KillerScript>().killerId = killerId;
 		Trigger<CircleCollider2D>(body).radius = 1.2f;
 		body.AddComponent<SpriteRenderer>();
