@@ -1,23 +1,39 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// A prize that has dropped out of the claw machine and waits to be claimed. It counts as unclaimed
-/// while its object is active; the machine cannot be left until every one is claimed.
+/// The claw machine's gift box: a prize that falls into it waits there until the player taps the box
+/// to pick it up, and the machine cannot be left until then.
 /// </summary>
 public class GiftPickUp : MonoBehaviour
 {
-	static List<GiftPickUp> _unclaimed = new List<GiftPickUp>();
+	static GiftPickUp _instance;
 
-	public static bool allPrizesClaimed { get { return _unclaimed.Count == 0; } }
+	GameObject _giftGO;
 
-	void OnEnable()
+	public static bool allPrizesClaimed { get { return _instance == null || _instance._giftGO == null; } }
+
+	void Awake()
 	{
-		_unclaimed.Add(this);
+		_instance = this;
 	}
 
-	void OnDisable()
+	void OnTriggerEnter2D(Collider2D other)
 	{
-		_unclaimed.Remove(this);
+		_giftGO = other.gameObject;
+		_giftGO.transform.SetParent(transform, false);
+		_giftGO.transform.localPosition = Vector3.zero;
+		UIClawMachine.WaitForPickUp();
+	}
+
+	void OnClick()
+	{
+		if (_giftGO == null)
+		{
+			return;
+		}
+		GameObject giftGO = _giftGO;
+		_giftGO = null;
+		UIClawMachine.ItemPickedUp();
+		ClawRewardManager.ClaimPrize(giftGO);
 	}
 }

@@ -275,7 +275,7 @@ public class UIClawMachine : MonoBehaviour
 			    playCounter > 0)
 			{
 				MoneyManager.SpendCoins(Constants.CLAW_GAME_COST);
-				GameAnalytics.PlayClawMachineEvent(Constants.CLAW_GAME_COST, MoneyManager.coins);
+				GameAnalytics.PlayClawMachineEvent(MoneyManager.coins, Constants.CLAW_GAME_COST);
 				playCounter++;
 				StartClawGame();
 

@@ -117,6 +117,7 @@ public static partial class Scenes
 		Set(box, "_decisionConfirmLabel", Label(Button(decision, "ConfirmButton", box, "OnDecisionMessageBoxConfirmClick"), "Label"));
 		Set(box, "_decisionCancelLabel", Label(Button(decision, "CancelButton", box, "OnDecisionMessageBoxCancelClick"), "Label"));
 		var reward = Go("Reward", box.gameObject);
+		reward.AddComponent<Animation>();
 		Set(box, "_rewardBoxTF", reward.transform);
 		Set(box, "_rewardTitleLabel", Label(reward, "Title"));
 		Set(box, "_rewardDescLabel", Label(reward, "Description"));
