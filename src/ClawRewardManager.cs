@@ -183,7 +183,6 @@ public class ClawRewardManager : MonoBehaviour
 		{
 			FlyerItem item = FlyerDatabase.GetItem(value);
 			FlyerManager.UnlockFlyer(item);
-			FlyerManager.UpdateAllFlyerItemGroups();
 			UIMessageBox.ShowRewardBox(StringHelper.Localize("Limited Edition"), item.localizedName, item.sprite, true,
 			                           null, () => FlyerManager.SetFlyer(item, true));
 			return;
