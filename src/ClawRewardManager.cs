@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -107,11 +108,17 @@ public class ClawRewardManager : MonoBehaviour
 		prizes = stock.OrderBy(prize => UnityEngine.Random.value).ToArray();
 		PlayerPrefs.SetString(PREF_RESET_TIME, UnbiasedTime.Instance.Now().AddHours(RESET_HOURS).Ticks.ToString());
 
-		// Before the machine is first shown, its prizes are generated when it shows.
+		// The new prizes drop into the machine on the next frame; a hidden machine generates them when shown.
 		if (_instance != null && _instance.isActiveAndEnabled)
 		{
-			_instance.GeneratePrizes();
+			_instance.StartCoroutine(_instance.DropNewPrizes());
 		}
+	}
+
+	IEnumerator DropNewPrizes()
+	{
+		yield return null;
+		GeneratePrizes();
 	}
 
 	/// <summary>

@@ -122,6 +122,7 @@ public class WorldsClawTests
 		PlayerPrefs.SetString("ClawPrizes", ",,,,,");
 		Game.Type("click " + Claw + "NewPrizesButton");
 		Assert.Equal(250, MoneyManager.coins);
+		Assert.Contains(Claw + "BackButton (button)", Game.Screen);
 		Assert.Equal(6, PlayerPrefs.GetString("ClawPrizes").Split(',', StringSplitOptions.RemoveEmptyEntries).Length);
 	}
 }
