@@ -49,7 +49,8 @@ public class WorldsClawTests
 		Assert.Contains("UI Root/MessageBox/Reward/Description: Claw Cat", Game.Screen);
 		Assert.True(FlyerDatabase.GetItem(12).isOwned);
 		Assert.DoesNotContain("Claw Cat", Game.Screen.Replace("UI Root/MessageBox/Reward/Description: Claw Cat", ""));
-		Game.Type("click UI Root/MessageBox/Reward/ConfirmButton");
+		Game.Type("click UI Root/MessageBox/Reward/EquipButton");
+		Assert.Equal(12, FlyerManager.currentFlyerItem.id);
 		Assert.Contains(Claw + "ClawButton/Label: 100G", Game.Screen);
 		Game.Type("click " + Claw + "BackButton");
 		Assert.True(StateManager.Compare(State.MainMenu));
