@@ -61,8 +61,10 @@ public static partial class Scenes
 		Set(ui, "_lightsAnim", lights.AddComponent<Animation>());
 		lights.AddComponent<AudioPlay>().sounds = Enumerable.Range(0, 4).Select(i => Child<AudioSource>(lights, "Sound" + i)).ToArray();
 
-		// The machine's inside is laid out in pixels under the UI root's scale, as NGUI sizes it for a 1280 pixel high screen.
+		// The machine's inside is laid out in pixels under the UI root's scale, as NGUI sizes it for a 1280 pixel high screen,
+		// away from the play field's colliders (the UI's own camera and layer keep them apart in the scene).
 		var machine = Go("Machine", go);
+		machine.transform.localPosition = new Vector3(0, 100, 0);
 		machine.transform.localScale = Vector3.one * (2f / 1280f);
 		var hanger = Go("Hanger", machine);
 		hanger.transform.localPosition = new Vector3(200, 100, 0);
