@@ -21,6 +21,16 @@ public class WorldsClawTests
 		Game.Type("click " + Claw + "InfoPanel/CloseButton");
 	}
 
+	/// <summary>The launch keeps its ship and ticket caches across tests: a test that won some gives them back.</summary>
+	static void GiveBack(int ship, int ticketRank = 0)
+	{
+		GameSaveManager.RemoveIntList(FlyerItem.GAME_SAVE_OWNED_SHIPS, ship);
+		FlyerManager.RemoveUnequippedNewShips(ship);
+		FlyerManager.currentFlyerItem = FlyerDatabase.GetItem(3);
+		FlyerManager.UpdateAllFlyerItemGroups();
+		if (ticketRank > 0) TokenManager.GetTokenItemByRank(ticketRank).SpendToken();
+	}
+
 	/// <summary>Pays, grabs, and lets the claw's clip and its way to the gift box run.</summary>
 	static void Play(int? seed = null)
 	{
@@ -57,6 +67,7 @@ public class WorldsClawTests
 		Assert.Contains("UI Root/MainMenu/Buttons/1PlayButton/Label: Play", Game.Screen);
 		Assert.Contains(Engine.records, r => r.Value.StartsWith("Event claw_machine_play") && r.Value.EndsWith("value=200"));
 		Assert.Empty(Engine.exceptions);
+		GiveBack(12);
 	}
 
 	[Fact]
@@ -92,6 +103,7 @@ public class WorldsClawTests
 		Assert.Equal(600, MoneyManager.coins);
 		Assert.Equal(5, PlayerPrefs.GetInt("TotalClawGame"));
 		Assert.Empty(Engine.exceptions);
+		GiveBack(13, 15);
 	}
 
 	[Fact]
