@@ -22,10 +22,13 @@ public class WorldsClawTests
 	}
 
 	/// <summary>The launch keeps its ship and ticket caches across tests: a test that won some gives them back.</summary>
-	static void GiveBack(int ship, int ticketRank = 0)
+	static void GiveBack(int ticketRank, params int[] ships)
 	{
-		GameSaveManager.RemoveIntList(FlyerItem.GAME_SAVE_OWNED_SHIPS, ship);
-		FlyerManager.RemoveUnequippedNewShips(ship);
+		foreach (int ship in ships)
+		{
+			GameSaveManager.RemoveIntList(FlyerItem.GAME_SAVE_OWNED_SHIPS, ship);
+			FlyerManager.RemoveUnequippedNewShips(ship);
+		}
 		FlyerManager.currentFlyerItem = FlyerDatabase.GetItem(3);
 		FlyerManager.UpdateAllFlyerItemGroups();
 		if (ticketRank > 0) TokenManager.GetTokenItemByRank(ticketRank).SpendToken();
@@ -67,7 +70,7 @@ public class WorldsClawTests
 		Assert.Contains("UI Root/MainMenu/Buttons/1PlayButton/Label: Play", Game.Screen);
 		Assert.Contains(Engine.records, r => r.Value.StartsWith("Event claw_machine_play") && r.Value.EndsWith("value=200"));
 		Assert.Empty(Engine.exceptions);
-		GiveBack(12);
+		GiveBack(0, 12);
 	}
 
 	[Fact]
@@ -103,7 +106,7 @@ public class WorldsClawTests
 		Assert.Equal(600, MoneyManager.coins);
 		Assert.Equal(5, PlayerPrefs.GetInt("TotalClawGame"));
 		Assert.Empty(Engine.exceptions);
-		GiveBack(13, 15);
+		GiveBack(15, 13);
 	}
 
 	[Fact]
