@@ -1,6 +1,4 @@
-// The worlds screen and the claw machine of the main scene, and the host's part of the claw's grab clip.
-using System;
-using System.Collections;
+// The worlds screen and the claw machine of the main scene, and the host's part of the claw's grip.
 using System.Linq;
 using UnityEngine;
 using static Build;
@@ -71,7 +69,13 @@ public static partial class Scenes
 		Set(ui, "_hoverAnim", hanger.AddComponent<Animation>());
 		var grab = Go("Claw", hanger);
 		grab.transform.localPosition = new Vector3(0, -80, 0);
-		Set(ui, "_grabAnim", grab.AddComponent<Animation>());
+		// The grab clip: the claw closes on what is below it at 1 s, is back up at 3 s and opens over the gift box at 4 s.
+		var clip = Clip(grab, "grab", 4f, true);
+		foreach (var (time, function) in new[] { (0f, "ResetClaw"), (0f, "LuckEnforcer"), (1f, "Grip"), (1f, "UnluckyEnforcer"), (3f, "GoToReleasePosition"), (4f, "Release") })
+			clip.AddEvent(new AnimationEvent { time = time, functionName = function });
+		var grabAnim = grab.GetComponent<Animation>();
+		grabAnim.playAutomatically = false;
+		Set(ui, "_grabAnim", grabAnim);
 		var helper = grab.AddComponent<ClawHelper>();
 		helper.luckBox = Box(grab, "LuckBox", new Vector3(30, -20, 0), 10);
 		helper.luckBox.enabled = false;
@@ -81,7 +85,7 @@ public static partial class Scenes
 		gift.isTrigger = true;
 		gift.gameObject.AddComponent<GiftPickUp>();
 		gift.gameObject.AddComponent<UIButton>();
-		grab.AddComponent<ClawGrabClip>().giftBox = gift.transform;
+		grab.AddComponent<ClawGrip>().giftBox = gift.transform;
 
 		var prizes = Go("Prizes", machine);
 		prizes.AddComponent<ClawRewardManager>();
@@ -103,41 +107,24 @@ public static partial class Scenes
 }
 
 /// <summary>
-/// The host's part of the claw's grab clip: its animation events in the clip's order, and the physics of
-/// the grip: the prize between the claw's fingers falls into the gift box when the claw opens there,
-/// unless a finger has loosened on the way.
+/// The host's part of the claw's physics, at the grab clip's events: the prize between the claw's fingers
+/// when they close falls into the gift box when they open there, unless a finger has loosened on the way.
 /// </summary>
-public class ClawGrabClip : MonoBehaviour
+public class ClawGrip : MonoBehaviour
 {
 	public Transform giftBox;
-	Animation _clip;
-	ClawHelper _claw;
-	bool _playing;
+	Collider2D _gripped;
 
-	void Awake()
+	ClawHelper claw { get { return GetComponent<ClawHelper>(); } }
+
+	void Grip()
 	{
-		_clip = GetComponent<Animation>();
-		_claw = GetComponent<ClawHelper>();
+		_gripped = Physics2D.OverlapCircleAll(claw.luckBox.transform.position, 0.1f).FirstOrDefault(c => c.attachedRigidbody != null);
 	}
 
-	void Update()
+	void Release()
 	{
-		if (_clip.isPlaying && !_playing) StartCoroutine(Play());
-	}
-
-	IEnumerator Play()
-	{
-		_playing = true;
-		SendMessage("ResetClaw");
-		SendMessage("LuckEnforcer");
-		yield return new WaitForSeconds(1f);
-		var gripped = Physics2D.OverlapCircleAll(_claw.luckBox.transform.position, 0.1f).FirstOrDefault(c => c.attachedRigidbody != null);
-		SendMessage("UnluckyEnforcer");
-		yield return new WaitForSeconds(2f);
-		SendMessage("GoToReleasePosition");
-		_clip.Stop();
-		yield return new WaitForSeconds(1f);
-		if (gripped != null && _claw.superUnluckyBox.enabled && _claw.superUnluckyBoxL.enabled) gripped.transform.position = giftBox.position;
-		_playing = false;
+		if (_gripped != null && claw.superUnluckyBox.enabled && claw.superUnluckyBoxL.enabled) _gripped.transform.position = giftBox.position;
+		_gripped = null;
 	}
 }
