@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -9,29 +10,16 @@ public class WorldsClawTests
 	/// <summary>Boots with the coins and, when given, a machine already stocked (one saved prize per object, top first).</summary>
 	static void OpenClaw(int coins, string stock = null, double secondsToReset = 3600)
 	{
-		Game.Boot();
-		MoneyManager.AddCoins(Math.Max(0, coins - MoneyManager.coins));
-		MoneyManager.SpendCoins(Math.Max(0, MoneyManager.coins - coins));
-		if (stock != null)
+		Game.Boot(prepare: () =>
 		{
+			if (stock == null) return;
 			PlayerPrefs.SetString("ClawPrizes", stock);
 			PlayerPrefs.SetString("ClawPrizesResetTime", DateTime.Now.AddSeconds(secondsToReset).Ticks.ToString());
-		}
+		});
+		MoneyManager.AddCoins(Math.Max(0, coins - MoneyManager.coins));
+		MoneyManager.SpendCoins(Math.Max(0, MoneyManager.coins - coins));
 		Game.Type("click UI Root/MainMenu/Buttons/5ClawMachineButton");
 		Game.Type("click " + Claw + "InfoPanel/CloseButton");
-	}
-
-	/// <summary>The launch keeps its ship and ticket caches across tests: a test that won some gives them back.</summary>
-	static void GiveBack(int ticketRank, params int[] ships)
-	{
-		foreach (int ship in ships)
-		{
-			GameSaveManager.RemoveIntList(FlyerItem.GAME_SAVE_OWNED_SHIPS, ship);
-			FlyerManager.RemoveUnequippedNewShips(ship);
-		}
-		FlyerManager.currentFlyerItem = FlyerDatabase.GetItem(3);
-		FlyerManager.UpdateAllFlyerItemGroups();
-		if (ticketRank > 0) TokenManager.GetTokenItemByRank(ticketRank).SpendToken();
 	}
 
 	/// <summary>Pays, grabs, and lets the claw's clip and its way to the gift box run.</summary>
@@ -70,7 +58,7 @@ public class WorldsClawTests
 		Assert.Contains("UI Root/MainMenu/Buttons/1PlayButton/Label: Play", Game.Screen);
 		Assert.Contains(Engine.records, r => r.Value.StartsWith("Event claw_machine_play") && r.Value.EndsWith("value=200"));
 		Assert.Empty(Engine.exceptions);
-		GiveBack(0, 12);
+		FlyerManager.currentFlyerItem = FlyerDatabase.GetItem(3);
 	}
 
 	[Fact]
@@ -106,7 +94,6 @@ public class WorldsClawTests
 		Assert.Equal(600, MoneyManager.coins);
 		Assert.Equal(5, PlayerPrefs.GetInt("TotalClawGame"));
 		Assert.Empty(Engine.exceptions);
-		GiveBack(15, 13);
 	}
 
 	[Fact]
@@ -140,5 +127,74 @@ public class WorldsClawTests
 		Assert.Equal(250, MoneyManager.coins);
 		Assert.Contains(Claw + "BackButton (button)", Game.Screen);
 		Assert.Equal(6, PlayerPrefs.GetString("ClawPrizes").Split(',', StringSplitOptions.RemoveEmptyEntries).Length);
+	}
+
+	const string Worlds = "UI Root/Expansions/";
+
+	/// <summary>Boots a player of ten ships (the worlds open at ten) with the coins, on the worlds screen of the first world.</summary>
+	static void OpenWorlds(int coins)
+	{
+		Game.Boot(prepare: () => ExpansionManager.curActiveWorldIndex = 0);
+		foreach (var ship in DatabaseManager.GetItems<FlyerItem>().Where(s => !s.isOwned).Take(9)) FlyerManager.UnlockFlyer(ship);
+		MoneyManager.AddCoins(coins - MoneyManager.coins);
+		Game.Type("click UI Root/MainMenu/Buttons/7ExpansionShopButton");
+	}
+
+	[Fact]
+	public void AWorldUnlockedWithCoinsIsEnteredAndTheNextGamePlaysItsHazards()
+	{
+		OpenWorlds(600);
+		Assert.Contains(Worlds + "WorldTag: Original", Game.Screen);
+		Assert.Contains(Worlds + "GoButton", Game.Screen);
+		Game.Type("click " + Worlds + "NextButton");
+		Assert.Contains(Worlds + "WorldTag: Ocean", Game.Screen);
+		Assert.Contains(Worlds + "LockedPage/CoinUnlockButton/Price: 500G", Game.Screen);
+		Assert.DoesNotContain(Worlds + "GoButton", Game.Screen);
+		Game.Type("click " + Worlds + "LockedPage/CoinUnlockButton");
+		Assert.Equal(100, MoneyManager.coins);
+		Assert.Contains((int)World.Ocean, GameSaveManager.GetIntList("ownedExpansions"));
+		Game.Type("click " + Worlds + "GoButton");
+		Assert.Equal((int)World.Ocean, PlayerPrefs.GetInt("CurrentExpansion"));
+		Assert.True(StateManager.Compare(State.MainMenu));
+
+		Game.Type("wait 2");
+		Game.Type("click UI Root/MainMenu/Buttons/1PlayButton");
+		try
+		{
+			Assert.True(Game.RunUntil(() => QuickOnlineGameManager.instance.qoGameManager != null, 10f));
+			Assert.Equal(World.Ocean, ExpansionManager.curWorldInfo.world);
+			Assert.IsType<OceanLaserSpawner>(ObjectsGenerator.instance.laserSpawner);
+			Assert.Same(ExpansionManager.curWorldInfo.eventsAnimations, ObjectsGenerator.instance.eventsAnimations);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			GameManager.SetGameOver();
+			ExpansionManager.curActiveWorldIndex = 0;
+		}
+	}
+
+	[Fact]
+	public void TooFewCoinsAreRefusedForAWorldAndItsPropsToggle()
+	{
+		OpenWorlds(999);
+		for (int i = 0; i < 3; i++) Game.Type("click " + Worlds + "NextButton");
+		Assert.Contains(Worlds + "LockedPage/CoinUnlockButton/Price: 1000G", Game.Screen);
+		Game.Type("click " + Worlds + "LockedPage/CoinUnlockButton");
+		Assert.Contains("UI Root/MessageBox/Decision/Description: You need 1000 coins to unlock this world", Game.Screen);
+		Assert.DoesNotContain(Worlds, Game.Screen);
+		Assert.Equal(999, MoneyManager.coins);
+		Game.Type("click UI Root/MessageBox/Decision/CancelButton");
+		Assert.Contains(Worlds + "WorldTag: Big Bang", Game.Screen);
+
+		MoneyManager.AddCoins(1);
+		Game.Type("click " + Worlds + "LockedPage/CoinUnlockButton");
+		Assert.Contains(Worlds + "BigBang/PropsButton/On: ON", Game.Screen);
+		Assert.NotNull(ObjectsGenerator.instance.transform.Find("Props"));
+		Game.Type("click " + Worlds + "BigBang/PropsButton");
+		Assert.DoesNotContain(Worlds + "BigBang/PropsButton/On", Game.Screen);
+		Assert.Null(ObjectsGenerator.instance.transform.Find("Props"));
+		Assert.Equal(0, PlayerPrefs.GetInt("ExpansionPropsEnabledBigBang"));
+		ExpansionManager.curActiveWorldIndex = 0;
 	}
 }
