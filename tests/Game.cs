@@ -51,12 +51,14 @@ public static class Game
 		Run(1f);
 	}
 
-	/// <summary>What the game reads from the save once a launch and keeps: games played, tickets, new ships, ship groups, ads removed.</summary>
+	/// <summary>What the game reads from the save and PlayerPrefs once a launch and keeps: games played, tickets, new ships, the ship and world in use, ship groups, ads removed.</summary>
 	static void ForgetLaunchCaches()
 	{
 		const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance;
 		typeof(GameManager).GetField("_totalPlayedAllTime", hidden).SetValue(null, -1);
 		typeof(FlyerManager).GetField("_unequippedNewShips", hidden).SetValue(null, null);
+		typeof(FlyerManager).GetField("_currentFlyerId", hidden).SetValue(null, -1);
+		typeof(ExpansionManager).GetField("_curActiveWorldIndex", hidden).SetValue(null, -1);
 		DatabaseManager.Init();
 		foreach (var token in DatabaseManager.GetItems<TokenItem>()) typeof(TokenItem).GetField("_numOwned", hidden).SetValue(token, -1);
 		FlyerManager.UpdateAllFlyerItemGroups();
