@@ -12,10 +12,10 @@ public class TutorialManager : MonoBehaviour
 	const string PREF_PREFX_TUTORIAL_COMPLETED = "Tutorial_";
 
 	/// <summary>
-	/// The control tutorial has no file name and is never loaded by CheckTutorialTriggers; Awake
-	/// makes it current until EndCurrentTutorial.
+	/// The control tutorial is never loaded by CheckTutorialTriggers; Awake loads it and makes it
+	/// current until EndCurrentTutorial.
 	/// </summary>
-	private static Tutorial _tutorial_Control = new Tutorial(0, string.Empty, typeof(TutValidatorControl));
+	private static Tutorial _tutorial_Control = new Tutorial(0, "TutorialControl", typeof(TutValidatorControl));
 	private static Tutorial _tutorial_TokenRedeem = new Tutorial(1, "TutorialTokenRedeem", typeof(TutValidatorTokenRedeem));
 	private static Tutorial _tutorial_ClawMachine = new Tutorial(2, "TutorialClawMachine", typeof(TutValidatorClawMachine));
 	private static Tutorial _tutorial_ComboUnlock = new Tutorial(3, "TutorialComboUnlock", typeof(TutValidatorComboUnlock));
@@ -53,6 +53,7 @@ public class TutorialManager : MonoBehaviour
 		{
 			DatabaseManager.Init();
 			_currentTutorial = _tutorial_Control;
+			_currentTutorial.LoadTutorial();
 		}
 
 		// Only the surviving instance subscribes; duplicates returned earlier.
@@ -163,7 +164,7 @@ public class TutorialManager : MonoBehaviour
 
 	public static void LoadNewMainScene()
 	{
-		if (SceneManager.GetActiveScene().name != "NewMain")
+		if (SceneManager.GetActiveScene().name != "NewMain" || GameManager.isJustFinishedControlTutorial)
 		{
 			SceneManager.LoadScene("NewMain");
 		}
