@@ -134,8 +134,8 @@ public class TutorialSwipe : TutorialAssistant {
 			float swipeAngle = Mathf.Abs(Vector3.Angle(Vector3.right, swipeDirection) - desiredSwipeAngle);
 
 			if (swipeDist >= swipeDistance && swipeAngle < 35) {
-				// This sets a private flag only; hasLogicUpdateDone is never set here.
 				_hasTutorialFinished = true;
+				hasLogicUpdateDone = true;
 			}
 		}
 	}
