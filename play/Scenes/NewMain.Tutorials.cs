@@ -9,7 +9,7 @@ public static partial class Scenes
 	{
 		var notice = root.transform.Find("NoticeBoard").GetComponent<UINoticeBoard>();
 		Button(notice.gameObject, "ConfirmButton", notice, "Hide", "OK");
-		foreach (var button in new[] { "3ShipShopButton", "5ClawMachineButton" })
-			root.transform.Find("MainMenu/Buttons/" + button).gameObject.AddComponent<Collider>();
+		foreach (var button in new[] { "MainMenu/Buttons/3ShipShopButton", "MainMenu/Buttons/5ClawMachineButton", "ClawMachine/ClawButton" })
+			root.transform.Find(button).gameObject.AddComponent<Collider>();
 	}
 }

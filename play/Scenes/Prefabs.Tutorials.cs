@@ -89,7 +89,13 @@ public static partial class Scenes
 			var open = Step(go, "1OpenClaw", null);
 			Click(open, "UI Root/MainMenu/Buttons/5ClawMachineButton", "Try your luck at the claw machine!");
 			var play = Step(go, "2Play", open);
-			Highlight(play, "Tap Play, then Grab when the claw is over a prize.", 3f, true).eventKeyAtLogicStart = TutorialAssistant.TutorialEventKey.CLAW_MACHINE_COMPLETED;
+			Click(play, "UI Root/ClawMachine/ClawButton", "Tap the button to play.").checkActivatedOfTargetObj = false;
+			var grab = Step(go, "3Grab", play);
+			var click = Click(grab, "UI Root/ClawMachine/ClawButton", "Now tap Grab when the claw is over a prize!");
+			click.startTrigger = TutorialAssistant.Trigger.GrabBtnReady;
+			click.eventKeyAtLogicStart = TutorialAssistant.TutorialEventKey.CLAW_MACHINE_COMPLETED;
+			var prize = Step(go, "4Prize", grab);
+			Highlight(prize, "You won! Tap the gift box to collect your prize.", 3f, true).startTrigger = TutorialAssistant.Trigger.GiftPickerReady;
 		});
 		Engine.Prefab("Tutorials/TutorialComboUnlock", go =>
 		{
