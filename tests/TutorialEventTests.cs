@@ -113,7 +113,11 @@ public class TutorialEventTests
 		Game.Type("click " + Ships + "BackButton");
 		Game.Run(1.2f);
 		Assert.Contains("UI Root/TutorialPanel(Clone)/Indicator/Text: Try your luck at the claw machine!", Game.Screen);
+		Game.Type("click UI Root/MainMenu/Buttons/5ClawMachineButton");
+		Assert.Contains("Text: Tap the button to play.", Game.Screen);
 		Assert.True(TutorialManager.IsTutorialRunning(TutorialManager.tutorial_ClawMachine.id));
+		Game.Type("click UI Root/ClawMachine/InfoPanel/CloseButton");
+		Game.Type("click UI Root/ClawMachine/BackButton");
 	}
 
 	[Fact]
