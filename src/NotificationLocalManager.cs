@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// The reminder switch and the local notifications it schedules; the device's notification
-/// service is a stand-in that records each schedule.
+/// The reminder switch and the local notifications it schedules through the device's
+/// notification service.
 /// </summary>
 public static class NotificationLocalManager
 {
@@ -28,7 +28,7 @@ public static class NotificationLocalManager
 		isEnabled = !isEnabled;
 		if (!isEnabled)
 		{
-			Engine.Record("Notification", "cancel all");
+			Prime31.EtceteraAndroid.cancelAllNotifications();
 		}
 		else if (scheduleNotificationsEvent != null)
 		{
@@ -40,7 +40,7 @@ public static class NotificationLocalManager
 	{
 		if (isEnabled)
 		{
-			Engine.Record("Notification", string.Format("{0:yyyy-MM-dd HH:mm:ss} {1}: {2} ({3})", dateTime, title, body, sound));
+			Prime31.EtceteraAndroid.scheduleNotification((long)(dateTime - DateTime.Now).TotalSeconds, title, body, body, sound);
 		}
 	}
 }

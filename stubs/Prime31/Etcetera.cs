@@ -1,4 +1,4 @@
-// Stand-in for Prime31's Etcetera (Android native share sheet and review prompt): records what was asked; a review prompt is answered as dismissed.
+// Stand-in for Prime31's Etcetera (Android native share sheet, review prompt, local notifications): records what was asked; a review prompt is answered as dismissed.
 using System;
 using UnityEngine;
 
@@ -15,6 +15,17 @@ namespace Prime31
 		public static void askForReviewNow(string title, string message)
 		{
 			Engine.Record("Etcetera", "askForReviewNow " + title + ": " + message + " (dismissed)");
+		}
+
+		/// <summary>Local notifications: the schedule is recorded; nothing is shown.</summary>
+		public static void scheduleNotification(long secondsFromNow, string title, string subtitle, string tickerText, string extraData)
+		{
+			Engine.Record("Notification", string.Format("{0:yyyy-MM-dd HH:mm:ss} {1}: {2} ({3})", DateTime.Now.AddSeconds(secondsFromNow), title, subtitle, extraData));
+		}
+
+		public static void cancelAllNotifications()
+		{
+			Engine.Record("Notification", "cancel all");
 		}
 	}
 
