@@ -99,8 +99,8 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			var op = new AsyncOperation();
-			Engine.LoadScene(name);
 			Engine.sceneLoaded += Done;
+			Engine.LoadScene(name);
 			void Done(string loaded) { op.isDone = true; Engine.sceneLoaded -= Done; }
 			return op;
 		}
