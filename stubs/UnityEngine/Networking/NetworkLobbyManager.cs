@@ -64,8 +64,22 @@ namespace UnityEngine.Networking
 	{
 		[SyncVar] public byte slot;
 		[SyncVar] public bool readyToBegin;
+		/// <summary>Unity draws each lobby player and whether it is ready in the lobby scene; here that goes in a text `show` prints.</summary>
+		public bool ShowLobbyGUI = true;
+		UI.Text gui;
 
-		void Start() { DontDestroyOnLoad(gameObject); }
+		void Start()
+		{
+			DontDestroyOnLoad(gameObject);
+			if (ShowLobbyGUI) gui = gameObject.AddComponent<UI.Text>();
+		}
+
+		void Update()
+		{
+			if (gui == null) return;
+			bool inLobby = SceneManager.GetActiveScene().name == ((NetworkLobbyManager)NetworkManager.singleton).lobbyScene;
+			gui.text = !inLobby ? "" : (isLocalPlayer ? "[ You ]" : "[ Player ]") + (readyToBegin ? " Ready" : " Not Ready");
+		}
 
 		public void SendReadyToBeginMessage() { SendCommandInternal("ServerReadyToBegin"); }
 
