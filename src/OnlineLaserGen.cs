@@ -10,7 +10,7 @@ using UnityStandardAssets.Network;
 /// we need to replace that using our own random generator and send that random seed to all clients.
 /// The spawn rate for this hazard stays the same.
 /// </summary>
-public class OnlineLaserGen : UnityEngine.Networking.NetworkBehaviour {
+public partial class OnlineLaserGen : UnityEngine.Networking.NetworkBehaviour {
 
     private const float GENERATE_INTERVAL = 5.0f; // Laser generate every ~5 sec
     private const float START_DELAY = 1.0f; // Start delay, sec
@@ -85,7 +85,7 @@ public class OnlineLaserGen : UnityEngine.Networking.NetworkBehaviour {
                 ObjectsGenerator.instance.OnlineSpawnLaserBurst(randomSeed, 1);
             }
             else {   
-                RpcOnlineBrustGenerate(randomSeed);
+                CallRpcOnlineBrustGenerate(randomSeed);
             }
 
             // With twelve lasers at 0.02 s apart, a burst takes about 0.24 s, which is well inside

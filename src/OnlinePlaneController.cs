@@ -246,7 +246,7 @@ public partial class OnlinePlaneController : NetworkBehaviour
             if (coll_plane == null && hittedTransform.tag != "Wall")
             {
                 // Plane 혹은 Wall이 아니면 비행기가 추락한다. (다른 비행체와의 충돌)
-                CmdDoDying();
+                CallCmdDoDying();
             } 
             else if (coll_plane != null && coll_plane.myStats == PlaneStats.Gaming)
             {
@@ -254,10 +254,10 @@ public partial class OnlinePlaneController : NetworkBehaviour
                 Vector2 calForce = new Vector2(_myTF.position.x - hittedTransform.position.x, _myTF.position.y - hittedTransform.position.y);
 				calForce *= 0.6f;
 
-                CmdHitForceChange(calForce);
+                CallCmdHitForceChange(calForce);
 
                 Vector2 otherForce = (-1) * calForce;
-                CmdAddHitForce (coll_plane.number, otherForce);
+                CallCmdAddHitForce (coll_plane.number, otherForce);
 
             }
         }
@@ -266,7 +266,7 @@ public partial class OnlinePlaneController : NetworkBehaviour
             OnlinePlaneController coll_plane = hittedTransform.GetComponent<OnlinePlaneController>();
             if(coll_plane != null && coll_plane.color == this.color)
             {
-                CmdDoRevive();
+                CallCmdDoRevive();
             }            
         }
     }
@@ -431,7 +431,7 @@ public partial class OnlinePlaneController : NetworkBehaviour
             }
             else
             {
-                CmdSetReadyToPlay();
+                CallCmdSetReadyToPlay();
             }
         }
     }
@@ -457,13 +457,13 @@ public partial class OnlinePlaneController : NetworkBehaviour
     [Command]
     void CmdDoDying() 
     {
-        RpcDoDying ();
+        CallRpcDoDying ();
     }
 
     [Command]
     void CmdDoRevive()
     {
-        RpcDoRevive();
+        CallRpcDoRevive();
     }
 
 
