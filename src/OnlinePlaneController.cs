@@ -115,6 +115,11 @@ public partial class OnlinePlaneController : NetworkBehaviour
         
     }
 
+    void OnDestroy()
+    {
+        allPlanes.Remove(this);
+    }
+
     public override void OnStartClient()
     {	
         base.OnStartClient();
