@@ -22,14 +22,13 @@ public class BroadcastListener : MonoBehaviour
         Thread listenThread = new Thread(StartListener);
         listenThread.Start();
 
-        // Gives up after 3 seconds of game time by closing the socket and aborting the thread.
+        // Gives up after 3 seconds of game time by closing the socket, which ends the thread's receive.
         float timeout = Time.time + 3f;
         while (hostAddress == null)
         {
             if (Time.time > timeout)
             {
                 CloseListener();
-                listenThread.Abort();
                 break;
             }
             yield return null;
