@@ -114,7 +114,6 @@ namespace UnityStandardAssets.Network
 
         private void StopHostClbk()
         {
-            CancelInvoke("BroadcastHost");
             StopHost();
             BackToMainMenu();
         }
@@ -140,12 +139,6 @@ namespace UnityStandardAssets.Network
             }
         }
 
-        // Tells the LAN where the host is, once a second while hosting.
-        private void BroadcastHost()
-        {
-            Broadcast.StartBroadcast();
-        }
-
         // -------------------------- network callbacks ------------------------------
 
         public override void OnStartHost()
@@ -153,7 +146,6 @@ namespace UnityStandardAssets.Network
             backDelegate = StopHostClbk;
             SetServerInfo("Hosting", networkAddress);
             ChangeTo(lobbyPanel);
-            InvokeRepeating("BroadcastHost", 0f, 1f);
         }
 
         public override void OnClientConnect(NetworkConnection conn)
@@ -192,7 +184,6 @@ namespace UnityStandardAssets.Network
                 }
             }
             GameAnalytics.StartLanGameEvent(LobbyPlayerList.instance.gameRounds, players);
-            CancelInvoke("BroadcastHost");
             base.OnLobbyServerPlayersReady();
         }
 
