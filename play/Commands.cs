@@ -75,9 +75,15 @@ public static class Commands
 		var slider = go.GetComponent<UISlider>();
 		var popup = go.GetComponent<UIPopupList>();
 		var input = go.GetComponent<UIInput>();
+		var field = go.GetComponent<UnityEngine.UI.InputField>();
 		if (slider != null) slider.value = Number(value);
 		else if (popup != null) popup.value = value.Replace('_', ' ');
 		else if (input != null) input.value = value;
+		else if (field != null)
+		{
+			field.text = value;
+			field.onEndEdit.Invoke(value);
+		}
 		else Console.WriteLine("nothing to set at " + rest.Substring(0, space));
 	}
 
