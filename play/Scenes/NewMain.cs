@@ -12,7 +12,7 @@ public static partial class Scenes
 
 		var managers = Go("GameManager");
 		managers.AddComponent<GameManager>();
-		managers.AddComponent<GameModeManager>();
+		Go("GameModeManager").AddComponent<GameModeManager>().gameObject.AddComponent<DontDestroyOnLoad>();
 		managers.AddComponent<RewardManager>();
 		managers.AddComponent<StatsManager>();
 		managers.AddComponent<NetworkChecker>();
