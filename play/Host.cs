@@ -27,9 +27,16 @@ public static class Host
 	/// <summary>Points the game at the server stand-ins on 127.0.0.1, starting them here when none answers.</summary>
 	public static void StartServers(int webPort, int masterPort)
 	{
-		if (!Answers(webPort)) new WebServer().Start(webPort);
-		if (!Answers(masterPort)) MasterServerStandIn.Start(masterPort);
+		if (!Answers(webPort)) Serve(() => new WebServer().Start(webPort));
+		if (!Answers(masterPort)) Serve(() => MasterServerStandIn.Start(masterPort));
 		ServerSettings.DOMAIN = WebServer.Domain(webPort);
+	}
+
+	/// <summary>Starts a server stand-in; when another start took the port a moment before, that one serves.</summary>
+	static void Serve(Action start)
+	{
+		try { start(); }
+		catch (System.Net.HttpListenerException e) { Debug.LogWarning("A server stand-in was started by another start: " + e.Message); }
 	}
 
 	static bool Answers(int port)
