@@ -474,6 +474,13 @@ public class QuickOnlineGameManager : MonoBehaviour
 			ConnectingCancel.Hide();            
 			MasterServer.ClearHostList();
 
+			// No free room to join: this player hosts one.
+			if( !isAllRoomFull && failConCount == 0 )
+			{
+				StartServer();
+				yield break;
+			}
+
 			if( isAllRoomFull )
 			{
 				UIMiddleText.Set( StringHelper.Localize( "All rooms are currently full, please try again later." ) );
