@@ -795,9 +795,9 @@ public class QuickOnlineGameManager : MonoBehaviour
 			if( !isRequestingHostList )
 				Network.Disconnect();
 			
-			// Registered as "Closed" before unregistering, so any cached host list shows the room
+			// Registered as "Close" before unregistering, so any cached host list shows the room
 			// as unjoinable.
-			MasterServer.RegisterHost( serverTypeName, roomName, "Closed" );
+			MasterServer.RegisterHost( serverTypeName, roomName, "Close" );
 			MasterServer.UnregisterHost();
 		}
 		else
