@@ -111,7 +111,7 @@ public class MSOnlineEnemySpawner : MonoBehaviour
 		{
 			// Sends one seed so every client's bullet and coin generators use the same random
 			// sequence.
-			GetComponent<NetworkView>().RPC("RPCEnableBulletLocalGeneration", RPCMode.Others,
+			GetComponent<NetworkView>().RPC("RPCEnableBulletLocalGeneration", players,
 								Random.Range(1,1000) );		//Server to ALL Client.	
 		}
 
@@ -165,7 +165,7 @@ public class MSOnlineEnemySpawner : MonoBehaviour
             if (Time.time > nextBulletEventTime)
             {
                 GetComponent<NetworkView>().RPC("RPCSetlocalBulletNum",
-                           RPCMode.Others,
+                           players,
                            bulletNumVar);
 
                 nextBulletEventTime = Time.time + BULLET_GENERATE_INTERVAL;
@@ -195,7 +195,7 @@ public class MSOnlineEnemySpawner : MonoBehaviour
             }
         }
         //--------------------------------------------------------------
-        else if (Time.time > enableCoinMakerTime)
+        if (DedicateServer.instance == null && Time.time > enableCoinMakerTime)
         {
             if (!coinMaker.gameObject.activeSelf)
             {
@@ -207,67 +207,85 @@ public class MSOnlineEnemySpawner : MonoBehaviour
 
     /// <summary>
     /// The offset falls in steps from 90 as round time passes, reaching 0 after 60 s; it uses
-    /// DSGameManager time.
+    /// the round time of the manager running the round.
     /// </summary>
     private void SetBullets()
     {
         if (Network.isServer)
         {
-            if (DSGameManager.gameTime > 70)
+            if (roundTime > 70)
             {
                 bulletNumOffset = 0;
             }
-            else if (DSGameManager.gameTime > 60)
+            else if (roundTime > 60)
             {
                 bulletNumOffset = 0;
             }
-            else if (DSGameManager.gameTime > 55)
+            else if (roundTime > 55)
             {
                 bulletNumOffset = 10;
             }
-            else if (DSGameManager.gameTime > 50)
+            else if (roundTime > 50)
             {
                 bulletNumOffset = 10;
             }
-            else if (DSGameManager.gameTime > 45)
+            else if (roundTime > 45)
             {
                 bulletNumOffset = 20;
             }
-            else if (DSGameManager.gameTime > 40)
+            else if (roundTime > 40)
             {
                 bulletNumOffset = 20;
             }
-            else if (DSGameManager.gameTime > 35)
+            else if (roundTime > 35)
             {
                 bulletNumOffset = 30;
             }
-            else if (DSGameManager.gameTime > 30)
+            else if (roundTime > 30)
             {
                 bulletNumOffset = 30;
             }
-            else if (DSGameManager.gameTime > 25)
+            else if (roundTime > 25)
             {
                 bulletNumOffset = 40;
             }
-            else if (DSGameManager.gameTime > 20)
+            else if (roundTime > 20)
             {
                 bulletNumOffset = 50;
             }
-            else if (DSGameManager.gameTime > 15)
+            else if (roundTime > 15)
             {
                 bulletNumOffset = 60;
             }
-            else if (DSGameManager.gameTime > 10)
+            else if (roundTime > 10)
             {
                 bulletNumOffset = 70;
             }
-            else if (DSGameManager.gameTime > 5)
+            else if (roundTime > 5)
             {
                 bulletNumOffset = 80;
             }
         }
     }
     #endregion
+
+    /// <summary>
+    /// Every player generates the hazards, a hosting one too; a dedicated server has no player.
+    /// </summary>
+    private static RPCMode players
+    {
+        get { return DedicateServer.instance != null ? RPCMode.Others : RPCMode.All; }
+    }
+
+    private static float roundTime
+    {
+        get
+        {
+            return DSGameManager.instance != null ? DSGameManager.gameTime
+                : MSGameManager.instance != null ? MSGameManager.gameTime : QOGameManager.gameTime;
+        }
+    }
+
     #region GENERATE LASERS
     public void GenerateLasers(int genNum)
     {
@@ -283,7 +301,7 @@ public class MSOnlineEnemySpawner : MonoBehaviour
         for (int i = 0; i < genNum; i++)
         {
             int randomSeed = _myLaserRandom.Next();
-            GetComponent<NetworkView>().RPC("RPCOnlineBrustGenerate", RPCMode.Others, randomSeed);
+            GetComponent<NetworkView>().RPC("RPCOnlineBrustGenerate", players, randomSeed);
             yield return new WaitForSeconds(LASER_INTERVAL);
         }
        
