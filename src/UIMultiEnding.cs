@@ -42,6 +42,8 @@ public class UIMultiEnding : MonoBehaviour
         int playerCount = 0;
         if (DSGameManager.instance != null)
             playerCount = DSGameManager.instance.gameRoundPlayerCount;
+        else if (QOGameManager.instance != null)
+            playerCount = QOGameManager.instance.gameRoundPlayerCount;
         // With no recorded round players, nothing is shown and no rank coins are granted.
         if (playerCount == 0) return;
 
