@@ -86,9 +86,9 @@ public class UIMultiEnding : MonoBehaviour
             Debug.LogError("UIMultiEnding:Show - playerList is null or empty");
         }
 
+        ClearPlayerList();
         _instance.SetPlaneIcon(winnerPlayer, _instance.winnerSprite,
             _instance.winnerComboIconHolderTF);
-        ClearPlayerList();
 
         List<EndingSlotData> dataList = new List<EndingSlotData>();
         for (int i=0; i<playerList.Count; i++)
