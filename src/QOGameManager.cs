@@ -3,6 +3,7 @@ using UnityEngine.Events;
 using UnityEngine.Networking;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 using UnityStandardAssets.Network;
 
@@ -33,8 +34,8 @@ public class QOGameManager : MonoBehaviour {
 	bool isWorldSetted = false;
 
 	/// <summary>
-	/// With weapons on, the first plane still in the PlayerAlive state counts as winner; the stored
-	/// value is used only when none is alive or weapons are off.
+	/// With weapons on, the first plane still in the PlayerAlive state counts as winner; when none
+	/// is alive, the one that survived longest. The stored value is used only when weapons are off.
 	/// </summary>
 	public static MSOnlinePlane lastWinner {
 		get {
@@ -44,7 +45,7 @@ public class QOGameManager : MonoBehaviour {
 					if(plane.myStats == MSOnlinePlane.PlaneStats.Gaming)
 						return plane;
 				}
-				return _lastWinner;
+				return MSOnlinePlane.allPlanes.OrderByDescending(plane => plane.score).FirstOrDefault();
 			}
 			else{
 				return _lastWinner;
