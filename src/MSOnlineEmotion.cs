@@ -21,7 +21,7 @@ public class MSOnlineEmotion : MonoBehaviour
     public void ShowEmotion(int emotionId)
     {
         //For Update All Client Performance
-        if (Network.isServer && !Network.isClient)
+        if (Network.isServer && DedicateServer.instance != null)
         {
             return;
         }

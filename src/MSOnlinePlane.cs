@@ -210,7 +210,7 @@ public class MSOnlinePlane : MonoBehaviour {
 	}
 
     public void HidePlane() {
-        msEmotion.HideEmotionCoroutine(0);
+        StartCoroutine(msEmotion.HideEmotionCoroutine(0));
         
         if (useWeapon) {
             ToggleWeapon(false);
