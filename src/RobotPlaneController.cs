@@ -148,7 +148,7 @@ public class RobotPlaneController : MonoBehaviour
         if (otherWL != null)
         {
             otherWL.LocalDoLoot();
-            if (planeModel.myWeaponState != MSOnlinePlane.WeaponState.Hide)
+            if (planeModel.myWeaponState == MSOnlinePlane.WeaponState.Hide)
             {
                 EquipWeapon();
             }
