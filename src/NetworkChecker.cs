@@ -89,6 +89,11 @@ public class NetworkChecker : MonoBehaviour
 
 		yield return StartCoroutine(CheckInternet());
 
+        if (NetworkChecker.isOffline)
+        {
+            UIMiddleText.SetDuration(StringHelper.Localize("Connection to server failed, please check your internet connection."), 3f);
+        }
+
         NetworkChecker.lastSucceedTime = Time.unscaledTime;
 
 		this.locked = false;
