@@ -24,12 +24,13 @@ public static class Host
 		Scenes.Register();
 	}
 
-	/// <summary>Points the game at the server stand-ins on 127.0.0.1, starting them here when none answers.</summary>
+	/// <summary>Points the game at the server stand-ins on 127.0.0.1, starting them here when none answers; GAME_MASTER_SERVER is the master server's address where the code names a fixed one.</summary>
 	public static void StartServers(int webPort, int masterPort)
 	{
 		if (!Answers(webPort)) Serve(() => new WebServer().Start(webPort));
 		if (!Answers(masterPort)) Serve(() => MasterServerStandIn.Start(masterPort));
 		ServerSettings.DOMAIN = WebServer.Domain(webPort);
+		Environment.SetEnvironmentVariable("GAME_MASTER_SERVER", "127.0.0.1");
 	}
 
 	/// <summary>Starts a server stand-in; when another start took the port a moment before, that one serves.</summary>

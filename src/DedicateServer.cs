@@ -59,10 +59,10 @@ public class DedicateServer : MonoBehaviour
         QualitySettings.vSyncCount = 2;
         Application.targetFrameRate = 1;
         
-        MasterServer.ipAddress = "203.0.113.10"; //Master Server IP that host a master path 
+        MasterServer.ipAddress = System.Environment.GetEnvironmentVariable("GAME_MASTER_SERVER") ?? "203.0.113.10"; //Master Server IP that host a master path 
         MasterServer.port = 23466; //Master server Port that host a master path
 
-        Network.natFacilitatorIP = "203.0.113.10"; //NAT punchthrough server IP used for clients to establish connection
+        Network.natFacilitatorIP = System.Environment.GetEnvironmentVariable("GAME_MASTER_SERVER") ?? "203.0.113.10"; //NAT punchthrough server IP used for clients to establish connection
         Network.natFacilitatorPort = 50005; //NAT punchthrough server port used for clients to establish connection
 
         MasterServer.dedicatedServer = true;

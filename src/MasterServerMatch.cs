@@ -46,10 +46,10 @@ public class MasterServerMatch : MonoBehaviour {
 
         // Master server and NAT facilitator addresses must be set before any host is registered,
         // listed or connected to.
-        MasterServer.ipAddress = "203.0.113.10";
+        MasterServer.ipAddress = System.Environment.GetEnvironmentVariable("GAME_MASTER_SERVER") ?? "203.0.113.10";
         MasterServer.port = 23466;
 
-        Network.natFacilitatorIP = "203.0.113.10";
+        Network.natFacilitatorIP = System.Environment.GetEnvironmentVariable("GAME_MASTER_SERVER") ?? "203.0.113.10";
         Network.natFacilitatorPort = 50005;
 
         FlyerManager.SetFlyer(FlyerDatabase.GetItem(FlyerManager.currentFlyerItem.id), true);
