@@ -83,6 +83,41 @@ public static class Game
 		return true;
 	}
 
+	/// <summary>Runs frames until the condition holds or the seconds of real time run out.</summary>
+	public static bool Until(Func<bool> condition, float seconds)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		while (!condition())
+		{
+			if (clock.Elapsed.TotalSeconds > seconds) return false;
+			Run(0.05f);
+		}
+		return true;
+	}
+
+	/// <summary>Runs the frames in real time, as the start does, until the condition holds or the seconds run out.</summary>
+	public static bool Live(float seconds, Func<bool> until = null)
+	{
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		double next = 0;
+		while (clock.Elapsed.TotalSeconds < seconds)
+		{
+			if (until != null && until()) return true;
+			Engine.Step();
+			next += Engine.frameStep;
+			double sleep = next - clock.Elapsed.TotalSeconds;
+			if (sleep > 0) Thread.Sleep((int)(sleep * 1000));
+		}
+		return until != null && until();
+	}
+
+	/// <summary>Party mode, which five ships give (practice mode hides the weapon shop and plays alone).</summary>
+	public static void PartyMode()
+	{
+		GameSaveManager.SetIntList("ownedShips", new System.Collections.Generic.List<int> { 2, 4, 5, 6 }, true, SyncBehaviour.NoSync);
+		QuickOnlineGameManager.isPracticeMode = false;
+	}
+
 	/// <summary>Types one line into the start, then lets its wait (if any) and a few frames pass.</summary>
 	public static void Type(string line)
 	{

@@ -1,7 +1,5 @@
 // The LAN game (J28): this process hosts, a second start on this machine joins by discovery and by IP; rounds to the winner.
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using UnityEngine;
@@ -32,10 +30,10 @@ public class LanTests
 			using (var tv = new UdpClient())
 			{
 				var datagram = Encoding.ASCII.GetBytes("Broadcast");
-				Assert.True(Until(() => { tv.Send(datagram, datagram.Length, "127.0.0.1", Broadcast.listenPort); return Game.Screen.Contains("[ Player ]"); }, 20f));
+				Assert.True(Game.Until(() => { tv.Send(datagram, datagram.Length, "127.0.0.1", Broadcast.listenPort); return Game.Screen.Contains("[ Player ]"); }, 20f));
 			}
 			ReadyUp(client);
-			Assert.True(Until(() => Game.Screen.Contains(Ending + "ReadyButton"), 30f));
+			Assert.True(Game.Until(() => Game.Screen.Contains(Ending + "ReadyButton"), 30f));
 			Assert.True(client.WaitFor(Ending + "ReadyButton"));
 			Assert.Matches("myTotalWins: 1[\\s\\S]*myTotalWins: 0", client.Shown);
 			Game.Type("click " + Ending + "BackButton");
@@ -50,12 +48,12 @@ public class LanTests
 			ReadyUp(client);
 			for (int round = 1; ; round++)
 			{
-				Assert.True(round <= 5 && Until(() => Game.Screen.Contains("FinalEnding/WinnerName: Player") || Game.Screen.Contains(Ending + "ReadyButton"), 30f));
+				Assert.True(round <= 5 && Game.Until(() => Game.Screen.Contains("FinalEnding/WinnerName: Player") || Game.Screen.Contains(Ending + "ReadyButton"), 30f));
 				if (Game.Screen.Contains("FinalEnding")) break;
 				Assert.True(client.WaitFor(Ending + "ReadyButton"));
 				Game.Type("click " + Ending + "ReadyButton");
 				client.Type("click " + Ending + "ReadyButton");
-				Assert.True(Until(() => Game.Screen.Contains("Canvas/Timer: Timer:"), 20f));
+				Assert.True(Game.Until(() => Game.Screen.Contains("Canvas/Timer: Timer:"), 20f));
 			}
 			Assert.True(Game.WaitFor(Ending + "BackButton"));
 			Assert.Empty(Engine.exceptions);
@@ -63,7 +61,7 @@ public class LanTests
 			Game.Type("click " + Ending + "BackButton");
 			Assert.True(Game.WaitFor(Menu + "HostButton"));
 			Game.Type("click " + Menu + "BackButton");
-			Assert.True(Until(() => Game.Screen.Contains("UI Root/MainMenu/Buttons/1PlayButton") && !Game.Screen.Contains("LobbyManager/"), 10f));
+			Assert.True(Game.Until(() => Game.Screen.Contains("UI Root/MainMenu/Buttons/1PlayButton") && !Game.Screen.Contains("LobbyManager/"), 10f));
 		}
 		finally
 		{
@@ -88,7 +86,7 @@ public class LanTests
 		Assert.Contains("LanLobbyPlayer(Clone): [ Player ] Not Ready", Game.Screen);
 		Assert.Contains(Lobby + "Rounds: 3", Game.Screen);
 		client.Type("click " + Lobby + "ReadyButton");
-		Assert.True(Until(() => Game.Screen.Contains("[ Player ] Ready"), 20f));
+		Assert.True(Game.Until(() => Game.Screen.Contains("[ Player ] Ready"), 20f));
 		Game.Type("click " + Lobby + "ReadyButton");
 		Assert.True(Game.WaitFor("Canvas/Timer: Timer:"));
 	}
@@ -102,7 +100,8 @@ public class LanTests
 			Game.Type("click UI Root/GameMode/MultiButton");
 			Assert.True(Game.WaitFor(Menu + "JoinButton"));
 			Game.Type("click " + Menu + "JoinButton");
-			Game.Run(5f);
+			// In real time, as the listener thread has it.
+			Game.Live(5f);
 			Assert.Contains("InfoPanel/Info: No host found", Game.Screen);
 			Assert.Empty(Engine.exceptions);
 		}
@@ -115,74 +114,5 @@ public class LanTests
 		LobbyManager.s_Singleton.StopHost();
 		LobbyManager.s_Singleton.StopClient();
 		UnityEngine.Object.DestroyImmediate(LobbyManager.s_Singleton.gameObject);
-	}
-
-	/// <summary>Runs this process's frames until the condition holds or the seconds of real time run out.</summary>
-	static bool Until(Func<bool> condition, float seconds)
-	{
-		var clock = Stopwatch.StartNew();
-		while (!condition())
-		{
-			if (clock.Elapsed.TotalSeconds > seconds) return false;
-			Game.Run(0.05f);
-		}
-		return true;
-	}
-
-	/// <summary>A second start of the game (its own data folder), fed typed lines; its screen is what its `show` printed.</summary>
-	sealed class Start : IDisposable
-	{
-		readonly Process process;
-		readonly StringBuilder output = new StringBuilder();
-		public string Shown { get; private set; } = "";
-
-		public Start()
-		{
-			var info = new ProcessStartInfo("dotnet", "play.dll") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-			info.Environment["GAME_DATA"] = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
-			info.Environment["GAME_WEB_PORT"] = Game.WebPort.ToString();
-			info.Environment["GAME_KEEP"] = "1";
-			process = Process.Start(info);
-			process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-			process.ErrorDataReceived += (s, e) => { };
-			process.BeginOutputReadLine();
-			process.BeginErrorReadLine();
-		}
-
-		public void Type(string line) { process.StandardInput.WriteLine(line); }
-
-		/// <summary>Types `show` until the start prints the text, while this process's frames run.</summary>
-		public bool WaitFor(string text, float seconds = 30f)
-		{
-			int from = Ask();
-			return Until(() =>
-			{
-				lock (output)
-				{
-					int end = output.ToString().IndexOf("> #", from);
-					if (end < 0) return false;
-					Shown = output.ToString(from, end - from);
-				}
-				if (Shown.Contains(text)) return true;
-				from = Ask();
-				return false;
-			}, seconds);
-		}
-
-		int Ask()
-		{
-			int from;
-			lock (output) from = output.Length;
-			Type("show");
-			Type("#");
-			return from;
-		}
-
-		public void Dispose()
-		{
-			try { Type("quit"); } catch (IOException) { }
-			if (!process.WaitForExit(5000)) process.Kill(true);
-			process.Dispose();
-		}
 	}
 }

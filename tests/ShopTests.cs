@@ -58,7 +58,7 @@ public class ShopTests
 		GameSaveManager.SetInt("coins", 400, false);
 		GameSaveManager.SetInt("totalCoinsCollected", 30, true, SyncBehaviour.NoSync);
 		GameSaveManager.SetIntList("ownedTokens", new List<int> { 1, 0, 0, 0, 0 }, false);
-		PartyMode();
+		Game.PartyMode();
 		GameSaveManager.Save();
 
 		var first = Start(data, "wait 3", "show",
@@ -164,17 +164,10 @@ public class ShopTests
 		Assert.Contains(Info + "ComboPanel/Combo/Required/Ship2/Bundle/Texture [texture comet]", Game.Screen);
 	}
 
-	/// <summary>The menu's weapon shop button shows in party mode, which needs five ships (practice mode hides it).</summary>
-	static void PartyMode()
-	{
-		GameSaveManager.SetIntList("ownedShips", new List<int> { 2, 4, 5, 6 }, true, SyncBehaviour.NoSync);
-		QuickOnlineGameManager.isPracticeMode = false;
-	}
-
 	[Fact]
 	public void WeaponShopSendsAPoorPlayerToTheCoinShopThenBuysAndEquipsWithTheSoulLevelShown()
 	{
-		Game.Boot(prepare: PartyMode);
+		Game.Boot(prepare: Game.PartyMode);
 		GameSaveManager.SetInt("totalKills", 45, true, SyncBehaviour.NoSync);
 		Game.Type("click UI Root/MainMenu/Buttons/4WeaponShopButton");
 		Assert.Contains(Weapons + "SoulLevel/Level: LV4", Game.Screen);
