@@ -5,7 +5,7 @@ using static Build;
 
 public static partial class Scenes
 {
-	static GameObject hostInfoSlotPrefab, robotPrefab;
+	static GameObject hostInfoSlotPrefab, robotPrefab, onlineSpawnerPrefab;
 
 	static void OnlinePrefabs()
 	{
@@ -35,7 +35,7 @@ public static partial class Scenes
 			Set(weaponLoot, "myAnim", go.GetComponent<Animation>());
 		});
 
-		var spawner = Engine.Prefab("Online/OnlineEnemySpawner", go =>
+		onlineSpawnerPrefab = Engine.Prefab("Online/OnlineEnemySpawner", go =>
 		{
 			go.AddComponent<NetworkView>();
 			var enemySpawner = go.AddComponent<MSOnlineEnemySpawner>();
@@ -48,7 +48,7 @@ public static partial class Scenes
 			enemySpawner.coinMaker = coins.gameObject;
 			Set(enemySpawner, "weaponLootPrefab", loot);
 		});
-		qoGameManagerPrefab.GetComponent<QOGameManager>().enemySpawnerPrefab = spawner;
+		qoGameManagerPrefab.GetComponent<QOGameManager>().enemySpawnerPrefab = onlineSpawnerPrefab;
 
 		robotPrefab = Engine.Prefab("Online/RobotPlane", go =>
 		{
