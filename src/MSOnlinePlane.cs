@@ -340,6 +340,12 @@ public class MSOnlinePlane : MonoBehaviour {
             ToggleWeapon(false);
 
         myStats = PlaneStats.Died;
+
+        // In a custom room the last plane to die is the winner; the host judges the round.
+        if ( MSGameManager.instance != null ) {
+            MSGameManager.lastWinner = this;
+            if ( Network.isServer ) MasterServerMatch.instance.CheckAndEndGame();
+        }
     }
 
     public static void CleanAllPlaneList() {
@@ -533,6 +539,9 @@ public class MSOnlinePlane : MonoBehaviour {
         UIEndingPanel.instance.UpdateAllReadyInfo();
         if ( isMine ) {
             GetComponent<NetworkView>().RPC("RPCSetReadyToPlay", RPCMode.Others);
+        }
+        if ( Network.isServer && MSGameManager.instance != null ) {
+            MSGameManager.instance.CheckRestartGame();
         }
     }
 
