@@ -114,6 +114,8 @@ public static class Commands
 		if (slider != null) text.Append(path).Append(" (slider ").Append(slider.value.ToString("0.00", CultureInfo.InvariantCulture)).Append(")\n");
 		var ui = tf.GetComponent<UnityEngine.UI.Text>();
 		if (ui != null && ui.enabled && !string.IsNullOrEmpty(ui.text)) text.Append(path).Append(": ").Append(ui.text).Append('\n');
+		var input = tf.GetComponent<UnityEngine.UI.InputField>();
+		if (input != null && !string.IsNullOrEmpty(input.text)) text.Append(path).Append(": ").Append(input.text).Append('\n');
 		var uiButton = tf.GetComponent<UnityEngine.UI.Button>();
 		if (uiButton != null && uiButton.enabled) text.Append(path).Append(uiButton.interactable ? " (button)\n" : " (button, disabled)\n");
 		var named = new System.Collections.Generic.Dictionary<string, int>();

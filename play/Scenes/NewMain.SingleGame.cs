@@ -66,6 +66,7 @@ public static partial class Scenes
 		var mode = Go("GameMode", root).AddComponent<UIGameMode>();
 		Button(mode.gameObject, "SingleButton", mode, "OnSingleModeClick", "Single");
 		Button(mode.gameObject, "MultiButton", mode, "OnMultiModeClick", "Multi");
+		Button(mode.gameObject, "MasterServerButton", mode, "OnMasterServerModeClick", "Custom rooms");
 
 		var menuButtons = root.transform.Find("MainMenu/Buttons").gameObject;
 		if (menuButtons.GetComponent<UIGrid>() == null) menuButtons.AddComponent<UIGrid>();

@@ -290,9 +290,14 @@ public static partial class Scenes
 		return new AnimationCurve(keys);
 	}
 
-	/// <summary>Inspector references left at None: the engine fills empty ones with placeholders when a prefab is built.</summary>
+	/// <summary>Inspector references left at None: the engine fills empty ones with placeholders when a prefab is built, which go again.</summary>
 	static void Unset(Component target, params string[] fields)
 	{
-		foreach (var field in fields) Set(target, field, null);
+		foreach (var field in fields)
+		{
+			var placeholder = Get(target, field);
+			Object.DestroyImmediate(placeholder is Component c ? c.gameObject : (GameObject)placeholder);
+			Set(target, field, null);
+		}
 	}
 }

@@ -14,12 +14,14 @@ public static partial class Scenes
 		OtherScenes();
 		OnlineScenes();
 		LanScenes();
+		MatchScenes();
 	}
 
 	/// <summary>The other scenes and the prefabs of each part of the game, in their own files.</summary>
 	static partial void OtherScenes();
 	static partial void OnlineScenes();
 	static partial void LanScenes();
+	static partial void MatchScenes();
 	static partial void GamePrefabs(GameObject permanents);
 	static partial void ShopPrefabs();
 	static partial void WorldPrefabs(GameObject permanents);
