@@ -14,7 +14,7 @@ public static class Game
 	/// <summary>A free port per test run, so test runs side by side don't share a web server.</summary>
 	public static readonly int WebPort = FreePort();
 
-	static int FreePort()
+	public static int FreePort()
 	{
 		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 		listener.Start();

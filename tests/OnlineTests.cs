@@ -140,19 +140,10 @@ public class OnlineTests
 	{
 		Leave();
 		Game.Boot();
-		ServerSettings.DOMAIN = "http://127.0.0.1:" + FreePort() + "/api/";
+		ServerSettings.DOMAIN = "http://127.0.0.1:" + Game.FreePort() + "/api/";
 		NetworkChecker.StaticReset();
 		Engine.LoadScene("NewMain");
 		Assert.True(Game.WaitFor("UI Root/MiddleText/Label: Connection to server failed, please check your internet connection."));
 		Assert.False(NetworkChecker.isConnectedToInternet);
-	}
-
-	static int FreePort()
-	{
-		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		listener.Start();
-		int port = ((System.Net.IPEndPoint)listener.LocalEndpoint).Port;
-		listener.Stop();
-		return port;
 	}
 }

@@ -62,13 +62,7 @@ public static partial class Scenes
 
 	static void LanGame()
 	{
-		var camera = Go("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		var generator = Go("ObjectsGenerator").AddComponent<ObjectsGenerator>();
-		Set(generator, "_defaultBullets", bulletPrefab.transform);
-		Set(generator, "_defaultLaser", laserPrefab.transform);
-		Go("Background").AddComponent<BackgroundChanger>();
+		PlayArea();
 
 		var game = Go("LangameManager");
 		var spawner = game.AddComponent<OnlineEnemySpawner>();
@@ -80,7 +74,24 @@ public static partial class Scenes
 		var timer = LanText(canvas, "Timer");
 		timer.gameObject.AddComponent<LangameTimer>().timer = timer;
 		Go("GeneralLabel", canvas).AddComponent<GeneralLabel>();
+		EndingPanel(canvas, ending => ending.LobbyManagerGoBack);
+	}
 
+	/// <summary>The camera, the hazard generator and the background of a networked round's scene.</summary>
+	static void PlayArea()
+	{
+		var camera = Go("Main Camera");
+		camera.tag = "MainCamera";
+		camera.AddComponent<Camera>();
+		var generator = Go("ObjectsGenerator").AddComponent<ObjectsGenerator>();
+		Set(generator, "_defaultBullets", bulletPrefab.transform);
+		Set(generator, "_defaultLaser", laserPrefab.transform);
+		Go("Background").AddComponent<BackgroundChanger>();
+	}
+
+	/// <summary>The round's ending page (score, the players' rows, ready and back) and the final winner's page.</summary>
+	static UIEndingPanel EndingPanel(GameObject canvas, System.Func<UIEndingPanel, UnityAction> back)
+	{
 		var ending = LanPanel(canvas, "EndingPanel", true).gameObject.AddComponent<UIEndingPanel>();
 		var round = Go("RoundEnding", ending.gameObject, false);
 		ending.roundEndingPageGO = round;
@@ -91,11 +102,12 @@ public static partial class Scenes
 		ending.playerListScoreTransform = rows;
 		ending.playerScoreSlotPrefab = lanScoreSlotPrefab;
 		ending.readyBtn = LanButton(round, "ReadyButton", null, "Ready");
-		LanButton(round, "BackButton", ending.LobbyManagerGoBack, "Back");
+		LanButton(round, "BackButton", back(ending), "Back");
 		var final = Go("FinalEnding", ending.gameObject, false);
 		ending.finalEndingPageGO = final;
 		LanText(final, "Caption", "Winner");
 		ending.finalWinnerNameText = LanText(final, "WinnerName");
+		return ending;
 	}
 
 	static RectTransform LanPanel(GameObject parent, string name, bool active)

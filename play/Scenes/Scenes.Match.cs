@@ -41,16 +41,10 @@ public static partial class Scenes
 
 	static void MatchGame()
 	{
-		var camera = Go("Main Camera");
-		camera.tag = "MainCamera";
-		camera.AddComponent<Camera>();
-		var generator = Go("ObjectsGenerator").AddComponent<ObjectsGenerator>();
-		Set(generator, "_defaultBullets", bulletPrefab.transform);
-		Set(generator, "_defaultLaser", laserPrefab.transform);
+		PlayArea();
 		var coins = Go("CoinsGenerator").AddComponent<CoinsGenerator>();
 		coins.coinTF = coinPrefab.transform;
 		coins.nightcoinTF = nightCoinPrefab.transform;
-		Go("Background").AddComponent<BackgroundChanger>();
 
 		var match = Go("MasterServerMatch").AddComponent<MasterServerMatch>();
 		match.lobbyPlayerInfoPrefab = matchPlayerInfoPrefab;
@@ -97,20 +91,6 @@ public static partial class Scenes
 		timer.gameObject.SetActive(false);
 		Go("GeneralLabel", canvas).AddComponent<GeneralLabel>();
 
-		var ending = match.myEndingPanel = LanPanel(canvas, "EndingPanel", true).gameObject.AddComponent<UIEndingPanel>();
-		var round = Go("RoundEnding", ending.gameObject, false);
-		ending.roundEndingPageGO = round;
-		ending.roundWinnerScoreText = LanText(round, "Score");
-		var rows = LanPanel(round, "PlayerList", true);
-		rows.gameObject.AddComponent<VerticalLayoutGroup>();
-		rows.gameObject.AddComponent<OnlinePlayerScoreList>();
-		ending.playerListScoreTransform = rows;
-		ending.playerScoreSlotPrefab = lanScoreSlotPrefab;
-		ending.readyBtn = LanButton(round, "ReadyButton", null, "Ready");
-		LanButton(round, "BackButton", match.GoBackButton, "Back");
-		var final = Go("FinalEnding", ending.gameObject, false);
-		ending.finalEndingPageGO = final;
-		LanText(final, "Caption", "Winner");
-		ending.finalWinnerNameText = LanText(final, "WinnerName");
+		match.myEndingPanel = EndingPanel(canvas, ending => match.GoBackButton);
 	}
 }
