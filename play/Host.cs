@@ -50,9 +50,10 @@ public static class Host
 		catch (Exception) { return false; }
 	}
 
-	/// <summary>The main scene, or the dedicated server's when the command line carries a master server address.</summary>
+	/// <summary>The main scene; a command line (the master server's address, the port, the room prefix) makes this start a server build, whose main scene goes on to the dedicated server's.</summary>
 	public static string FirstScene(string[] args)
 	{
+		Scenes.serverBuild = args.Length > 0;
 		return "NewMain";
 	}
 }

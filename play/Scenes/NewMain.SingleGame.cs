@@ -12,7 +12,7 @@ public static partial class Scenes
 	{
 		quickGame = Go("QuickOnlineGameManager").AddComponent<QuickOnlineGameManager>();
 		Set(quickGame, "_useDevelopServer", false);
-		quickGame.startDedicateServer = false;
+		quickGame.startDedicateServer = serverBuild;
 		quickGame.autoStartGame = false;
 		quickGame.playerPrefab = planePrefab;
 		quickGame.qoGameManagerPrefab = qoGameManagerPrefab;

@@ -13,6 +13,7 @@ public static partial class Scenes
 		Prefabs();
 		OtherScenes();
 		OnlineScenes();
+		DedicatedScenes();
 		LanScenes();
 		MatchScenes();
 	}
@@ -20,6 +21,7 @@ public static partial class Scenes
 	/// <summary>The other scenes and the prefabs of each part of the game, in their own files.</summary>
 	static partial void OtherScenes();
 	static partial void OnlineScenes();
+	static partial void DedicatedScenes();
 	static partial void LanScenes();
 	static partial void MatchScenes();
 	static partial void GamePrefabs(GameObject permanents);
