@@ -13,8 +13,8 @@ public sealed class Start : IDisposable
 	readonly bool live;
 	public string Shown { get; private set; } = "";
 
-	/// <summary>prepare runs on the new data folder before the start loads it; call it before Game.Boot, which points this launch at its own folder.</summary>
-	public Start(Action prepare = null, bool live = false)
+	/// <summary>prepare runs on the new data folder before the start loads it; call it before Game.Boot, which points this launch at its own folder. args: the start's command line.</summary>
+	public Start(Action prepare = null, bool live = false, string args = "")
 	{
 		this.live = live;
 		var data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -26,7 +26,7 @@ public sealed class Start : IDisposable
 			prepare();
 			GameSaveManager.Save();
 		}
-		var info = new ProcessStartInfo("dotnet", "play.dll") { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+		var info = new ProcessStartInfo("dotnet", "play.dll " + args) { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
 		info.Environment["GAME_DATA"] = data;
 		info.Environment["GAME_WEB_PORT"] = Game.WebPort.ToString();
 		info.Environment["GAME_KEEP"] = "1";
