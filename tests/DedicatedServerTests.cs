@@ -46,6 +46,7 @@ public class DedicatedServerTests
 					Assert.True(other.WaitFor("/Wins: Wins: 1", 5f));
 					Assert.True(Game.Live(6f, () => !Ending && StateManager.Compare(State.LanGame)));
 					Assert.Equal(2, DSGameManager.instance.gameRoundPlayerCount);
+					Assert.Empty(Engine.exceptions);
 				}
 				finally
 				{

@@ -7,7 +7,8 @@ public static partial class Scenes
 {
 	static GameObject planePrefab, qoGameManagerPrefab, bulletPrefab, laserPrefab, coinPrefab, nightCoinPrefab;
 
-	static readonly string[] WeaponNames = { "Blaster", "Twin Gun", "Rocket Pod" };
+	static readonly string[] WeaponNames = { "Blaster", "Twin Gun", "Rocket Pod", "Spread Gun", "Needle Gun", "Flak Cannon", "Ion Blaster", "Mine Layer",
+		"Shock Coil", "Plasma Lance", "Storm Gun", "Rail Gun", "Nova Cannon", "Swarm Pod", "Star Breaker", "Doom Ray" };
 
 	static partial void GamePrefabs(GameObject permanents)
 	{
