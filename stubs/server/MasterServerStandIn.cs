@@ -58,12 +58,16 @@ namespace StandInServers
 				var response = context.Response;
 				try
 				{
-					var answer = Encoding.UTF8.GetBytes(Answer(context.Request));
-					response.ContentType = "application/json";
-					response.OutputStream.Write(answer, 0, answer.Length);
+					try
+					{
+						var answer = Encoding.UTF8.GetBytes(Answer(context.Request));
+						response.ContentType = "application/json";
+						response.OutputStream.Write(answer, 0, answer.Length);
+					}
+					catch (Exception) { response.StatusCode = 400; }
+					finally { response.Close(); }
 				}
-				catch (Exception) { response.StatusCode = 400; }
-				finally { response.Close(); }
+				catch (ObjectDisposedException) { return; } // stopped while answering
 			}
 		}
 
