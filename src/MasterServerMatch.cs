@@ -311,6 +311,7 @@ public class MasterServerMatch : MonoBehaviour {
 		// This needs mylobbyInfo from SpawnLobbyPlayerInfo and a current weapon; either being null
 		// throws.
 		GameObject newPlaneGO = Network.Instantiate( playerPrefab, Vector3.zero, Quaternion.identity, 0 ) as GameObject;
+		ScreenshotCamera.SetTarget( newPlaneGO.transform );
 		myPlane = newPlaneGO.GetComponent<MSOnlinePlane>();
 		myPlane.RPCSetUpAttributes( 
 

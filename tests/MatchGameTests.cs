@@ -12,7 +12,8 @@ public class MatchGameTests
 	{
 		using (var other = new Start(Game.PartyMode, live: true))
 		{
-			Game.Boot(prepare: Game.PartyMode);
+			// This launch in practice mode, the other in party mode.
+			Game.Boot();
 			try
 			{
 				Game.Type("click UI Root/GameMode/MasterServerButton");

@@ -42,6 +42,10 @@ public static partial class Scenes
 	static void MatchGame()
 	{
 		PlayArea();
+		// A death in practice mode takes the screenshot of the plane.
+		var screenshot = Go("ScreenshotCamera");
+		screenshot.AddComponent<Camera>().targetTexture = new RenderTexture(Screen.width, Screen.width, 24);
+		screenshot.AddComponent<ScreenshotCamera>();
 		var coins = Go("CoinsGenerator").AddComponent<CoinsGenerator>();
 		coins.coinTF = coinPrefab.transform;
 		coins.nightcoinTF = nightCoinPrefab.transform;
