@@ -117,13 +117,19 @@ namespace UnityEngine.Networking
 				return;
 			}
 			NetworkServer.SendChanges();
-			var w = Wire.Begin(MsgType.Rpc);
+			NetworkServer.SendToReady(Call(MsgType.Rpc, rpcName, args));
+			if (NetworkServer.localClientActive) Messages.CallArgs(this, rpcName, args);
+		}
+
+		/// <summary>A call of a method of this behaviour by name, with its arguments, as a frame.</summary>
+		byte[] Call(MsgType kind, string name, object[] args)
+		{
+			var w = Wire.Begin(kind);
 			w.Write(identity.netId);
 			w.Write((byte)index);
-			w.Write(rpcName);
+			w.Write(name);
 			Wire.WriteArgs(w, args);
-			NetworkServer.SendToReady(Wire.Frame(w));
-			if (NetworkServer.localClientActive) Messages.CallArgs(this, rpcName, args);
+			return Wire.Frame(w);
 		}
 
 		/// <summary>What the weaver's CallCmdX does: runs the command on the server's copy (directly on a host).</summary>
@@ -139,12 +145,7 @@ namespace UnityEngine.Networking
 				Debug.LogWarning("Command " + cmdName + " sent for an object without authority.");
 				return;
 			}
-			var w = Wire.Begin(MsgType.Command);
-			w.Write(identity.netId);
-			w.Write((byte)index);
-			w.Write(cmdName);
-			Wire.WriteArgs(w, args);
-			NetworkClient.Send(Wire.Frame(w));
+			NetworkClient.Send(Call(MsgType.Command, cmdName, args));
 		}
 
 		/// <summary>The [SyncVar] fields of a behaviour type, base classes first.</summary>
