@@ -63,4 +63,27 @@ public static class Build
 		label.text = text;
 		return label;
 	}
+
+	/// <summary>A uGUI panel (its rect).</summary>
+	public static RectTransform UiPanel(GameObject parent, string name, bool active)
+	{
+		return Go(name, parent, active).AddComponent<RectTransform>();
+	}
+
+	/// <summary>A uGUI text child.</summary>
+	public static UnityEngine.UI.Text UiText(GameObject parent, string name, string text = "")
+	{
+		var label = Child<UnityEngine.UI.Text>(parent, name);
+		label.text = text;
+		return label;
+	}
+
+	/// <summary>A uGUI button whose click calls the action, with a caption.</summary>
+	public static UnityEngine.UI.Button UiButton(GameObject parent, string name, UnityEngine.Events.UnityAction click, string caption)
+	{
+		var button = Child<UnityEngine.UI.Button>(parent, name);
+		if (click != null) button.onClick.AddListener(click);
+		UiText(button.gameObject, "Text", caption);
+		return button;
+	}
 }

@@ -29,34 +29,34 @@ public static partial class Scenes
 
 		manager.topPanel = Go("TopPanel", canvas).AddComponent<LobbyTopPanel>();
 		var top = manager.topPanel.gameObject;
-		manager.statusInfo = LanText(top, "Status");
-		manager.hostInfo = LanText(top, "Host");
-		LanButton(top, "BackButton", manager.GoBackButton, "Back");
+		manager.statusInfo = UiText(top, "Status");
+		manager.hostInfo = UiText(top, "Host");
+		UiButton(top, "BackButton", manager.GoBackButton, "Back");
 
-		var main = LanPanel(canvas, "MainPanel", true);
+		var main = UiPanel(canvas, "MainPanel", true);
 		main.gameObject.AddComponent<BroadcastListener>();
 		var menu = main.gameObject.AddComponent<LobbyMainMenu>();
 		menu.lobbyManager = manager;
 		manager.mainMenuPanel = main;
-		LanButton(main.gameObject, "HostButton", menu.OnClickHost, "Host");
-		LanButton(main.gameObject, "JoinButton", menu.OnClickJoin, "Join a local game");
+		UiButton(main.gameObject, "HostButton", menu.OnClickHost, "Host");
+		UiButton(main.gameObject, "JoinButton", menu.OnClickJoin, "Join a local game");
 		menu.ipInput = Child<InputField>(main.gameObject, "IPInput");
-		LanButton(main.gameObject, "JoinIPButton", menu.OnClickJoinIP, "Join by IP");
-		LanButton(main.gameObject, "BackButton", menu.BackToSinglePlayer, "Back");
+		UiButton(main.gameObject, "JoinIPButton", menu.OnClickJoinIP, "Join by IP");
+		UiButton(main.gameObject, "BackButton", menu.BackToSinglePlayer, "Back");
 
-		var lobby = LanPanel(canvas, "LobbyPanel", false);
+		var lobby = UiPanel(canvas, "LobbyPanel", false);
 		var list = lobby.gameObject.AddComponent<LobbyPlayerList>();
 		menu.lobbyPanel = manager.lobbyPanel = lobby;
-		list.readyButton = LanButton(lobby.gameObject, "ReadyButton", null, "Ready");
-		LanText(lobby.gameObject, "RoundsCaption", "Rounds");
-		list.gameRoundsMinusButton = LanButton(lobby.gameObject, "RoundsMinusButton", null, "-");
-		list.gameRoundsText = LanText(lobby.gameObject, "Rounds", list.gameRounds.ToString());
-		list.gameRoundsPlusButton = LanButton(lobby.gameObject, "RoundsPlusButton", null, "+");
+		list.readyButton = UiButton(lobby.gameObject, "ReadyButton", null, "Ready");
+		UiText(lobby.gameObject, "RoundsCaption", "Rounds");
+		list.gameRoundsMinusButton = UiButton(lobby.gameObject, "RoundsMinusButton", null, "-");
+		list.gameRoundsText = UiText(lobby.gameObject, "Rounds", list.gameRounds.ToString());
+		list.gameRoundsPlusButton = UiButton(lobby.gameObject, "RoundsPlusButton", null, "+");
 
 		var info = Go("InfoPanel", canvas, false).AddComponent<LobbyInfoPanel>();
 		manager.infoPanel = info;
-		info.infoText = LanText(info.gameObject, "Info");
-		info.singleButton = LanButton(info.gameObject, "Button", null, "");
+		info.infoText = UiText(info.gameObject, "Info");
+		info.singleButton = UiButton(info.gameObject, "Button", null, "");
 		info.buttonText = info.singleButton.GetComponentInChildren<Text>(true);
 	}
 
@@ -71,7 +71,7 @@ public static partial class Scenes
 
 		var canvas = Go("Canvas");
 		canvas.AddComponent<Canvas>();
-		var timer = LanText(canvas, "Timer");
+		var timer = UiText(canvas, "Timer");
 		timer.gameObject.AddComponent<LangameTimer>().timer = timer;
 		Go("GeneralLabel", canvas).AddComponent<GeneralLabel>();
 		EndingPanel(canvas, ending => ending.LobbyManagerGoBack);
@@ -92,42 +92,21 @@ public static partial class Scenes
 	/// <summary>The round's ending page (score, the players' rows, ready and back) and the final winner's page.</summary>
 	static UIEndingPanel EndingPanel(GameObject canvas, System.Func<UIEndingPanel, UnityAction> back)
 	{
-		var ending = LanPanel(canvas, "EndingPanel", true).gameObject.AddComponent<UIEndingPanel>();
+		var ending = UiPanel(canvas, "EndingPanel", true).gameObject.AddComponent<UIEndingPanel>();
 		var round = Go("RoundEnding", ending.gameObject, false);
 		ending.roundEndingPageGO = round;
-		ending.roundWinnerScoreText = LanText(round, "Score");
-		var rows = LanPanel(round, "PlayerList", true);
+		ending.roundWinnerScoreText = UiText(round, "Score");
+		var rows = UiPanel(round, "PlayerList", true);
 		rows.gameObject.AddComponent<VerticalLayoutGroup>();
 		rows.gameObject.AddComponent<OnlinePlayerScoreList>();
 		ending.playerListScoreTransform = rows;
 		ending.playerScoreSlotPrefab = lanScoreSlotPrefab;
-		ending.readyBtn = LanButton(round, "ReadyButton", null, "Ready");
-		LanButton(round, "BackButton", back(ending), "Back");
+		ending.readyBtn = UiButton(round, "ReadyButton", null, "Ready");
+		UiButton(round, "BackButton", back(ending), "Back");
 		var final = Go("FinalEnding", ending.gameObject, false);
 		ending.finalEndingPageGO = final;
-		LanText(final, "Caption", "Winner");
-		ending.finalWinnerNameText = LanText(final, "WinnerName");
+		UiText(final, "Caption", "Winner");
+		ending.finalWinnerNameText = UiText(final, "WinnerName");
 		return ending;
-	}
-
-	static RectTransform LanPanel(GameObject parent, string name, bool active)
-	{
-		return Go(name, parent, active).AddComponent<RectTransform>();
-	}
-
-	static Text LanText(GameObject parent, string name, string text = "")
-	{
-		var label = Child<Text>(parent, name);
-		label.text = text;
-		return label;
-	}
-
-	/// <summary>A uGUI button whose click calls the action, with a caption.</summary>
-	static Button LanButton(GameObject parent, string name, UnityAction click, string caption)
-	{
-		var button = Child<Button>(parent, name);
-		if (click != null) button.onClick.AddListener(click);
-		LanText(button.gameObject, "Text", caption);
-		return button;
 	}
 }

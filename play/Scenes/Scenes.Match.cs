@@ -18,7 +18,7 @@ public static partial class Scenes
 			go.AddComponent<Image>();
 			var row = go.AddComponent<MatchPlayerInfo>();
 			row.nameInput = Child<InputField>(go, "Name");
-			row.readyInfo = LanText(go, "Ready");
+			row.readyInfo = UiText(go, "Ready");
 		});
 		// The row's buttons are the lobby's, handed over when the row is the local player's.
 		Unset(matchPlayerInfoPrefab.GetComponent<MatchPlayerInfo>(), "colorButton", "readyButton", "gameRoundsMinusButton", "gameRoundsPlusButton");
@@ -26,9 +26,9 @@ public static partial class Scenes
 		{
 			var slot = go.AddComponent<ServerInfoSlot>();
 			go.AddComponent<UIButton>().onClick.Add(new EventDelegate(slot, "JoinHost"));
-			slot.serverInfoText = LanText(go, "Name");
-			slot.slotInfo = LanText(go, "Players");
-			slot.pingText = LanText(go, "Ping");
+			slot.serverInfoText = UiText(go, "Name");
+			slot.slotInfo = UiText(go, "Players");
+			slot.pingText = UiText(go, "Ping");
 		});
 		Unset(serverInfoSlotPrefab.GetComponent<ServerInfoSlot>(), "joinButton");
 		msGameManagerPrefab = Engine.Prefab("Match/MSGameManager", go =>
@@ -61,35 +61,35 @@ public static partial class Scenes
 		var holder = Go("Lobby", canvas);
 		var lobby = match.uiMatchLobby = holder.AddComponent<UIMatchLobby>();
 		lobby.panelHolder = holder;
-		var maker = lobby.matchmakerSubPanel = LanPanel(holder, "MatchmakerPanel", true);
+		var maker = lobby.matchmakerSubPanel = UiPanel(holder, "MatchmakerPanel", true);
 		match.roomName = Child<InputField>(maker.gameObject, "RoomName");
-		LanButton(maker.gameObject, "CreateButton", match.OnClickCreateGame, "Create a room");
-		LanButton(maker.gameObject, "FindButton", match.ShowHostList, "Find a room");
-		LanButton(maker.gameObject, "BackButton", lobby.BackToSingle, "Back");
-		var rooms = lobby.serverListPanel = LanPanel(holder, "ServerListPanel", false);
+		UiButton(maker.gameObject, "CreateButton", match.OnClickCreateGame, "Create a room");
+		UiButton(maker.gameObject, "FindButton", match.ShowHostList, "Find a room");
+		UiButton(maker.gameObject, "BackButton", lobby.BackToSingle, "Back");
+		var rooms = lobby.serverListPanel = UiPanel(holder, "ServerListPanel", false);
 		match.serverList = Go("ServerList", rooms.gameObject).AddComponent<UIGrid>().transform;
-		lobby.noHostHint = LanText(rooms.gameObject, "NoHostHint", "No room found").gameObject;
-		LanButton(rooms.gameObject, "RefreshButton", match.OnClickRefreshHostList, "Refresh");
+		lobby.noHostHint = UiText(rooms.gameObject, "NoHostHint", "No room found").gameObject;
+		UiButton(rooms.gameObject, "RefreshButton", match.OnClickRefreshHostList, "Refresh");
 
-		var players = lobby.lobbyPanel = LanPanel(holder, "LobbyPanel", false);
+		var players = lobby.lobbyPanel = UiPanel(holder, "LobbyPanel", false);
 		var list = players.gameObject.AddComponent<LobbyPlayerList>();
 		// The rows the match adds and the list the ready check reads are one object.
-		match.playerInfoList = list.playerListContentTransform = LanPanel(players.gameObject, "PlayerList", true);
-		list.colorButton = LanButton(players.gameObject, "ColorButton", null, "Color");
+		match.playerInfoList = list.playerListContentTransform = UiPanel(players.gameObject, "PlayerList", true);
+		list.colorButton = UiButton(players.gameObject, "ColorButton", null, "Color");
 		list.colorButton.gameObject.AddComponent<Image>();
-		list.readyButton = LanButton(players.gameObject, "ReadyButton", null, "Ready");
-		LanText(players.gameObject, "RoundsCaption", "Rounds");
-		list.gameRoundsMinusButton = LanButton(players.gameObject, "RoundsMinusButton", null, "-");
-		list.gameRoundsText = LanText(players.gameObject, "Rounds", list.gameRounds.ToString());
-		list.gameRoundsPlusButton = LanButton(players.gameObject, "RoundsPlusButton", null, "+");
-		lobby.backBtn = LanButton(holder, "BackButton", match.GoBackButton, "Back").gameObject.AddComponent<RectTransform>();
+		list.readyButton = UiButton(players.gameObject, "ReadyButton", null, "Ready");
+		UiText(players.gameObject, "RoundsCaption", "Rounds");
+		list.gameRoundsMinusButton = UiButton(players.gameObject, "RoundsMinusButton", null, "-");
+		list.gameRoundsText = UiText(players.gameObject, "Rounds", list.gameRounds.ToString());
+		list.gameRoundsPlusButton = UiButton(players.gameObject, "RoundsPlusButton", null, "+");
+		lobby.backBtn = UiButton(holder, "BackButton", match.GoBackButton, "Back").gameObject.AddComponent<RectTransform>();
 
 		var info = match.infoPanel = Go("InfoPanel", canvas, false).AddComponent<LobbyInfoPanel>();
-		info.infoText = LanText(info.gameObject, "Info");
-		info.singleButton = LanButton(info.gameObject, "Button", null, "");
+		info.infoText = UiText(info.gameObject, "Info");
+		info.singleButton = UiButton(info.gameObject, "Button", null, "");
 		info.buttonText = info.singleButton.GetComponentInChildren<Text>(true);
 
-		var timer = LanText(canvas, "Timer");
+		var timer = UiText(canvas, "Timer");
 		match.msTimer = timer.gameObject.AddComponent<MSTimer>();
 		match.msTimer.timer = timer;
 		timer.gameObject.SetActive(false);
