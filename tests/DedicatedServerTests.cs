@@ -48,12 +48,7 @@ public class DedicatedServerTests
 					Assert.Equal(2, DSGameManager.instance.gameRoundPlayerCount);
 					Assert.Empty(Engine.exceptions);
 				}
-				finally
-				{
-					Network.Disconnect();
-					MSOnlinePlane.allPlanes.Clear();
-					GameManager.SetGameOver();
-				}
+				finally { Game.EndRound(); }
 			}
 		}
 	}

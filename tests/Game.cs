@@ -111,6 +111,15 @@ public static class Game
 		return until != null && until();
 	}
 
+	/// <summary>Leaves the round: the local server, the held finger and the planes outlive a scene.</summary>
+	public static void EndRound()
+	{
+		Commands.Run("release");
+		Network.Disconnect();
+		MSOnlinePlane.allPlanes.Clear();
+		GameManager.SetGameOver();
+	}
+
 	/// <summary>Party mode, which five ships give (practice mode hides the weapon shop and plays alone).</summary>
 	public static void PartyMode()
 	{

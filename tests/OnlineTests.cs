@@ -8,10 +8,7 @@ public class OnlineTests
 	/// <summary>Leaves the round; the master server forgets the rooms of starts that were killed.</summary>
 	static void Leave()
 	{
-		Commands.Run("release");
-		Network.Disconnect();
-		MSOnlinePlane.allPlanes.Clear();
-		GameManager.SetGameOver();
+		Game.EndRound();
 		StandInServers.MasterServerStandIn.Stop();
 	}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using Prime31;
@@ -26,28 +25,6 @@ public class ShopTests
 		GameSaveManager.SetIntList(FlyerItem.GAME_SAVE_OWNED_SHIPS, shipIds.ToList(), true, SyncBehaviour.NoSync);
 	}
 
-	/// <summary>Runs the start as a process on a data folder with typed lines; returns what it printed.</summary>
-	static string Start(string data, params string[] lines)
-	{
-		var start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "play.dll") + "\"")
-		{
-			RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, UseShellExecute = false,
-		};
-		start.Environment["GAME_DATA"] = data;
-		start.Environment["GAME_FAST"] = "1";
-		start.Environment["GAME_WEB_PORT"] = Game.WebPort.ToString();
-		using (var process = Process.Start(start))
-		{
-			process.ErrorDataReceived += (s, e) => { };
-			process.BeginErrorReadLine();
-			process.StandardInput.Write(string.Join("\n", lines) + "\n");
-			process.StandardInput.Close();
-			string output = process.StandardOutput.ReadToEnd();
-			process.WaitForExit();
-			return output;
-		}
-	}
-
 	[Fact]
 	public void CoinsShipAndWeaponOutlastTheStartAndTheStartBonusComesOnce()
 	{
@@ -61,14 +38,14 @@ public class ShopTests
 		Game.PartyMode();
 		GameSaveManager.Save();
 
-		var first = Start(data, "wait 3", "show",
+		var first = Start.Run(data, "wait 3", "show",
 			"click UI Root/MainMenu/Buttons/4WeaponShopButton", "wait 0.2", "click " + Weapons + "Grid/WeaponShopSlot(Clone)#2", "click " + Weapons + "BuyButton",
 			"click " + Weapons + "BackButton", "wait 0.2", "click UI Root/MainMenu/Buttons/3ShipShopButton", "wait 0.2",
 			"click " + Ships + "PrevButton", "click " + Ships + "PrevButton", "click " + Ships + "Pages/15/Grid/FlyerShopSlot(Clone)2", "click " + Ships + "RedeemButton", "wait 0.5", "show");
 		Assert.Contains("UI Root/Top/Coins: 450", first);
 		Assert.Contains("UI Root/Top/Coins: 150", first);
 
-		var second = Start(data, "wait 3", "show", "click UI Root/MainMenu/Buttons/3ShipShopButton", "wait 0.5", "show",
+		var second = Start.Run(data, "wait 3", "show", "click UI Root/MainMenu/Buttons/3ShipShopButton", "wait 0.5", "show",
 			"click " + Ships + "BackButton", "wait 0.2", "click UI Root/MainMenu/Buttons/4WeaponShopButton", "wait 0.5", "show");
 		Assert.Contains("UI Root/Top/Coins: 150", second);
 		Assert.Contains(Ships + "Pages/15/Grid/FlyerShopSlot(Clone)2/Select/Frame [sprite selected]", second);

@@ -21,17 +21,8 @@ public class SingleGameTests
 
 	static void Boot(string scene = "NewMain")
 	{
-		EndRound();
+		Game.EndRound();
 		Game.Boot(scene);
-	}
-
-	/// <summary>Leaves the round: the local server, the held finger and the planes outlive a scene.</summary>
-	static void EndRound()
-	{
-		Commands.Run("release");
-		Network.Disconnect();
-		MSOnlinePlane.allPlanes.Clear();
-		GameManager.SetGameOver();
 	}
 
 
@@ -78,7 +69,7 @@ public class SingleGameTests
 			Assert.Equal(70, generator.bulletNumOffset);
 			Assert.Empty(Engine.exceptions);
 		}
-		finally { EndRound(); }
+		finally { Game.EndRound(); }
 	}
 
 	[Fact]
@@ -121,7 +112,7 @@ public class SingleGameTests
 			Assert.Equal(MoneyManager.coins - start, plane.totalCoinEarned);
 			Assert.Empty(Engine.exceptions);
 		}
-		finally { EndRound(); }
+		finally { Game.EndRound(); }
 	}
 
 	[Fact]
@@ -166,7 +157,7 @@ public class SingleGameTests
 			Assert.NotEqual(0f, (float)asked.GetValue(null));
 			Assert.Empty(Engine.exceptions);
 		}
-		finally { EndRound(); }
+		finally { Game.EndRound(); }
 	}
 
 	[Fact]
@@ -196,7 +187,7 @@ public class SingleGameTests
 			Assert.Contains("UI Root/SingleEnding/Buttons/RestartButton (button)", Game.Screen);
 			Assert.Empty(Engine.exceptions);
 		}
-		finally { EndRound(); }
+		finally { Game.EndRound(); }
 	}
 
 	[Fact]
@@ -208,6 +199,6 @@ public class SingleGameTests
 			Assert.True(Game.RunUntil(() => QuickOnlineGameManager.instance.qoGameManager != null, 4f));
 			Assert.True(StateManager.Compare(State.LanGame));
 		}
-		finally { EndRound(); }
+		finally { Game.EndRound(); }
 	}
 }

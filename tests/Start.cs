@@ -26,15 +26,38 @@ public sealed class Start : IDisposable
 			prepare();
 			GameSaveManager.Save();
 		}
-		var info = new ProcessStartInfo("dotnet", "play.dll " + args) { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
-		info.Environment["GAME_DATA"] = data;
-		info.Environment["GAME_WEB_PORT"] = Game.WebPort.ToString();
+		var info = Info(data, args);
 		info.Environment["GAME_KEEP"] = "1";
 		process = Process.Start(info);
 		process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
 		process.ErrorDataReceived += (s, e) => { };
 		process.BeginOutputReadLine();
 		process.BeginErrorReadLine();
+	}
+
+	static ProcessStartInfo Info(string data, string args = "")
+	{
+		var info = new ProcessStartInfo("dotnet", "play.dll " + args) { WorkingDirectory = AppContext.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+		info.Environment["GAME_DATA"] = data;
+		info.Environment["GAME_WEB_PORT"] = Game.WebPort.ToString();
+		return info;
+	}
+
+	/// <summary>Runs a start on the data folder as fast as frames go, typing the lines until its input ends; returns what it printed.</summary>
+	public static string Run(string data, params string[] lines)
+	{
+		var info = Info(data);
+		info.Environment["GAME_FAST"] = "1";
+		using (var process = Process.Start(info))
+		{
+			process.ErrorDataReceived += (s, e) => { };
+			process.BeginErrorReadLine();
+			process.StandardInput.Write(string.Join("\n", lines) + "\n");
+			process.StandardInput.Close();
+			string output = process.StandardOutput.ReadToEnd();
+			process.WaitForExit();
+			return output;
+		}
 	}
 
 	public void Type(string line) { process.StandardInput.WriteLine(line); }

@@ -82,12 +82,7 @@ public class TutorialEventTests
 			Assert.Contains("UI Root/GamePlay/Score: ", Game.Screen);
 			Assert.Empty(Engine.exceptions);
 		}
-		finally
-		{
-			Network.Disconnect();
-			MSOnlinePlane.allPlanes.Clear();
-			GameManager.SetGameOver();
-		}
+		finally { Game.EndRound(); }
 	}
 
 	[Fact]
