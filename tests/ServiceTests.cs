@@ -205,19 +205,18 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void AKillCountsForItsKillerAndTheSidePanelNamesIt()
+	public void ALaserKillCountsForTheLaserAndTheSidePanelNamesIt()
 	{
-		int count = StatsManager.statsItemsDict[2].statsValue, any = StatsManager.statsItemsDict[9].statsValue;
+		int count = StatsManager.statsItemsDict[1].statsValue, any = StatsManager.statsItemsDict[9].statsValue;
 		Round(kill: () =>
 		{
-			var dinosaur = new GameObject("Dinosaur(Clone)");
-			dinosaur.transform.position = plane.transform.position;
-			dinosaur.AddComponent<BoxCollider2D>().isTrigger = true;
-			dinosaur.AddComponent<KillerScript>().killerId = 2;
+			ObjectsGenerator.instance.maxBullets = 0;
+			ObjectsGenerator.ClearScreen();
+			ObjectsGenerator.instance.SpawnOneLaser(plane.transform.position, 0f);
 		});
-		Assert.Contains("UI Root/SidePanels/KilledBy: Killed By: Dinosaur", Game.Screen);
-		Assert.Contains("UI Root/SidePanels/Stats/Dinosaur/Count: Dinosaur: " + (count + 1), Game.Screen);
+		Assert.Contains("UI Root/SidePanels/KilledBy: Killed By: Laser", Game.Screen);
+		Assert.Contains("UI Root/SidePanels/Stats/Laser/Count: Laser: " + (count + 1), Game.Screen);
 		Assert.Contains("UI Root/SidePanels/Stats/Any/Count: Any: " + (any + 1), Game.Screen);
-		Assert.Equal("2|||" + (count + 1), PlayerPrefs.GetString("StatKey2"));
+		Assert.Equal("1|||" + (count + 1), PlayerPrefs.GetString("StatKey1"));
 	}
 }

@@ -22,7 +22,7 @@ public static partial class Scenes
 		});
 		laserPrefab = Engine.Prefab("Game/Laser", go =>
 		{
-			go.tag = "Bullet";
+			go.AddComponent<KillerScript>().killerId = 1;
 			Trigger<BoxCollider2D>(go).size = new Vector2(0.15f, 15.3f);
 			go.AddComponent<SpriteRenderer>();
 			go.AddComponent<LaserLogic>();
