@@ -87,7 +87,7 @@ public static class Commands
 		else Console.WriteLine("nothing to set at " + rest.Substring(0, space));
 	}
 
-	/// <summary>The screen as text: each visible label with its text, sprites with their names, buttons.</summary>
+	/// <summary>The screen as text: each visible label with its text, sprites with their names, buttons, and what the play field draws at its screen pixel (and its turn, in degrees).</summary>
 	public static string Show()
 	{
 		var text = new StringBuilder();
@@ -118,6 +118,16 @@ public static class Commands
 		if (input != null && !string.IsNullOrEmpty(input.text)) text.Append(path).Append(": ").Append(input.text).Append('\n');
 		var uiButton = tf.GetComponent<UnityEngine.UI.Button>();
 		if (uiButton != null && uiButton.enabled) text.Append(path).Append(uiButton.interactable ? " (button)\n" : " (button, disabled)\n");
+		var drawn = tf.GetComponent<SpriteRenderer>();
+		var camera = Camera.main;
+		if (drawn != null && drawn.enabled && drawn.color.a > 0f && camera != null)
+		{
+			var at = camera.WorldToScreenPoint(tf.position);
+			text.Append(path).Append(drawn.sprite != null && !string.IsNullOrEmpty(drawn.sprite.name) ? " [sprite " + drawn.sprite.name + " at " : " [at ")
+				.Append(Mathf.RoundToInt(at.x)).Append(',').Append(Mathf.RoundToInt(at.y));
+			int turned = Mathf.RoundToInt(tf.eulerAngles.z) % 360;
+			text.Append(turned != 0 ? ", turned " + turned + "]\n" : "]\n");
+		}
 		var named = new System.Collections.Generic.Dictionary<string, int>();
 		foreach (Transform child in tf)
 			if (child.gameObject.activeSelf)

@@ -55,6 +55,9 @@ public class SingleGameTests
 			// 100 px right and 50 up is (1, 0.5) world units, doubled by the default sensitivity of 0.5.
 			Assert.Equal(2f, plane.transform.position.x, 1);
 			Assert.Equal(1f, plane.transform.position.y, 1);
+			// The screen shows the play field at the pixels that drag takes: the plane at (2, 1) is 200 px right and 100 up of the middle.
+			Assert.Matches(@"/Ship/\S+ \[sprite \S+ at 5[56]\d,7[34]\d\]", Game.Screen);
+			Assert.Matches(@"Bullet\(Clone\)(#\d+)? \[sprite \S+ at -?\d+,-?\d+", Game.Screen);
 			Game.Type("release");
 
 			bool laser = false, beam = false;
@@ -129,7 +132,8 @@ public class SingleGameTests
 			Game.Type("drag 300 600");
 			Game.Type("drag 400 650");
 			Game.Type("release");
-			generator.SpawnOneLaser(plane.transform.position, 0f);
+			generator.SpawnOneLaser(plane.transform.position, 30f);
+			Assert.Matches(@"Laser\(Clone\)(#\d+)? \[sprite \S+ at \d+,\d+, turned 30\]", Game.Screen);
 			Assert.True(Game.RunUntil(() => UISingleEnding.instance.gameObject.activeSelf, 3f));
 			Assert.Equal(MSOnlinePlane.PlaneStats.Died, plane.myStats);
 			string time = GameManager.finalGameTime.ToString("F");

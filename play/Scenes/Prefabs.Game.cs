@@ -51,6 +51,7 @@ public static partial class Scenes
 			{
 				go.tag = "Coin";
 				Trigger<BoxCollider2D>(go);
+				go.AddComponent<SpriteRenderer>();
 				go.AddComponent<Ticket>().id = id;
 				Clip(go, "TicketCollect", 1f);
 				Clip(go, "TicketDisappear", 1f);
@@ -207,6 +208,7 @@ public static partial class Scenes
 		var ev = Go("MoneyBag", events, false);
 		ev.tag = "Coin";
 		ev.transform.localPosition = new Vector3(0f, -3f);
+		ev.AddComponent<SpriteRenderer>();
 		Set(ev.AddComponent<MoneyBag>(), "_numberOfCoins", 5);
 		ev.GetComponent<CircleCollider2D>().isTrigger = true;
 		ev.GetComponent<CircleCollider2D>().radius = 0.35f;
