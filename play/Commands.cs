@@ -19,7 +19,8 @@ public static class Commands
 		string rest = space < 0 ? "" : line.Substring(space + 1).Trim();
 		switch (verb)
 		{
-			case "click": Click(rest); return 0f;
+			// A tap's handler runs as the frame loop runs a message: what it throws is logged and the game goes on.
+			case "click": Engine.Guard(() => Click(rest)); return 0f;
 			case "drag":
 				var xy = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 				Input.SetMouse(Number(xy[0]), Number(xy[1]), true);
@@ -30,7 +31,7 @@ public static class Commands
 				if (Enum.TryParse(rest, true, out key)) Input.Tap(key);
 				else Console.WriteLine("no such key: " + rest);
 				return 0f;
-			case "set": Set(rest); return 0f;
+			case "set": Engine.Guard(() => Set(rest)); return 0f;
 			case "wait": return Number(rest);
 			case "show": Console.Write(Show()); return 0f;
 			case "quit": Application.Quit(); return 0f;
@@ -77,7 +78,8 @@ public static class Commands
 		var input = go.GetComponent<UIInput>();
 		var field = go.GetComponent<UnityEngine.UI.InputField>();
 		if (slider != null) slider.value = Number(value);
-		else if (popup != null) popup.value = value.Replace('_', ' ');
+		else if (popup != null && popup.items.Contains(value.Replace('_', ' '))) popup.value = value.Replace('_', ' ');
+		else if (popup != null) Console.WriteLine(value + " is not in the list: " + string.Join(", ", popup.items));
 		else if (input != null) input.value = value;
 		else if (field != null)
 		{

@@ -49,9 +49,14 @@ public class MatchGameTests
 				Assert.True(Game.Live(10f, () => Game.Screen.Contains("Canvas/Timer: Timer:") && !Game.Screen.Contains(Ending)));
 				Assert.Empty(Engine.exceptions);
 
+				// The host leaves on the second round's ending; the other's Ready then fails in the game's code, is logged, and its start goes on.
+				Assert.True(Game.Live(60f, () => Game.Screen.Contains(Ending + "Score:")));
+				Assert.True(other.WaitFor(Ending + "ReadyButton"));
 				Game.Type("key Escape");
 				Assert.True(Game.Live(5f, () => Game.Screen.Contains(Lobby + "MatchmakerPanel/CreateButton")));
 				Assert.True(other.WaitFor("One of players disconnected"));
+				other.Type("click " + Ending + "ReadyButton");
+				Assert.True(other.WaitFor(Lobby + "MatchmakerPanel/FindButton"));
 				Game.Type("click " + Lobby + "MatchmakerPanel/BackButton");
 				Assert.Contains("UI Root/MainMenu/Buttons/1PlayButton", Game.Screen);
 			}

@@ -96,6 +96,9 @@ public class SettingsTests
 		Game.Type("set UI Root/Settings/Row2/ChangeLanguage System_Language");
 		Application.systemLanguage = SystemLanguage.English;
 		Assert.Contains("UI Root/Settings/Row1/SoundButton/Label: 音效", Game.Screen);
+		// A player picks only what the list holds.
+		Game.Type("set UI Root/Settings/Row2/ChangeLanguage Klingon");
+		Assert.Contains("UI Root/Settings/Row1/SoundButton/Label: 音效", Game.Screen);
 		Assert.Empty(Engine.exceptions);
 	}
 

@@ -429,7 +429,8 @@ namespace UnityEngine
 			objects.RemoveAll(g => g.destroyed);
 		}
 
-		internal static void Guard(Action action)
+		/// <summary>Runs a script's code as the player loop runs a message: an exception is logged and kept, and the game goes on.</summary>
+		public static void Guard(Action action)
 		{
 			try { action(); }
 			catch (Exception e) { LogException(e); }
