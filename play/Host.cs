@@ -9,7 +9,7 @@ public static class Host
 {
 	public const int WebPort = 8480;
 
-	/// <summary>GAME_FAST=1 runs frames as fast as they go instead of in real time.</summary>
+	/// <summary>GAME_FAST=1 runs frames as fast as they go instead of in real time; game time then passes only during `wait` and after the input ends.</summary>
 	public static bool fast = Environment.GetEnvironmentVariable("GAME_FAST") == "1";
 	/// <summary>GAME_KEEP=1 keeps the start running after its typed input ends (a host or a server).</summary>
 	public static bool keepRunning = Environment.GetEnvironmentVariable("GAME_KEEP") == "1";

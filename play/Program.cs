@@ -29,7 +29,7 @@ public static class Program
 			if (Time.unscaledTime >= waitUntil)
 			{
 				string line;
-				while (Time.unscaledTime >= waitUntil && lines.TryTake(out line))
+				while (!Engine.quitRequested && Time.unscaledTime >= waitUntil && lines.TryTake(out line, Host.fast ? Timeout.Infinite : 0))
 				{
 					Console.WriteLine("> " + line);
 					float wait = Commands.Run(line.Trim());

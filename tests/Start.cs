@@ -13,8 +13,8 @@ public sealed class Start : IDisposable
 	readonly bool live;
 	public string Shown { get; private set; } = "";
 
-	/// <summary>prepare runs on the new data folder before the start loads it; call it before Game.Boot, which points this launch at its own folder. args: the start's command line.</summary>
-	public Start(Action prepare = null, bool live = false, string args = "")
+	/// <summary>prepare runs on the new data folder before the start loads it; call it before Game.Boot, which points this launch at its own folder. args: the start's command line. fast: GAME_FAST=1.</summary>
+	public Start(Action prepare = null, bool live = false, string args = "", bool fast = false)
 	{
 		this.live = live;
 		var data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
@@ -28,6 +28,7 @@ public sealed class Start : IDisposable
 		}
 		var info = Info(data, args);
 		info.Environment["GAME_KEEP"] = "1";
+		if (fast) info.Environment["GAME_FAST"] = "1";
 		process = Process.Start(info);
 		process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
 		process.ErrorDataReceived += (s, e) => { };

@@ -1,4 +1,6 @@
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -26,5 +28,26 @@ public class StartTests
 		Assert.Contains("UI Root/Confirm/Text: Quit game?", Game.Screen);
 		Game.Type("click UI Root/Confirm/OKButton");
 		Assert.True(Engine.quitRequested);
+	}
+
+	[Fact]
+	public void InFastModeGameTimePassesOnlyDuringAWaitWhateverTheInputWaitsFor()
+	{
+		using (var start = new Start(() => PlayerPrefs.SetInt("Tutorial_0", 1), fast: true))
+		{
+			Game.Boot();
+			start.Type("wait 3");
+			start.Type("click UI Root/MainMenu/Buttons/1PlayButton");
+			start.Type("wait 1.5");
+			Assert.True(start.WaitFor("UI Root/GamePlay/Score: "));
+			string score = Regex.Match(start.Shown, @"GamePlay/Score: \S+").Value;
+			// The player reads the field: no game time passes while no line comes.
+			Thread.Sleep(1500);
+			Assert.True(start.WaitFor("UI Root/GamePlay/Score: "));
+			Assert.Contains(score, start.Shown);
+			start.Type("wait 0.2");
+			Assert.True(start.WaitFor("UI Root/"));
+			Assert.DoesNotContain(score, start.Shown);
+		}
 	}
 }
