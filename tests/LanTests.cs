@@ -2,6 +2,7 @@
 using System;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityStandardAssets.Network;
 using Xunit;
@@ -104,6 +105,18 @@ public class LanTests
 			Game.Live(5f);
 			Assert.Contains("InfoPanel/Info: No host found", Game.Screen);
 			Assert.Empty(Engine.exceptions);
+
+			// The socket closed at the timeout ends the receive, which may return with nothing from no one: no address then.
+			var listener = new GameObject("Listener").AddComponent<BroadcastListener>();
+			for (int i = 0; i < 5; i++)
+			{
+				var thread = new Thread(listener.StartListener);
+				thread.Start();
+				Thread.Sleep(200);
+				listener.CloseListener();
+				thread.Join();
+				Assert.Null(listener.GetHostAddress());
+			}
 		}
 		finally { Stop(); }
 	}
