@@ -28,11 +28,7 @@ public class LanTests
 			// A first game, joined by discovery (the host's address comes from a datagram on port 11005): one round.
 			Host();
 			client.Type("click " + Menu + "JoinButton");
-			using (var tv = new UdpClient())
-			{
-				var datagram = Encoding.ASCII.GetBytes("Broadcast");
-				Assert.True(Game.Until(() => { tv.Send(datagram, datagram.Length, "127.0.0.1", Broadcast.listenPort); return Game.Screen.Contains("[ Player ]"); }, 20f));
-			}
+			Announce("Broadcast");
 			ReadyUp(client);
 			Assert.True(Game.Until(() => Game.Screen.Contains(Ending + "ReadyButton"), 30f));
 			Assert.True(client.WaitFor(Ending + "ReadyButton"));
@@ -68,6 +64,49 @@ public class LanTests
 		{
 			client?.Dispose();
 			Stop();
+		}
+	}
+
+	[Fact]
+	public void OnATvHostsGameTheClientsPhoneIsAJoystickWithItsShip()
+	{
+		Game.Boot();
+		Start client = null;
+		try
+		{
+			Game.Type("click UI Root/GameMode/MultiButton");
+			client = new Start();
+			Assert.True(client.WaitFor("UI Root/GameMode/MultiButton"));
+			client.Type("click UI Root/GameMode/MultiButton");
+			Assert.True(client.WaitFor(Menu + "JoinButton"));
+			Host();
+			client.Type("click " + Menu + "JoinButton");
+			Announce("TVOS");
+			Assert.True(client.WaitFor("LanLobbyPlayer(Clone): [ You ] Not Ready"));
+			client.Type("click " + Lobby + "ReadyButton");
+			Assert.True(Game.Until(() => Game.Screen.Contains("[ Player ] Ready"), 20f));
+			Game.Type("click " + Lobby + "ReadyButton");
+			const string Ship = "TVOSClientController/Joystick/Pad/Ship [sprite ";
+			Assert.True(client.WaitFor(Ship + FlyerManager.currentFlyerItem.sprite.name + " at 360,640]"));
+			// 240 px right of the ring's middle is 2.4 units: the pad stops at the ring, 1.8.
+			client.Type("drag 600 640");
+			Assert.True(client.WaitFor(Ship + FlyerManager.currentFlyerItem.sprite.name + " at 540,640]"));
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			client?.Dispose();
+			Stop();
+		}
+	}
+
+	/// <summary>A host device's datagram on the discovery port (its text says what the host is), until the joining start shows in this lobby.</summary>
+	static void Announce(string text)
+	{
+		using (var device = new UdpClient())
+		{
+			var datagram = Encoding.ASCII.GetBytes(text);
+			Assert.True(Game.Until(() => { device.Send(datagram, datagram.Length, "127.0.0.1", Broadcast.listenPort); return Game.Screen.Contains("[ Player ]"); }, 20f));
 		}
 	}
 

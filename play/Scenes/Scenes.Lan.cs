@@ -1,5 +1,5 @@
 // The LAN scenes: "NetworkLobby" (the lobby manager with its panels, kept through the game) and "LanGame", the lobby manager's play scene
-// (the round's manager, the hazard generator's spawner, the timer and the round and ending panels).
+// (the round's manager, the hazard generator's spawner, the timer and the round and ending panels; the joystick on a TV host's game).
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -75,6 +75,19 @@ public static partial class Scenes
 		timer.gameObject.AddComponent<LangameTimer>().timer = timer;
 		Go("GeneralLabel", canvas).AddComponent<GeneralLabel>();
 		EndingPanel(canvas, ending => ending.LobbyManagerGoBack);
+		if (LobbyManager.isTVOSConnection) TVJoystick();
+	}
+
+	/// <summary>On a TV host's game the phone is a joystick: a ring at the middle whose pad, with the ship on it, follows the finger.</summary>
+	static void TVJoystick()
+	{
+		var controller = Go("TVOSClientController").AddComponent<TVOSClientController>();
+		var joystick = Go("Joystick", controller.gameObject);
+		joystick.AddComponent<SpriteRenderer>();
+		var pad = Go("Pad", joystick);
+		Set(controller, "_joystickGO", joystick);
+		Set(controller, "_myCenterPadTF", pad.transform);
+		Set(controller, "_shipRenderer", Child<SpriteRenderer>(pad, "Ship"));
 	}
 
 	/// <summary>The camera, the hazard generator and the background of a networked round's scene.</summary>
@@ -86,7 +99,11 @@ public static partial class Scenes
 		var generator = Go("ObjectsGenerator").AddComponent<ObjectsGenerator>();
 		Set(generator, "_defaultBullets", bulletPrefab.transform);
 		Set(generator, "_defaultLaser", laserPrefab.transform);
-		Go("Background").AddComponent<BackgroundChanger>();
+		var background = Go("Background");
+		var defaultBackground = Go("DefaultBackground", background);
+		// Its art, which a TV host's game widens.
+		Go("BG", defaultBackground);
+		Set(background.AddComponent<BackgroundChanger>(), "_defaultBackgroundGO", defaultBackground);
 	}
 
 	/// <summary>The round's ending page (score, the players' rows, ready and back) and the final winner's page.</summary>
