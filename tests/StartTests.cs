@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -33,21 +32,19 @@ public class StartTests
 	[Fact]
 	public void InFastModeGameTimePassesOnlyDuringAWaitWhateverTheInputWaitsFor()
 	{
-		using (var start = new Start(() => PlayerPrefs.SetInt("Tutorial_0", 1), fast: true))
+		Game.Boot();
+		using (var start = new Start(fast: true))
 		{
-			Game.Boot();
-			start.Type("wait 3");
-			start.Type("click UI Root/MainMenu/Buttons/1PlayButton");
-			start.Type("wait 1.5");
-			Assert.True(start.WaitFor("UI Root/GamePlay/Score: "));
-			string score = Regex.Match(start.Shown, @"GamePlay/Score: \S+").Value;
-			// The player reads the field: no game time passes while no line comes.
+			const string Welcome = "Indicator/Text: Welcome aboard";
+			start.Type("wait 0.5");
+			start.Type("drag 300 400");
+			Assert.True(start.WaitFor(Welcome));
+			// The player reads the screen: no game time passes while no line comes, so the welcome's 2 s don't run out.
 			Thread.Sleep(1500);
-			Assert.True(start.WaitFor("UI Root/GamePlay/Score: "));
-			Assert.Contains(score, start.Shown);
-			start.Type("wait 0.2");
 			Assert.True(start.WaitFor("UI Root/"));
-			Assert.DoesNotContain(score, start.Shown);
+			Assert.Contains(Welcome, start.Shown);
+			start.Type("wait 2.5");
+			Assert.True(start.WaitFor("Indicator/Text: Drag your finger"));
 		}
 	}
 }
