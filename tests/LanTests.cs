@@ -18,12 +18,8 @@ public class LanTests
 		Start client = null;
 		try
 		{
-			Game.Type("click UI Root/GameMode/MultiButton");
-			Assert.True(Game.WaitFor(Menu + "HostButton"));
 			client = new Start();
-			Assert.True(client.WaitFor("UI Root/GameMode/MultiButton"));
-			client.Type("click UI Root/GameMode/MultiButton");
-			Assert.True(client.WaitFor(Menu + "JoinButton"));
+			OpenLanMenus(client);
 
 			// A first game, joined by discovery (the host's address comes from a datagram on port 11005): one round.
 			Host();
@@ -74,11 +70,8 @@ public class LanTests
 		Start client = null;
 		try
 		{
-			Game.Type("click UI Root/GameMode/MultiButton");
 			client = new Start();
-			Assert.True(client.WaitFor("UI Root/GameMode/MultiButton"));
-			client.Type("click UI Root/GameMode/MultiButton");
-			Assert.True(client.WaitFor(Menu + "JoinButton"));
+			OpenLanMenus(client);
 			Host();
 			client.Type("click " + Menu + "JoinButton");
 			Announce("TVOS");
@@ -98,6 +91,16 @@ public class LanTests
 			client?.Dispose();
 			Stop();
 		}
+	}
+
+	/// <summary>This launch and the other start both open the LAN menu.</summary>
+	static void OpenLanMenus(Start client)
+	{
+		Game.Type("click UI Root/GameMode/MultiButton");
+		Assert.True(Game.WaitFor(Menu + "HostButton"));
+		Assert.True(client.WaitFor("UI Root/GameMode/MultiButton"));
+		client.Type("click UI Root/GameMode/MultiButton");
+		Assert.True(client.WaitFor(Menu + "JoinButton"));
 	}
 
 	/// <summary>A host device's datagram on the discovery port (its text says what the host is), until the joining start shows in this lobby.</summary>
