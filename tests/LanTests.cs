@@ -19,12 +19,8 @@ public class LanTests
 		try
 		{
 			client = new Start();
-			OpenLanMenus(client);
-
 			// A first game, joined by discovery (the host's address comes from a datagram on port 11005): one round.
-			Host();
-			client.Type("click " + Menu + "JoinButton");
-			Announce("Broadcast");
+			HostAndJoinByDiscovery(client, "Broadcast");
 			ReadyUp(client);
 			Assert.True(Game.Until(() => Game.Screen.Contains(Ending + "ReadyButton"), 30f));
 			Assert.True(client.WaitFor(Ending + "ReadyButton"));
@@ -71,10 +67,7 @@ public class LanTests
 		try
 		{
 			client = new Start();
-			OpenLanMenus(client);
-			Host();
-			client.Type("click " + Menu + "JoinButton");
-			Announce("TVOS");
+			HostAndJoinByDiscovery(client, "TVOS");
 			Assert.True(client.WaitFor("LanLobbyPlayer(Clone): [ You ] Not Ready"));
 			client.Type("click " + Lobby + "ReadyButton");
 			Assert.True(Game.Until(() => Game.Screen.Contains("[ Player ] Ready"), 20f));
@@ -93,19 +86,19 @@ public class LanTests
 		}
 	}
 
-	/// <summary>This launch and the other start both open the LAN menu.</summary>
-	static void OpenLanMenus(Start client)
+	/// <summary>
+	/// Both starts open the LAN menu, this launch hosts, and the other joins on a host device's datagram to the discovery port
+	/// (its text says what the host is), sent until the joining start shows in this lobby.
+	/// </summary>
+	static void HostAndJoinByDiscovery(Start client, string text)
 	{
 		Game.Type("click UI Root/GameMode/MultiButton");
 		Assert.True(Game.WaitFor(Menu + "HostButton"));
 		Assert.True(client.WaitFor("UI Root/GameMode/MultiButton"));
 		client.Type("click UI Root/GameMode/MultiButton");
 		Assert.True(client.WaitFor(Menu + "JoinButton"));
-	}
-
-	/// <summary>A host device's datagram on the discovery port (its text says what the host is), until the joining start shows in this lobby.</summary>
-	static void Announce(string text)
-	{
+		Host();
+		client.Type("click " + Menu + "JoinButton");
 		using (var device = new UdpClient())
 		{
 			var datagram = Encoding.ASCII.GetBytes(text);
