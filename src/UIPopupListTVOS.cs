@@ -19,7 +19,7 @@ public class UIPopupListTVOS : UIPopupList {
 
     public void DoOnItemPress(GameObject go, bool isPressed)
     {
-        base.OnItemHover(go, isPressed);
+        base.OnItemPress(go, isPressed);
     }
 
     protected void DoOnSelect(bool isSelected)

@@ -108,6 +108,12 @@ public class UIPopupList : MonoBehaviour
 	/// <summary>Hovering only highlights an item; nothing is drawn here.</summary>
 	protected virtual void OnItemHover(GameObject go, bool isOver) { }
 
+	/// <summary>Pressing an item picks it, which closes the list.</summary>
+	protected virtual void OnItemPress(GameObject go, bool isPressed)
+	{
+		if (isPressed) value = go.GetComponent<UILabel>().text;
+	}
+
 	void Close()
 	{
 		foreach (var label in mLabelList)
