@@ -73,7 +73,8 @@ public class TVOSInputPopUpHandler : MonoBehaviour
 
     private void OnDisable()
     {
-        // The list entry is not removed here, only the event subscription.
+        // The list entry goes with the event subscription; OnEnable adds both again.
+        _popHandlers.Remove(this);
         EasyInputHelper.On_ClickEnd -= ButtonEventHandler;
     }
 }

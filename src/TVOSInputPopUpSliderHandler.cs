@@ -101,8 +101,10 @@ public class TVOSInputPopUpSliderHandler : TVOSInputPopUpHandler
             _lastPopUpHandler == null || _lastPopUpHandler != this)
             return;
 
-        // Before any swipe _currentIndex is 0, so a press then picks the first label.
-        _popupList.DoOnItemPress(_popupList.labelList[_currentIndex].gameObject, true);
+        // Before any swipe _currentIndex is 0, so a press then picks the first label; with no label
+        // at the index (none, or fewer than at an earlier opening) the press only closes the handler.
+        if (_currentIndex < _popupList.labelList.Count)
+            _popupList.DoOnItemPress(_popupList.labelList[_currentIndex].gameObject, true);
         StartCoroutine(ButtonUpdateCoroutine());
     }
 
@@ -112,6 +114,14 @@ public class TVOSInputPopUpSliderHandler : TVOSInputPopUpHandler
         yield return new WaitForEndOfFrame();
         
         // Remove slider controller button event listener
+        TVOSInputPopUpHandler._popHandlers.Remove(this);
+        EasyInputHelper.On_ClickEnd -= ButtonEventHandler;
+        EasyInputHelper.On_SwipeDetected -= SwipeEventHandler;
+    }
+
+    // Closing the object with its list still open gives up its place and its listeners too.
+    void OnDisable()
+    {
         TVOSInputPopUpHandler._popHandlers.Remove(this);
         EasyInputHelper.On_ClickEnd -= ButtonEventHandler;
         EasyInputHelper.On_SwipeDetected -= SwipeEventHandler;
