@@ -64,6 +64,7 @@ public class TutorialClick : TutorialAssistant
 		if (_tp == null)
 		{
 			Debug.LogWarning("TutorialClick::Init - Can't get TutorialPanel instance.");
+			return;
 		}
 		
 		_tp.TogglePanel(false);

@@ -29,6 +29,7 @@ public class TutorialHighlight : TutorialAssistant
 		if (_tp == null)
 		{
 			Debug.LogError("TutorialHighlight::Init() >> Can't get TutorialPanel instance.");
+			return;
 		}
 		
 		_tp.TogglePanel(false);
