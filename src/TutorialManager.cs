@@ -147,6 +147,7 @@ public class TutorialManager : MonoBehaviour
 		if (_currentTutorial == null)
 		{
 			Debug.LogError("TutorialManager:EndCurrentTutorial() - Current tutorial is null.");
+			return;
 		}
 
 		SetIsTutorialCompleted(_currentTutorial.id);
@@ -184,7 +185,7 @@ public class TutorialManager : MonoBehaviour
 
 	public static bool IsTutorialRunning (int id)
 	{
-		return _currentTutorial.id == id && _currentTutorial.isRunning;
+		return _currentTutorial != null && _currentTutorial.id == id && _currentTutorial.isRunning;
 	}
 
 	static bool IsTutorialRunning (Tutorial tutorial)

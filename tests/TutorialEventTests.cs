@@ -86,6 +86,23 @@ public class TutorialEventTests
 	}
 
 	[Fact]
+	public void AStepThatEndsWhileNoTutorialIsCurrentGoesQuietly()
+	{
+		ReturningPlayer(0);
+		var step = new GameObject("Step").AddComponent<TutorialInstance>();
+		Game.Run(0.2f);
+		Assert.True(step == null);
+		Assert.Empty(Engine.exceptions);
+	}
+
+	[Fact]
+	public void NoTutorialIsRunningWhileNoneIsCurrent()
+	{
+		ReturningPlayer(0);
+		Assert.False(TutorialManager.IsTutorialRunning(TutorialManager.tutorial_ClawMachine.id));
+	}
+
+	[Fact]
 	public void TheSchedulerStartsTheLaterTutorialsOneAtATimeWhenTheirValidatorsPass()
 	{
 		const string Ships = "UI Root/Shops/FlyerShop/Panel/Main/";
