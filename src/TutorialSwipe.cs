@@ -111,6 +111,12 @@ public class TutorialSwipe : TutorialAssistant {
 
 	protected override void OnLogicUpdate() {
 		
+		// Lifting the finger ends the swipe, so the next press records a new start point.
+		if (!Input.GetMouseButton(0)) {
+			_hasTouched = false;
+			_hasStartSwipe = false;
+		}
+
 		// The first frame with the button held records the start point.
 		if (Input.GetMouseButton(0) && !_hasTouched) {
 			_startSwipePos = Input.mousePosition;

@@ -86,6 +86,25 @@ public class TutorialEventTests
 	}
 
 	[Fact]
+	public void TheSwipeIsMeasuredFromWhereTheFingerLastWentDown()
+	{
+		NewLaunch();
+		Game.Boot();
+		Game.Run(2f);
+		Game.Type("drag 360 400");
+		Game.Type("drag 400 500");
+		Game.Type("drag 435 575");
+		Game.Type("release");
+		Assert.Contains("Swipe up fast to dodge!", Game.Screen);
+		Game.Type("drag 660 300");
+		Game.Type("release");
+		Game.Type("drag 100 300");
+		Game.Type("drag 100 600");
+		Game.Type("release");
+		Assert.Contains("Text: Bullets! Keep your ship away from them.", Game.Screen);
+	}
+
+	[Fact]
 	public void AStepThatEndsWhileNoTutorialIsCurrentGoesQuietly()
 	{
 		ReturningPlayer(0);
