@@ -158,6 +158,7 @@ public class TutorialClick : TutorialAssistant
 	{
 		if (_tp != null)
 		{
+			ResetMask();
 			_tp.ResetPanel();
 			_tp.TogglePanel(false);
 		}

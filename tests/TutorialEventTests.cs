@@ -105,6 +105,26 @@ public class TutorialEventTests
 	}
 
 	[Fact]
+	public void AClickStepThatMasksAroundItsTargetGivesTheTargetBackWhenItEnds()
+	{
+		const string ShopButton = "UI Root/MainMenu/Buttons/3ShipShopButton";
+		ReturningPlayer(1);
+		var open = ((GameObject)Resources.Load("Tutorials/TutorialTokenRedeem")).transform.Find("1OpenShop").GetComponent<TutorialClick>();
+		open.maskSetting = new MaskSetting { isShownMask = true };
+		try
+		{
+			Game.Run(2f);
+			TokenManager.GetTokenItemByRank(15).EarnToken();
+			Game.Run(1.2f);
+			Assert.Equal(1100, GameObjectHelper.GetObjectByPath(ShopButton).GetComponent<UIPanel>().depth);
+			Game.Type("click " + ShopButton);
+			Assert.Contains("Text: Pick a ship you don't own yet and tap Redeem", Game.Screen);
+			Assert.Null(GameObjectHelper.GetObjectByPath(ShopButton).GetComponent<UIPanel>());
+		}
+		finally { open.maskSetting = null; }
+	}
+
+	[Fact]
 	public void AStepThatEndsWhileNoTutorialIsCurrentGoesQuietly()
 	{
 		ReturningPlayer(0);
