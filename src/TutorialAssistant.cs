@@ -197,7 +197,6 @@ public class TutorialAssistant : MonoBehaviour {
 		// eventKeyAtLogicDone events are better kept at LogicDone() to prevent tutorials fall into a race condition.
 		if ( eventKeyAtLogicDone != TutorialEventKey.NONE )
 		{
-			// COMBO_UNLOCK_COMPLETED has no case here and falls to the default.
 			switch ( eventKeyAtLogicDone )
 			{
 			case TutorialEventKey.CLAW_MACHINE_COMPLETED:
@@ -205,6 +204,9 @@ public class TutorialAssistant : MonoBehaviour {
 				break;
 			case TutorialEventKey.TOKEN_REDEEM_COMPLETED:
 				TutorialManager.SetTokenRedeemCompleted();
+				break;
+			case TutorialEventKey.COMBO_UNLOCK_COMPLETED:
+				TutorialManager.SetComboUnlockCompleted();
 				break;
 			case TutorialEventKey.HIDE_FLYER_SHOP_INFO_PANEL:
 				TutorialManager.HideFlyerShopInfoPanel();
