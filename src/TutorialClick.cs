@@ -76,7 +76,7 @@ public class TutorialClick : TutorialAssistant
 			Collider ignoreCollider = null;
 			// The target's own collider is never queued, so the click that ends the step stays
 			// possible.
-			if (_targetTF != null) { ignoreCollider = _targetTF.GetComponent<Collider>(); }
+			if (_targetTF != null) { ignoreCollider = _targetTF.GetComponentInChildren<Collider>(true); }
 
 			for (int i = 0; i < disableColliderOnPath.Length; i++)
 			{
@@ -93,7 +93,7 @@ public class TutorialClick : TutorialAssistant
 					// that were off before the tutorial; the Contains check drops duplicates when
 					// paths overlap.
 					if (!collider.enabled || 
-					    ignoreCollider == null || ignoreCollider == collider ||
+					    ignoreCollider == collider ||
 					    collidersToBeDisabled.Contains(collider))
 					{
 						continue;
