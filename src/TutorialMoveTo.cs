@@ -93,7 +93,7 @@ public class TutorialMoveTo : TutorialAssistant {
 			DoLogic();
 		}
 
-		if (hasLogicDone) return;
+		if (!isLogicStart || hasLogicDone) return;
 
 		OnLogicUpdate();
 
