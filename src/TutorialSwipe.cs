@@ -133,11 +133,11 @@ public class TutorialSwipe : TutorialAssistant {
 		if (Input.GetMouseButton(0) && _hasStartSwipe) {
 			float swipeDist = Vector3.Distance(Input.mousePosition, _startSwipePos);
 			Vector3 swipeDirection = Vector3.Normalize(Input.mousePosition - _startSwipePos);
-			// Vector3.Angle is unsigned (0 to 180), so a drag mirrored across the horizontal axis
-			// gives the same angle. For example, with desiredSwipeAngle 45, a drag up-right at 30
+			// The angle is signed (-180 to 180 from screen right), so a drag mirrored across the
+			// horizontal axis fails. For example, with desiredSwipeAngle 45, a drag up-right at 30
 			// degrees gives a deviation of 15 and passes, while a drag straight up at 90 gives 45
 			// and fails.
-			float swipeAngle = Mathf.Abs(Vector3.Angle(Vector3.right, swipeDirection) - desiredSwipeAngle);
+			float swipeAngle = Mathf.Abs(Mathf.DeltaAngle(Mathf.Atan2(swipeDirection.y, swipeDirection.x) * Mathf.Rad2Deg, desiredSwipeAngle));
 
 			if (swipeDist >= swipeDistance && swipeAngle < 35) {
 				_hasTutorialFinished = true;
