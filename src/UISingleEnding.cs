@@ -86,8 +86,7 @@ public class UISingleEnding : MonoBehaviour
 	
 	public void WaitAndRestartGame()
 	{
-		// Only one delayed restart at a time; the handle stays set after it finishes, so later
-		// calls do nothing.
+		// Only one delayed restart at a time; the handle is cleared when it runs or is cancelled.
 		if (restartGameIEnumerator != null)
 			return;
 		
@@ -99,6 +98,7 @@ public class UISingleEnding : MonoBehaviour
 	{
 		yield return new WaitForSeconds( 2.5f );
 		
+		restartGameIEnumerator = null;
 		QuickOnlineGameManager.CheckRestartGame();
 	}
 

@@ -119,6 +119,27 @@ public class SingleGameTests
 	}
 
 	[Fact]
+	public void APlayerWhoJoinsTheSingleEndingRestartsTheRoundEveryTime()
+	{
+		StartRound();
+		try
+		{
+			generator.maxBullets = 0;
+			for (int round = 0; round < 2; round++)
+			{
+				generator.SpawnOneLaser(plane.transform.position, 30f);
+				Assert.True(Game.RunUntil(() => UISingleEnding.instance.gameObject.activeSelf, 3f));
+				// What the host's manager does when a player connects to it on the ending.
+				UISingleEnding.instance.WaitAndRestartGame();
+				Assert.True(Game.RunUntil(() => !UISingleEnding.instance.gameObject.activeSelf, 3f));
+				Assert.Equal(MSOnlinePlane.PlaneStats.Gaming, plane.myStats);
+			}
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Game.EndRound(); }
+	}
+
+	[Fact]
 	public void AHitEndsTheRoundOnTheEndingThenRestartAndMenuWork()
 	{
 		StartRound(() =>
