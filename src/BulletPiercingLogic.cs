@@ -12,4 +12,8 @@ public class BulletPiercingLogic : BulletLogic {
 			ObjectsGenerator.instance.DespawnBullet ( myTF);
 		}
 	}
+
+	// Hides BulletLogic's handler, which despawns a bullet on what it hits.
+	void OnTriggerEnter2D(Collider2D other){
+	}
 }

@@ -119,6 +119,32 @@ public class SingleGameTests
 	}
 
 	[Fact]
+	public void APiercingBulletGoesThroughTheEdgeAndLeavesTenUnitsBeyondTheScreen()
+	{
+		StartRound(() => generator.maxBullets = 0);
+		try
+		{
+			var piercing = Engine.Prefab("Game/PiercingBullet", go =>
+			{
+				go.tag = "Bullet";
+				go.AddComponent<Rigidbody2D>();
+				go.AddComponent<CircleCollider2D>().isTrigger = true;
+				go.AddComponent<BulletPiercingLogic>();
+			});
+			generator.ShootBullet(new Vector2(1f, 3f), new Vector2(2f, 3f), piercing.transform);
+			var bullet = Live<BulletPiercingLogic>("Bullet").Single();
+			// The right edge's trigger stands from 5.5 to 7.5.
+			Assert.True(Game.RunUntil(() => !bullet.gameObject.activeSelf || bullet.position.x > 8f, 2f));
+			Assert.True(bullet.gameObject.activeSelf);
+			Assert.True(Game.RunUntil(() => !bullet.gameObject.activeSelf, 2f));
+			Assert.True(bullet.position.x > ScreenHelper.maxX + 10f);
+			Assert.Equal(0, generator.totalBullets);
+			Assert.Empty(Engine.exceptions);
+		}
+		finally { Game.EndRound(); }
+	}
+
+	[Fact]
 	public void APlayerWhoJoinsTheSingleEndingRestartsTheRoundEveryTime()
 	{
 		StartRound();
