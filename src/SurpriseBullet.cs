@@ -20,7 +20,7 @@ public class SurpriseBullet : MonoBehaviour {
 			// the far side.
 			float ratio = -dist / Vector2.Distance(_myRB.position, PlayerController.instance.myTransform.position);
 			Vector2 direction = _myRB.position - (Vector2)PlayerController.instance.myTransform.position;
-			aim = direction * ratio;
+			aim = (Vector2)PlayerController.instance.myTransform.position + direction * ratio;
 			direction = direction.normalized;
 			_myRB.rotation = Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg - 90;
 		}

@@ -145,6 +145,30 @@ public class SingleGameTests
 	}
 
 	[Fact]
+	public void ASurpriseBulletFliesThroughThePlaneToItsFarSide()
+	{
+		StartRound(() => generator.maxBullets = 0);
+		try
+		{
+			Game.Type("drag 300 600");
+			Game.Type("drag 400 650");
+			Game.Type("release");
+			var surprise = Engine.Prefab("Game/SurpriseBullet", go =>
+			{
+				go.AddComponent<Rigidbody2D>();
+				go.AddComponent<SurpriseBullet>();
+			});
+			var bullet = Object.Instantiate(surprise).transform;
+			Vector2 start = bullet.position, at = plane.transform.position;
+			Game.Run(2.2f);
+			Vector2 expected = at + (at - start).normalized * bullet.GetComponent<SurpriseBullet>().dist;
+			Assert.Equal(expected.x, bullet.position.x, 1);
+			Assert.Equal(expected.y, bullet.position.y, 1);
+		}
+		finally { Game.EndRound(); }
+	}
+
+	[Fact]
 	public void APlayerWhoJoinsTheSingleEndingRestartsTheRoundEveryTime()
 	{
 		StartRound();
