@@ -1,5 +1,6 @@
 using UnityEngine;
 
+[RequireComponent(typeof(EventExample))]
 public class TestEventExample : MonoBehaviour {
 	private EventExample ee; //..some reference to another class that sends events
 	
@@ -15,7 +16,8 @@ public class TestEventExample : MonoBehaviour {
 	
 	void Start()
 	{		
-		// ee is never assigned here, so this call needs the reference set first.
+		// The sender is the EventExample this component requires on its object.
+		ee = GetComponent<EventExample>();
 		ee.Show(OnHideCallback);
 	}
 	

@@ -18,6 +18,16 @@ public class StartTests
 	}
 
 	[Fact]
+	public void TheEventsExampleStartsWithTheSenderItNeeds()
+	{
+		Game.Boot();
+		var listener = new GameObject("Listener").AddComponent<TestEventExample>();
+		Game.Run(0.1f);
+		Assert.Empty(Engine.exceptions);
+		Object.Destroy(listener.gameObject);
+	}
+
+	[Fact]
 	public void EscapeAsksToQuitAndYesQuits()
 	{
 		Game.Boot();
