@@ -43,10 +43,10 @@ public class ObjectsGenerator : MonoBehaviour {
 	public int totalBullets;
 
 	/// <summary>
-	/// Subtracted from maxBullets to cap live bullets: 100 - 70 allows 30, and SetBullets lowers it
+	/// Subtracted from maxBullets to cap live bullets: 100 - 90 allows 10, and SetBullets lowers it
 	/// toward 0 as time passes.
 	/// </summary>
-	public int bulletNumOffset = 70;
+	public int bulletNumOffset = 90;
 	public float bulletSpeedMultiplier = 1.0f;
 	float bulletSpeedMultiplierByFlyerItem = 1f;
 	public Transform bulletsToSpawn {

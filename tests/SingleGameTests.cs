@@ -44,8 +44,8 @@ public class SingleGameTests
 			plane.GetComponent<Collider2D>().enabled = false;
 			Game.Run(1.2f);
 			Assert.Matches(@"UI Root/GamePlay/Score: 1\.\d\d", Game.Screen);
-			// At first 100 - 70 bullets at most, each aimed at the plane from an edge (a burning laser takes those that cross it).
-			Assert.InRange(generator.totalBullets, 20, 30);
+			// At first 100 - 90 bullets at most, each aimed at the plane from an edge (a burning laser takes those that cross it).
+			Assert.InRange(generator.totalBullets, 5, 10);
 			var aimed = Live<BulletLogic>("Bullet").Last();
 			Assert.True(Vector2.Dot(aimed.GetComponent<Rigidbody2D>().velocity, -(Vector2)aimed.position) > 0f);
 
