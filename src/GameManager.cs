@@ -102,6 +102,10 @@ public class GameManager : MonoBehaviour {
     GameSaveManager.onDownloadedServerGameSaveEvent += UpdateTotalPlayedAllTime;
   }
 
+  void OnDestroy() {
+    GameSaveManager.onDownloadedServerGameSaveEvent -= UpdateTotalPlayedAllTime;
+  }
+
   void Start() {
     if (!isMainSceneShownBefore) {
       isMainSceneShownBefore = true;
