@@ -70,7 +70,7 @@ public class MovementSensor {
         {
             // Each step must go to the next enum value mod 4, e.g. 3 (LeftUp) then 0 (RightUp).
             // Other (4) never matches.
-            if ( ( (int)list[i] + 1 ) % TRACK_COUNT != (int)list[i+1] )
+            if ( (MoveTrack)list[i] == MoveTrack.Other || ( (int)list[i] + 1 ) % TRACK_COUNT != (int)list[i+1] )
                 return false;
         }
         return true;
@@ -85,7 +85,7 @@ public class MovementSensor {
 
         for (int i = 0; i < list.Length - 1; i++)
         {
-            if ( (int)list[i] != ( (int)list[i+1] + 1 ) % TRACK_COUNT )
+            if ( (MoveTrack)list[i+1] == MoveTrack.Other || (int)list[i] != ( (int)list[i+1] + 1 ) % TRACK_COUNT )
                 return false;
         }
         return true;
