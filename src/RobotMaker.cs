@@ -89,9 +89,9 @@ public class RobotMaker : MonoBehaviour
             foreach (var robotGO in robotGOs)
             {
                 RobotPlaneController robotPlaneController = robotGO.GetComponent<RobotPlaneController>();
-                // The first robot is the starting candidate even if it is armed. Later robots
-                // replace it only when they are unarmed and closer.
-                if (nearestRobot == null)
+                // The first unarmed robot is the starting candidate. Later robots replace it only
+                // when they are unarmed and closer.
+                if (nearestRobot == null && robotPlaneController != null && robotPlaneController.isWeaponEquipped == false)
                 {
                     nearestRobot = robotPlaneController;
                     continue;
