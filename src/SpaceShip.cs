@@ -180,7 +180,9 @@ public class SpaceShip : MonoBehaviour
     
     public void DoDying() 
     {
-        _explosionParticle.gameObject.SetActive(true);
+        if (_explosionParticle != null) {
+            _explosionParticle.gameObject.SetActive(true);
+        }
 
         PlayExpolosion();
         PlayPerm();
