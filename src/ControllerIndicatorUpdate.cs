@@ -99,7 +99,7 @@ public class ControllerIndicatorUpdate : MonoBehaviour
 			// Corners of the square mapping can fall outside the round area, so the dot is pulled
 			// back onto the circle's edge.
 			if ( distance > areaRadius-inidcatorRadius ) {
-				newLocalPos = (targetTF.localPosition - Vector3.zero).normalized * ( areaRadius-inidcatorRadius ) ;
+				newLocalPos = newLocalPos.normalized * ( areaRadius-inidcatorRadius ) ;
 			}
 			
 			// Clamp the localPosition for the indicator to fit on the custom UI widget
