@@ -19,7 +19,7 @@ public class MoneyBag : MonoBehaviour {
 	}
 	/// <summary>
 	/// Disabling after the delay keeps the bag visible while its animation plays; a second touch in
-	/// that second starts another payout.
+	/// that second starts another wait, which the first one's SetActive(false) stops, so it pays once.
 	/// </summary>
 	IEnumerator GiveCoins(Transform target){
 		GetComponent<Animation>().Play("MoneyBagBonus");
