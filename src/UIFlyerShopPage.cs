@@ -105,9 +105,9 @@ public class UIFlyerShopPage : MonoBehaviour
             collectsInfoStr = selectedSlot.itemName;
             selectedSlot.CheckRedeemable();
             _flyerShop.FeedTargetItemToInformationPage(selectedSlot.item);
-            // Re-enabling the page re-equips the selected ship with weapons active, not only a
-            // preview.
-            FlyerManager.SetFlyer(selectedSlot.item, true);
+            // Re-enabling the page equips the selected ship again when it is owned; an unowned one
+            // is only previewed, as its slot does.
+            FlyerManager.SetFlyer(selectedSlot.item, selectedSlot.hasItemOwned);
         }
         // shows the page with no ship selected
         else

@@ -84,6 +84,21 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void AShipOnlyPreviewedStaysUnequippedWhenItsPageShowsAgain()
+	{
+		Game.Boot();
+		int current = FlyerManager.currentFlyerItem.id;
+		OpenShipPage(0);
+		Game.Type("click " + Ships + "Pages/15/Grid/FlyerShopSlot(Clone)2");
+		Game.Type("click " + Ships + "NextButton");
+		Game.Type("click " + Ships + "PrevButton");
+		Assert.Contains(Ships + "Pages/15/Grid/FlyerShopSlot(Clone)1/Select/Frame [sprite selected]", Game.Screen);
+		Assert.False(FlyerDatabase.GetItem(1).isOwned);
+		Assert.Equal(current, FlyerManager.currentFlyerItem.id);
+		Assert.Equal(current, PlayerPrefs.GetInt(FlyerManager.PREF_CURRENT_FLYER_ID));
+	}
+
+	[Fact]
 	public void LikeAndRateShipsOpenTheirPageAndNightShipsToggleNightMode()
 	{
 		Game.Boot();
