@@ -267,11 +267,13 @@ public class UIShopsController : MonoBehaviour
                 _currentShop = null;
                 _shopDict[shopType].Hide();
                 Toggle(false);
-                // The callback is kept after it runs, so a later hide without a new one fires it
-                // again.
-                if (doCallback && _onHideCallback != null)
+                // The callback is let go once the shop hides, so a later hide without a new one
+                // does not fire it again.
+                UnityEngine.Events.UnityAction onHideCallback = _onHideCallback;
+                _onHideCallback = null;
+                if (doCallback && onHideCallback != null)
                 {
-                    _onHideCallback();
+                    onHideCallback();
                 }
             }
             return canHide;

@@ -99,6 +99,22 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void AShopShownWithoutAHideCallbackDoesNotRunAnEarlierShopsCallback()
+	{
+		Game.Boot();
+		Game.Run(1.5f);
+		Game.Type("click UI Root/MainMenu/Buttons/3ShipShopButton");
+		Game.Type("click " + Ships + "BackButton");
+		Assert.Contains("UI Root/MainMenu/Buttons/8MultiplayerButton", Game.Screen);
+		Game.Type("click UI Root/MainMenu/Buttons/8MultiplayerButton");
+		Game.Type("click UI Root/MultiplayerMenu/FlyerShopButton");
+		Game.Type("click " + Ships + "BackButton");
+		var screen = Game.Screen;
+		Assert.Contains("UI Root/MultiplayerMenu/BackButton", screen);
+		Assert.DoesNotContain("UI Root/MainMenu/", screen);
+	}
+
+	[Fact]
 	public void LikeAndRateShipsOpenTheirPageAndNightShipsToggleNightMode()
 	{
 		Game.Boot();
