@@ -366,8 +366,7 @@ public class UIShopsController : MonoBehaviour
 
     public static void ToggleFlyerShop(UnityEngine.Events.UnityAction hideCallback, bool isShown = true)
     {
-        // The isShown parameter is ignored and this always shows the shop.
-        instance.ToggleShopByType(ShopType.FlyerShop, hideCallback, true);
+        instance.ToggleShopByType(ShopType.FlyerShop, hideCallback, isShown);
     }
 
     public static void ToggleCoinShop(bool isShown = true)
@@ -377,8 +376,7 @@ public class UIShopsController : MonoBehaviour
 
     public static void ToggleCoinShop(UnityEngine.Events.UnityAction hideCallback, bool isShown = true)
     {
-        // The isShown parameter is ignored and this always shows the shop.
-        instance.ToggleShopByType(ShopType.CoinShop, hideCallback, true);
+        instance.ToggleShopByType(ShopType.CoinShop, hideCallback, isShown);
     }
 
     public static void ShowCoinShop()
