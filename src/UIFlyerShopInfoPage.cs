@@ -50,11 +50,14 @@ public class UIFlyerShopInfoPage : MonoBehaviour
 	private bool hasInit = false;
 
 	/// <summary>
-	/// Applies any deferred fill, then brings the buttons, combo panel and animation state in line
-	/// with the current target.
+	/// Shows or hides the combo panel, applies any deferred fill, then brings the buttons and
+	/// animation state in line with the current target.
 	/// </summary>
 	private void OnEnable()
 	{
+		// The combo panel is shown first, so the fill finds its requirement icons.
+		ToggleComboPanelAndSwitchPlayBtn();
+
 		// Require to update redeem button's information
 		if (needToFillInformation == true)
 		{
@@ -63,7 +66,6 @@ public class UIFlyerShopInfoPage : MonoBehaviour
 		}
 
 		SetRedeemButton();
-		ToggleComboPanelAndSwitchPlayBtn();
 
 		if (playAnimationOnEnable == true)
 		{

@@ -173,6 +173,25 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void AComboShipsInfoAfterAShipWithNoComboShowsTheRequiredShips()
+	{
+		Game.Boot();
+		Own(8);
+		OpenShipPage(0);
+		Game.Type("click " + Ships + "Pages/15/Grid/FlyerShopSlot(Clone)1");
+		Game.Type("click " + Ships + "InfoButton");
+		Game.Type("click " + Info + "BackButton");
+		Game.Type("click " + Ships + "NextButton");
+		Game.Type("click " + Ships + "Pages/25/Grid/FlyerShopSlot(Clone)2");
+		Game.Type("click " + Ships + "InfoButton");
+		var screen = Game.Screen;
+		Assert.Contains(Info + "Name: Paper Plane", screen);
+		Assert.Contains(Info + "ComboPanel/Combo/Required/Ship1/Bundle/Texture [texture ssmrg2]", screen);
+		Assert.Contains(Info + "ComboPanel/Combo/Required/Ship2/Bundle/Texture [texture comet, dark]", screen);
+		Game.Type("click " + Info + "BackButton");
+	}
+
+	[Fact]
 	public void WeaponShopSendsAPoorPlayerToTheCoinShopThenBuysAndEquipsWithTheSoulLevelShown()
 	{
 		Game.Boot(prepare: Game.PartyMode);
