@@ -32,7 +32,7 @@ public class UIFlyerShopInfoPage : MonoBehaviour
 	private bool playAnimationOnEnable = false;
 	/// <summary>
 	/// The target item may arrive while this page is inactive. Filling is deferred to OnEnable so
-	/// the labels and icons are built when the page is shown.
+	/// the labels and icons are built when the page is shown; an active page fills at once.
 	/// </summary>
 	private bool needToFillInformation = false; // Prevent hase not been enabled
 	private const string FILENAME_SCREENSHOT = "NoHumanityCombo.png";
@@ -138,6 +138,10 @@ public class UIFlyerShopInfoPage : MonoBehaviour
 		targetItem = item;
 
 		needToFillInformation = true;
+		if (isActiveAndEnabled == true)
+		{
+			OnEnable();
+		}
 	}
 
 

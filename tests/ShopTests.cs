@@ -192,6 +192,22 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void TheInfoPageShowsAnotherShipFedWhileItIsOpen()
+	{
+		Game.Boot();
+		OpenShipPage(0);
+		Game.Type("click " + Ships + "Pages/15/Grid/FlyerShopSlot(Clone)1");
+		Game.Type("click " + Ships + "InfoButton");
+		Assert.Contains(Info + "Name: SSMRG-2", Game.Screen);
+		((UIFlyerShop)UIShopsController.GetUIShopByType(ShopType.FlyerShop)).FeedTargetItemToInformationPage(FlyerDatabase.GetItem(8));
+		Game.Run(0.1f);
+		var screen = Game.Screen;
+		Assert.Contains(Info + "Name: Paper Plane", screen);
+		Assert.Contains(Info + "ComboPanel/Combo/Required/Ship1/Bundle/Texture [texture ssmrg2]", screen);
+		Game.Type("click " + Info + "BackButton");
+	}
+
+	[Fact]
 	public void WeaponShopSendsAPoorPlayerToTheCoinShopThenBuysAndEquipsWithTheSoulLevelShown()
 	{
 		Game.Boot(prepare: Game.PartyMode);
