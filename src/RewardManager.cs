@@ -146,8 +146,8 @@ public class RewardManager : MonoBehaviour {
     }
     
     private static bool _hasComboReward {
-        // True only while exactly one combo is unlocked.
-        get { return FlyerManager.numCombosUnlocked == 1; }
+        // True only while exactly one combo is unlocked and its reward has not been collected.
+        get { return FlyerManager.numCombosUnlocked == 1 && PlayerPrefs.GetInt(Constants.PREF_COMBO_UNLOCK_COMPLETED) == 0; }
     }
     
     public static void CheckFirstComboReward() {

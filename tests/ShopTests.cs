@@ -173,6 +173,23 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void TheFirstComboRewardIsGivenOnce()
+	{
+		Game.Boot();
+		Own(8, 1);
+		MoneyManager.AddCoins(500);
+		OpenShipPage(1);
+		Game.Type("click " + Ships + "Pages/25/Grid/FlyerShopSlot(Clone)2");
+		Game.Type("click " + Ships + "InfoButton");
+		Game.Type("click " + Info + "UnlockButton");
+		Assert.Contains("Received 150G for unlocking first combo", Game.Screen);
+		Game.Type("click UI Root/MessageBox/Small/ConfirmButton");
+		int coins = MoneyManager.coins;
+		RewardManager.CheckFirstComboReward();
+		Assert.Equal(coins, MoneyManager.coins);
+	}
+
+	[Fact]
 	public void AComboShipsInfoAfterAShipWithNoComboShowsTheRequiredShips()
 	{
 		Game.Boot();
