@@ -100,7 +100,8 @@ public class RewardManager : MonoBehaviour {
             if (_instance != null && _instance._debugMode) {
                 Debug.Log("nextSuvivalRewardIndex=" + nextSuvivalRewardIndex);
                 Debug.Log("ScoreManager.myTimeScore=" + ScoreManager.myTimeScore);
-                Debug.Log("SURVIVAL_REWARD_REQUIRES [nextSuvivalRewardIndex]=" + SURVIVAL_REWARD_REQUIRES[nextSuvivalRewardIndex]);
+                if (nextSuvivalRewardIndex >= 0)
+                    Debug.Log("SURVIVAL_REWARD_REQUIRES [nextSuvivalRewardIndex]=" + SURVIVAL_REWARD_REQUIRES[nextSuvivalRewardIndex]);
             }
             
             // Eligible only while a threshold remains and the time score has reached it.
