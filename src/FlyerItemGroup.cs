@@ -143,8 +143,7 @@ public class FlyerItemGroup
     }
 
     /// <summary>
-    /// The empty-group check covers only the group itself: when every member is owned, the unowned
-    /// list is empty and indexing it throws.
+    /// Null for an empty group and for one whose members are all owned.
     /// </summary>
     public FlyerItem GetRandomUnownedItem()
     {
@@ -161,6 +160,11 @@ public class FlyerItemGroup
             {
                 unOwnedItems.Add(item);
             }
+        }
+
+        if (unOwnedItems.Count <= 0)
+        {
+            return null;
         }
 
         int randIndex = Random.Range(0, unOwnedItems.Count);

@@ -97,6 +97,15 @@ public class WorldsClawTests
 	}
 
 	[Fact]
+	public void AClawGroupWhoseShipsAreAllOwnedHasNoUnownedShipToDraw()
+	{
+		Game.Boot();
+		FlyerItemGroup clawGroup = FlyerDatabase.GetFlyerItemGroupByUnlockKey("CLAW");
+		foreach (var ship in clawGroup.members) FlyerManager.UnlockFlyer(ship);
+		Assert.Null(clawGroup.GetRandomUnownedItem());
+	}
+
+	[Fact]
 	public void PlayAndRestockAreRefusedWithoutTheCoins()
 	{
 		OpenClaw(150, ",,,,,");
