@@ -58,7 +58,7 @@ public class WeaponItem : DatabaseItem
 	{
 		get
 		{
-			return PATH_WEAPON_PREFAB + name;
+			return PATH_WEAPON_PREFAB + prefabName;
 		}
 	}
 

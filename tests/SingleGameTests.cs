@@ -76,6 +76,23 @@ public class SingleGameTests
 	}
 
 	[Fact]
+	public void ThePlaneCarriesTheEquippedWeaponFromItsPrefabFile()
+	{
+		StartRound(() => WeaponManager.SetCurrentWeapon(WeaponDatabase.GetItem(1)));
+		try
+		{
+			Assert.Equal(1, plane.weaponID);
+			Assert.NotNull(plane.transform.Find("Weapon/TwinGun(Clone)"));
+			Assert.Empty(Engine.exceptions);
+		}
+		finally
+		{
+			Game.EndRound();
+			WeaponManager.SetCurrentWeapon(WeaponDatabase.GetItem(0));
+		}
+	}
+
+	[Fact]
 	public void CoinsMoneyBagsTicketsAndComboPartsPayOutInPlay()
 	{
 		StartRound(() =>

@@ -7,8 +7,9 @@ public static partial class Scenes
 {
 	static GameObject planePrefab, qoGameManagerPrefab, bulletPrefab, laserPrefab, coinPrefab, nightCoinPrefab;
 
-	static readonly string[] WeaponNames = { "Blaster", "Twin Gun", "Rocket Pod", "Spread Gun", "Needle Gun", "Flak Cannon", "Ion Blaster", "Mine Layer",
-		"Shock Coil", "Plasma Lance", "Storm Gun", "Rail Gun", "Nova Cannon", "Swarm Pod", "Star Breaker", "Doom Ray" };
+	/// <summary>The weapons' prefab file names, the weapon table's prefab name column.</summary>
+	static readonly string[] WeaponNames = { "Blaster", "TwinGun", "RocketPod", "SpreadGun", "NeedleGun", "FlakCannon", "IonBlaster", "MineLayer",
+		"ShockCoil", "PlasmaLance", "StormGun", "RailGun", "NovaCannon", "SwarmPod", "StarBreaker", "DoomRay" };
 
 	static partial void GamePrefabs(GameObject permanents)
 	{
