@@ -19,8 +19,8 @@ public class TokenManager : MonoBehaviour {
 	// data member
 	static bool [] _isTicketGeneratedArray = new bool[5];
 	/// <summary>
-	/// Awake replaces this list, but _tokensDictByRank below is only added to, so a second Awake
-	/// with the same ranks throws on the duplicate key.
+	/// Awake replaces this list and the entries of _tokensDictByRank below, so a second Awake keeps
+	/// one token per rank.
 	/// </summary>
 	static List<TokenItem> _tokens = new List<TokenItem>();
 	static Dictionary<int, TokenItem> _tokensDictByRank = new Dictionary<int, TokenItem>();
@@ -61,7 +61,7 @@ public class TokenManager : MonoBehaviour {
 		//Database stuff
 		_tokens = DatabaseManager.GetItems<TokenItem>();
 		foreach (TokenItem token in _tokens) {
-			_tokensDictByRank.Add(token.rank, token);
+			_tokensDictByRank[token.rank] = token;
 		}
 
 		_instance = this; // singleton assign
