@@ -304,11 +304,11 @@ public class TokenManager : MonoBehaviour {
   {
     if( _tokensDictByRank.ContainsKey( rank ) )
     {
-      // The used counter grows whether or not SpendToken succeeded.
+      // The used counter grows only when a token was spent.
       bool hasToken = _tokensDictByRank[rank].SpendToken (1);
 
       // mark token used
-      numTokensUsed++;
+      if (hasToken) numTokensUsed++;
 
       return hasToken;
     }
