@@ -30,7 +30,7 @@ public class UIMainMenuButtons : MonoBehaviour {
 		// The expansion shop opens at ten owned flyers. Below that its widgets are drawn at half
 		// alpha.
 		bool	openShop = FlyerManager.numOwned >= 10;
-		UIWidget[]	widgets = _expansionShopTF.GetComponentsInParent<UIWidget>();
+		UIWidget[]	widgets = _expansionShopTF.GetComponentsInChildren<UIWidget>();
 
 		foreach (UIWidget widget in widgets) {
 			widget.color = new Color(widget.color.r, widget.color.g, widget.color.b, openShop ? 1.0f : 0.5f);		
