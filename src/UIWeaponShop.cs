@@ -127,6 +127,7 @@ public class UIWeaponShop : UIShop
 
 		// Stops at the first new weapon, so a current weapon after it in the grid is not
 		// rescanned; a new weapon wins over the equipped one.
+		newWeaponTF = null;
 		foreach( Transform child in _gridHoldGO.transform )
 		{
 			UIWeaponShopSlot newWeapon = child.GetComponent<UIWeaponShopSlot>();
