@@ -102,12 +102,12 @@ public class DSGameManager : MonoBehaviour
             UIConfirm.ShowAsk(StringHelper.Localize("Are you sure to quit the current game?"), QuickOnlineGameManager.instance.QuitGame, null);
         }
 
-        if (Input.GetKeyUp(KeyCode.S))
+        if (Network.isServer && Input.GetKeyUp(KeyCode.S))
         {
             StartMSGame();
         }
 
-        if (Input.GetKeyUp(KeyCode.R))
+        if (Network.isServer && Input.GetKeyUp(KeyCode.R))
         {
             RestartLanGame();
         }

@@ -52,4 +52,31 @@ public class DedicatedServerTests
 			}
 		}
 	}
+
+	[Fact]
+	public void AClientsRestartKeysRestartNoRound()
+	{
+		Network.Disconnect();
+		StandInServers.MasterServerStandIn.Stop();
+		Game.Boot(prepare: Game.PartyMode);
+		using (var server = new Start(live: true, args: "127.0.0.1 25001 Room-"))
+		{
+			try
+			{
+				Assert.True(Game.Live(15f, () => Rooms().Contains("\"gameName\":\"Room-1\"")));
+				Game.Live(2f);
+				Game.Type("click UI Root/MainMenu/Buttons/1PlayButton");
+				Assert.True(Game.Live(15f, () => Game.Screen.Contains("UI Root/TopText/Label: [000000]Other players will join shortly.")));
+				Assert.Equal(3, RobotMaker.instance.allRobots.Count);
+				// Only the server restarts rounds: on a client the keys bring no new round, robots or spawner.
+				Game.Type("key S");
+				Game.Type("key R");
+				Game.Live(1f);
+				Assert.Equal(3, RobotMaker.instance.allRobots.Count);
+				Assert.Null(DSGameManager.instance.myEnemySpawner);
+				Assert.Empty(Engine.exceptions);
+			}
+			finally { Game.EndRound(); }
+		}
+	}
 }
