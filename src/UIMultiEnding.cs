@@ -55,12 +55,12 @@ public class UIMultiEnding : MonoBehaviour
         List<MSOnlinePlane> playerList = MSOnlinePlane.allPlanes;
         // Sorting by score puts the round winner at index 0.
         List<MSOnlinePlane> localSortPlayerList = MSOnlinePlane.allPlanes.OrderByDescending(item => item.score).ToList();
-        MSOnlinePlane winnerPlayer = localSortPlayerList[0];
+        MSOnlinePlane winnerPlayer = localSortPlayerList.FirstOrDefault();
 
         // Rank reward table: 2 players gives the winner 2 coins; 3 players gives 3 to first and 1
-        // to second; 4 players gives 5 and 2. Any other count grants nothing. This runs before the
+        // to second; 4 players gives 5 and 2. Any other count, or no plane left, grants nothing. This runs before the
         // slot data is built so that totalCoinEarned already includes the reward.
-        switch (playerCount)
+        switch (winnerPlayer != null ? playerCount : 0)
         {
             case 2:
                 GainRankRewardCoin(localSortPlayerList[0], 2);

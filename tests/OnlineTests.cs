@@ -143,4 +143,19 @@ public class OnlineTests
 		Assert.True(Game.WaitFor("UI Root/MiddleText/Label: Connection to server failed, please check your internet connection."));
 		Assert.False(NetworkChecker.isConnectedToInternet);
 	}
+
+	[Fact]
+	public void RoundResultsWithNoPlaneLeftShowNoRowsInsteadOfFailing()
+	{
+		Leave();
+		Game.Boot();
+		var manager = new GameObject("QOGameManager");
+		manager.AddComponent<NetworkView>();
+		manager.AddComponent<QOGameManager>().gameRoundPlayerCount = 2;
+		// The results of a round of two whose planes have all left: the panel shows no winner, no rows and no reward.
+		UIMultiEnding.Show();
+		Assert.Contains("UI Root/MultiEnding", Game.Screen);
+		Assert.DoesNotContain("/Wins: ", Game.Screen);
+		UnityEngine.Object.Destroy(manager);
+	}
 }
