@@ -136,12 +136,12 @@ public class UIMultiEnding : MonoBehaviour
     public static void ShowAfterTime(float duration)
     {
         if (_instance != null)
-            _instance.StartCoroutine(_instance.ShowAfterTimeCoroutine(duration));
+            GameManager.instance.StartCoroutine(_instance.ShowAfterTimeCoroutine(duration));
     }
 
     /// <summary>
     /// Show fills the rows and grants coins immediately, then the panel is hidden and reappears
-    /// after the delay.
+    /// after the delay. It runs on the game manager, as the hidden panel can run no coroutine.
     /// </summary>
     IEnumerator<WaitForSeconds> ShowAfterTimeCoroutine(float duration)
     {

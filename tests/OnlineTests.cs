@@ -145,6 +145,25 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void TheRoundResultsShownAfterADelayAppearThen()
+	{
+		Leave();
+		Game.Boot();
+		Game.Run(1.5f);
+		Game.Type("click UI Root/MainMenu/Buttons/1PlayButton");
+		Assert.True(Game.RunUntil(() => QuickOnlineGameManager.instance.qoGameManager != null, 2f));
+		try
+		{
+			Plane(true).GetComponent<Collider2D>().enabled = false;
+			UIMultiEnding.ShowAfterTime(1f);
+			Assert.DoesNotContain("UI Root/MultiEnding", Game.Screen);
+			Game.Run(1.2f);
+			Assert.Contains("UI Root/MultiEnding/Player/Wins: Wins: 0", Game.Screen);
+		}
+		finally { Leave(); }
+	}
+
+	[Fact]
 	public void RoundResultsWithNoPlaneLeftShowNoRowsInsteadOfFailing()
 	{
 		Leave();
