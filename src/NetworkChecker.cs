@@ -93,8 +93,10 @@ public class NetworkChecker : MonoBehaviour
         {
             UIMiddleText.SetDuration(StringHelper.Localize("Connection to server failed, please check your internet connection."), 3f);
         }
-
-        NetworkChecker.lastSucceedTime = Time.unscaledTime;
+        else
+        {
+            NetworkChecker.lastSucceedTime = Time.unscaledTime;
+        }
 
 		this.locked = false;
 

@@ -145,6 +145,22 @@ public class OnlineTests
 	}
 
 	[Fact]
+	public void AfterAFailedPingTheNextCheckPingsAgain()
+	{
+		Leave();
+		Game.Boot();
+		string domain = ServerSettings.DOMAIN;
+		ServerSettings.DOMAIN = "http://127.0.0.1:" + Game.FreePort() + "/api/";
+		NetworkChecker.StaticReset();
+		Engine.LoadScene("NewMain");
+		Assert.True(Game.WaitFor("UI Root/MiddleText/Label: Connection to server failed, please check your internet connection."));
+		// Back online and back in the main menu at once: a failure grants no period without checks.
+		ServerSettings.DOMAIN = domain;
+		Engine.LoadScene("NewMain");
+		Assert.True(Game.Until(() => NetworkChecker.isConnectedToInternet, 5f));
+	}
+
+	[Fact]
 	public void TheRoundResultsShownAfterADelayAppearThen()
 	{
 		Leave();
