@@ -250,6 +250,8 @@ if (_debugMode) Debug.Log("LangameManager:ResetRounds()");
 		public void CheckAndEndGame() {
 if (_debugMode) Debug.Log("LangameManager:CheckAndEndGame()");
 			if (isAllPlanesDied && !_isInEndGameMenu) {
+				// the server sets the flag at once; the rpcs below set it on the clients when they arrive
+				_isInEndGameMenu = true;
 				CallRpcPrepareEndLanGame ();
 				CallRpcHideTimer ();
 				CallRpcSetEndTime ();
