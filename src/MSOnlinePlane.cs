@@ -443,7 +443,7 @@ public class MSOnlinePlane : MonoBehaviour {
 
     public void ResetAllPlanePos() {
         foreach ( var pln in allPlanes ) {
-            pln.ResetLanGamePos();
+            if ( pln != null ) pln.ResetLanGamePos();
         }
     }
 
