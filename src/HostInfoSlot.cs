@@ -42,9 +42,9 @@ public class HostInfoSlot : MonoBehaviour
     private IEnumerator GetLatency()
     {
         string ip = string.Empty;
-        // The host data can hold several address parts, and they are joined into one string before
-        // pinging.
-        for (int i = 0; i < myHostData.ip.Length; i++)
+        // The host data can list several addresses, e.g. public and private; the first one is
+        // pinged.
+        for (int i = 0; i < myHostData.ip.Length && ip.Length == 0; i++)
         {
             ip += myHostData.ip[i];
         }

@@ -865,9 +865,8 @@ public class HostDataPlus
 	{
 		string ipStr = string.Empty;
 		
-		// HostData.ip is an array. Its parts are joined with no separator, so only the first entry
-		// normally forms a usable address.
-		for( int i = 0; i < myHostData.ip.Length; ++i )
+		// HostData.ip is an array of addresses, e.g. public and private; the first one is pinged.
+		for( int i = 0; i < myHostData.ip.Length && ipStr.Length == 0; ++i )
 		{
 			ipStr += myHostData.ip[ i ];
 		}
