@@ -61,6 +61,7 @@ public class HostInfoSlot : MonoBehaviour
         {
             pingText.text = ping.time + "ms";
         }
+        ping.DestroyPing();
     }
 
     public void JoinHost()

@@ -84,5 +84,7 @@ namespace UnityEngine
 
 		public bool isDone { get { return done; } }
 		public int time { get { return done ? ms : -1; } }
+		/// <summary>Holds nothing to release here: the round trip's task ends on its own.</summary>
+		public void DestroyPing() { }
 	}
 }
