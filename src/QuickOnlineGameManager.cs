@@ -428,8 +428,8 @@ public class QuickOnlineGameManager : MonoBehaviour
 							
 							
 							// The timeout ends the wait below. If OnConnectedToServer fires first,
-							// it stops the timeout and the wait ends once TimeOutCoroutine has
-							// cleared isConnectingFlag.
+							// it stops the timeout and clears isConnectingFlag itself, which ends
+							// the wait.
 							connectingTimeOutCoroutine = TimeOutCoroutine( CON_DEDICATESERVER_TIMEOUT );
 							StartCoroutine( connectingTimeOutCoroutine );
 							
@@ -592,6 +592,7 @@ public class QuickOnlineGameManager : MonoBehaviour
 		ConnectingCancel.Hide();
 		
 		isConnectingSuccess = true;
+		isConnectingFlag = false;
 		
 		UIMiddleText.Hide();
 
