@@ -132,7 +132,7 @@ public class MatchPlayerInfo : MonoBehaviour {
     private void SetupOtherPlayer()
     {
         nameInput.interactable = false;
-        GetComponent<Image>().color = COLOR_LOCAL_PLAYER;
+        GetComponent<Image>().color = COLOR_OTHER_PLAYER;
         circleSprite.color = myColor;
         readyInfo.text = StringHelper.Localize(NOT_READY_STR);
     }
