@@ -261,8 +261,8 @@ public class QOGameManager : MonoBehaviour {
 	public void RpcHideGenralLabel()
 	{
 		GeneralLabel.HideText();
-		// Not buffered, so a late joiner still gets the buffered show call and no hide.
-		GetComponent<NetworkView>().RPC("RPCHideGeneralLable", RPCMode.Others);
+		// Buffered too, so a late joiner replays the hide after the buffered show call.
+		GetComponent<NetworkView>().RPC("RPCHideGeneralLable", RPCMode.OthersBuffered);
 	}
 
 	//RPC to hide label information
