@@ -179,8 +179,8 @@ public class DedicateServer : MonoBehaviour
     {
         MSOnlinePlane newPlane = null;
         // Waits until SetupNewPlayer has mapped this player's plane, then sends the inspect RPC
-        // once.
-        while (newPlane == null)
+        // once; a player who left before that is no longer waited for.
+        while (newPlane == null && System.Array.IndexOf(Network.connections, player) >= 0)
         {
             if (playersInfo.ContainsKey(player))
             {
@@ -200,10 +200,10 @@ public class DedicateServer : MonoBehaviour
     private IEnumerator SetupNewPlayer(NetworkPlayer newPlayer)
     {
         MSOnlinePlane newPlane = null;
-        while (newPlane == null)
+        while (newPlane == null && System.Array.IndexOf(Network.connections, newPlayer) >= 0)
         {
-            // Polls every frame until the player's own plane has spawned. Its view owner
-            // identifies it.
+            // Polls every frame until the player's own plane has spawned, or the player has left.
+            // Its view owner identifies it.
             for (int i = 0; i < MSOnlinePlane.allPlanes.Count; i++)
             {
                 if (MSOnlinePlane.allPlanes[i].GetComponent<NetworkView>().owner == newPlayer)
