@@ -143,6 +143,12 @@ public class DSGameManager : MonoBehaviour
             opc.ServerResetOnlinePlane();
         }
 
+        // A restart during a running round first takes away that round's spawner and its loot.
+        if (myEnemySpawner != null)
+        {
+            myEnemySpawner.GetComponent<MSOnlineEnemySpawner>().DestroyWeaponLoot();
+            Network.Destroy(myEnemySpawner);
+        }
         myEnemySpawner = Network.Instantiate(enemySpawnerPrefab, Vector3.zero, Quaternion.identity, 0) as GameObject;
         // One plane means single mode. Clients learn the count through RPCSetPlayerCount and then
         // show the waiting message and robots.
