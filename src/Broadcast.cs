@@ -14,7 +14,7 @@ public class Broadcast : MonoBehaviour {
         try
         {
             //ip
-            Socket sender = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            using Socket sender = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
             sender.EnableBroadcast = true;
             string broadcast = "Broadcast";
