@@ -89,6 +89,9 @@ public class UILeaderboards : MonoBehaviour
         {
             // Plus one to skip the Kills page: world 2 gives index 3.
             _curIndex = (int)(ExpansionManager.curActiveWorld) + 1;
+            // OnCenter skips the index it already holds, so the title and buttons follow it here.
+            UpdateTitle();
+            TogglePrevNextButtons();
             StartCoroutine(WaitAndCenterOnCoroutine(_curIndex));
         }
         else

@@ -122,6 +122,20 @@ public class SettingsTests
 	}
 
 	[Fact]
+	public void LeaderboardsShownAgainInPracticeModeTitleTheActiveWorldsPage()
+	{
+		Boot();
+		Game.Type("click UI Root/MainMenu/Buttons/9LeaderboardsButton");
+		string title = Game.Screen.Split('\n').First(l => l.StartsWith("UI Root/Leaderboards/Title: "));
+		Game.Type("click UI Root/Leaderboards/NextButton");
+		Game.Type("click UI Root/Leaderboards/NextButton");
+		Assert.DoesNotContain(title, Game.Screen);
+		Game.Type("click UI Root/Leaderboards/BackButton");
+		Game.Type("click UI Root/MainMenu/Buttons/9LeaderboardsButton");
+		Assert.Contains(title, Game.Screen);
+	}
+
+	[Fact]
 	public void ScoresOfALeaderboardOfNoWorldAreSkipped()
 	{
 		Boot();
