@@ -312,13 +312,13 @@ public class HouseAdsManager : MonoBehaviour
 				
 				if(_debugMode) Debug.Log(string.Format("Downloading {0}", imageUrl));
 				
-				// The download is not checked for errors; the saved PNG and texture come from
-				// whatever the request returned.
+				// A failed download is not saved, so it is fetched again on the next launch; the
+				// texture comes from whatever the request returned.
 				yield return www;
 				
-				// A null path skips saving but still keeps the downloaded texture for this launch.
+				// A null path or an error skips saving but still keeps the texture for this launch.
 				string filePath = imagePath;
-				if(filePath != null)
+				if(filePath != null && www.error == null)
 				{
 					File.WriteAllBytes(filePath, www.texture.EncodeToPNG());
 					

@@ -114,6 +114,60 @@ public class ServiceTests
 		Assert.True(StateManager.Compare(State.MainMenu));
 	}
 
+	/// <summary>A web server that answers as the stand-in does, save the house ads' images, which it has not.</summary>
+	static System.Net.HttpListener ServerWithoutImages(string domain, out string ownDomain)
+	{
+		var listener = new System.Net.HttpListener();
+		ownDomain = StandInServers.WebServer.Domain(Game.FreePort());
+		listener.Prefixes.Add(ownDomain);
+		listener.Start();
+		System.Threading.Tasks.Task.Run(async () =>
+		{
+			var client = new System.Net.Http.HttpClient();
+			while (true)
+			{
+				System.Net.HttpListenerContext context;
+				try { context = await listener.GetContextAsync(); }
+				catch (System.Exception) { return; }
+				string path = context.Request.Url.PathAndQuery.Substring("/api/".Length);
+				if (path.StartsWith("house_ads/")) context.Response.StatusCode = 404;
+				else
+				{
+					byte[] body = await client.GetByteArrayAsync(domain + path);
+					context.Response.OutputStream.Write(body, 0, body.Length);
+				}
+				context.Response.Close();
+			}
+		});
+		return listener;
+	}
+
+	[Fact]
+	public void AHouseAdImageThatFailsToDownloadIsNotCachedAndIsDownloadedOnTheNextLaunch()
+	{
+		NewLaunch();
+		Game.Boot();
+		Assert.True(Until(() => File.Exists(HouseAdImage)));
+		File.Delete(HouseAdImage);
+		NewLaunch();
+		string domain = ServerSettings.DOMAIN;
+		var server = ServerWithoutImages(domain, out ServerSettings.DOMAIN);
+		try
+		{
+			Engine.LoadScene("NewMain");
+			Assert.True(Until(() => GameObject.Find("UI Root/HouseAds") == null));
+		}
+		finally
+		{
+			ServerSettings.DOMAIN = domain;
+			server.Close();
+		}
+		Assert.False(File.Exists(HouseAdImage));
+		NewLaunch();
+		Engine.LoadScene("NewMain");
+		Assert.True(Until(() => File.Exists(HouseAdImage)));
+	}
+
 	[Fact]
 	public void BannerOnlyOnTheSingleEndingAndTheInterstitialAfter25GamesKeepsItsGap()
 	{
