@@ -109,6 +109,10 @@ public class AudioManager : MonoBehaviour {
             {
                 instance._deathSoundAS.clip = instance._defaultDeathAudioClip;
             }
+            else
+            {
+                instance._deathSoundAS.clip = instance._currentDeathAudioClip;
+            }
         }
 
         instance._deathSoundAS.Play();

@@ -253,6 +253,18 @@ public class SingleGameTests
 	}
 
 	[Fact]
+	public void ADeathThatNamesNoSoundPlaysTheDeathSoundTheShipSet()
+	{
+		Boot();
+		var source = (AudioSource)typeof(AudioManager).GetField("_deathSoundAS", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(AudioManager.instance);
+		AudioManager.PlayDieSound(null, true);
+		var clip = new AudioClip();
+		AudioManager.ChangeDeathAudioClip(clip);
+		AudioManager.PlayDieSound();
+		Assert.Same(clip, source.clip);
+	}
+
+	[Fact]
 	public void PartyNeedsFiveShipsAndTheModePickerOpensTheSingleFrontPage()
 	{
 		Boot();
