@@ -120,7 +120,7 @@ public class AudioManager : MonoBehaviour {
 
     public static void PlayCoin(bool multi = false)
     {
-        if (isEnabled && !instance._coinSoundAS.isPlaying || multi)
+        if (isEnabled && (!instance._coinSoundAS.isPlaying || multi))
         {
             instance._coinSoundAS.pitch = Random.Range(1f, 1.1f);
             instance._coinSoundAS.Play();
