@@ -333,6 +333,8 @@ public class AdsManager : MonoBehaviour
             Debug.Log("AdsManager:OnCharBoostRewardedVideoFinished - Something wrong with the reward video, canceling it instead.");
             DoVideoCancelled();
         }
+        // Each video's finish clears the flag, so the next video that is closed early cancels.
+        _isRewardedVideoComplete = false;
     }
 
     /// <summary>
