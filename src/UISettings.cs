@@ -205,12 +205,12 @@ public class UISettings : MonoBehaviour {
 
     public void OnFacebookClick() {
 		// Opens the Facebook app link first. The web page opens too when at most one second of
-		// level time passes across that call.
-		float time = Time.timeSinceLevelLoad;
+		// real time passes across that call (level time stands still within a frame).
+		float time = Time.realtimeSinceStartup;
 
 		Application.OpenURL (FACEBOOK_APP_URL);
 
-		if(Time.timeSinceLevelLoad - time <= 1.0f){
+		if(Time.realtimeSinceStartup - time <= 1.0f){
 			Application.OpenURL(FACEBOOK_URL);
 		}
 		hasOpenedFacebook = true;
