@@ -118,7 +118,7 @@ public class ServerHelper
     // Use this to get checksum of return value, but for request, use other one, GetChecksumRaw
     public static string GetOrderChecksumRaw(Hashtable ht)
     {
-        return ServerHelper.GetChecksumRaw(ServerHelper.GetStringArray(ht));
+        return ServerHelper.GetChecksumRaw(ServerHelper.GetOrderedStringArray(ht));
     }
 
     public static string GetOrderedChecksumRawWithKeys(Hashtable ht, params string[] keys)
