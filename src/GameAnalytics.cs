@@ -185,7 +185,7 @@ public class GameAnalytics : MonoBehaviour
 		
 		foreach(int sec in SURVIVAL_SECONDS_CATEGORIES)
 		{
-			if(score / 100 > sec)
+			if(score > sec * 100)
 				survivalSecondsCategory = sec;
 		}
 		
