@@ -312,7 +312,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 			{
 				Debug.Log(string.Format("GameCenterPlayGamesManager:CheckOfflineHighscores - Report a offline {0} score: {1}", w, curCachedScore));
 				ReportSurvivalScore(w, curCachedScore);
-				SetCachedScore(w, 0);
+				PlayerPrefs.DeleteKey(PREF_CACHED_SCORE + w.ToString());
 			}
 		}
 	}
