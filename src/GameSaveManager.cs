@@ -270,12 +270,12 @@ public class GameSaveManager : MonoBehaviour
 		}
 		BinaryFormatter bf = new BinaryFormatter();
 		FileStream fs;
-		// OpenOrCreate does not truncate, so a shorter new save leaves old trailing bytes after
-		// the serialized data.
-		using (fs = File.Open(serverGameSaveFilePath, FileMode.OpenOrCreate)){
+		// Create truncates, so a shorter new save leaves no old trailing bytes after the
+		// serialized data.
+		using (fs = File.Open(serverGameSaveFilePath, FileMode.Create)){
 			bf.Serialize (fs, ServerGameSave.instance);
 		}
-		using (fs = File.Open(localGameSaveFilePath, FileMode.OpenOrCreate)){
+		using (fs = File.Open(localGameSaveFilePath, FileMode.Create)){
 			bf.Serialize (fs, LocalGameSave.instance);
 		}
 	}
