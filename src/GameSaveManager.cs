@@ -351,9 +351,9 @@ public class GameSaveManager : MonoBehaviour
 		}
 		if(syncBehaviour == SyncBehaviour.AutoSync && Time.unscaledTime - lastSaveOnlineTime < 30){
 			Debug.Log("GameSaveManager:SaveOnline - Sync already run in last 30 seconds, wait for it a bit now");
-			// The delay equals the time since the last upload, e.g. 12.3 seconds ago waits 13
+			// The delay is what is left of the 30 seconds, e.g. 12.3 seconds ago waits 18
 			// seconds.
-			waitAndSaveOnlineCoroutine = instance.WaitAndSaveOnlineCoroutine (Mathf.CeilToInt(Time.unscaledTime - lastSaveOnlineTime), syncBehaviour);
+			waitAndSaveOnlineCoroutine = instance.WaitAndSaveOnlineCoroutine (Mathf.CeilToInt(30 - (Time.unscaledTime - lastSaveOnlineTime)), syncBehaviour);
 			StartCoroutine(waitAndSaveOnlineCoroutine);
 		}else{
 			// Non-AutoSync behaviours skip the 30-second throttle and upload at once.
