@@ -2,8 +2,7 @@ using UnityEngine;
 
 public class UmengManager : MonoBehaviour {
     /// <summary>
-    /// Starts true so the first pause callback sends onPause. After that, calls alternate between
-    /// pause and resume.
+    /// Set from each pause callback's status: true sends onPause, false (as at startup) onResume.
     /// </summary>
     private bool isPause = true;
 
@@ -14,7 +13,8 @@ public class UmengManager : MonoBehaviour {
         Umeng.Analytics.onResume(Umeng.Analytics.AppKey, Umeng.Analytics.ChannelId);
     }
 
-    private void OnApplicationPause() {
+    private void OnApplicationPause(bool pauseStatus) {
+        isPause = pauseStatus;
         if (isPause) {
             Umeng.Analytics.onPause();
         } else {
