@@ -103,8 +103,8 @@ public class UILeaderboard : MonoBehaviour
     {
         if (GameCenterPlayGamesManager.isAuthenticated)
         {
-            // An unset key reads as 0 and is cast straight to TimeScope.
-            curTimeScope = (TimeScope)PlayerPrefs.GetInt(PREF_TIME_SCOPE_SHOWN);
+            // An unset key reads as All Time, the scope shown when signed out.
+            curTimeScope = (TimeScope)PlayerPrefs.GetInt(PREF_TIME_SCOPE_SHOWN, (int)TimeScope.AllTime);
             ToggleLogginHintBox(false);
         }
         else
