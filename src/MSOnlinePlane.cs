@@ -231,53 +231,53 @@ public class MSOnlinePlane : MonoBehaviour {
         if ( isMine == false ) return;
         if ( myStats != PlaneStats.Gaming ) return;
 
-        Transform _other = coll.transform;
+        Transform otherTF = coll.transform;
 
         // Bumping into a robot pushes both apart.
-        var _RobotLevelScheduler = _other.GetComponent<RobotPlaneController>();
-        if ( _RobotLevelScheduler != null && _RobotLevelScheduler.isGaming == true ) {
-            var hitPosition = new Vector2(transform.position.x - _other.position.x, transform.position.y - _other.position.y);
+        var robotPlane = otherTF.GetComponent<RobotPlaneController>();
+        if ( robotPlane != null && robotPlane.isGaming == true ) {
+            var hitPosition = new Vector2(transform.position.x - otherTF.position.x, transform.position.y - otherTF.position.y);
             hitPosition *= 0.6f;
 
             msController.AddHitForce(hitPosition);
             Vector3 opponentForce = (-1f) * hitPosition;
-            _RobotLevelScheduler.AddHitForce(opponentForce);
+            robotPlane.AddHitForce(opponentForce);
         }
 
-        var _OnlinePlane = _other.GetComponent<MSOnlinePlane>();
-        if ( _OnlinePlane == null ) {
+        var otherPlane = otherTF.GetComponent<MSOnlinePlane>();
+        if ( otherPlane == null ) {
             if ( coll.CompareTag("Player") 
               || coll.CompareTag("Coin") ) {
                 return;
             }
             
-            MSOnlinePlane m_killerPlane = null;
-            var _PVPKillerNotifier = coll.GetComponent<PVPKillerNotifier>();
-            if ( _PVPKillerNotifier != null ) {
-                m_killerPlane = _PVPKillerNotifier.killerPlane;
+            MSOnlinePlane killerPlane = null;
+            var killerNotifier = coll.GetComponent<PVPKillerNotifier>();
+            if ( killerNotifier != null ) {
+                killerPlane = killerNotifier.killerPlane;
             }
 
-            if ( m_killerPlane == null ) {
+            if ( killerPlane == null ) {
                 RPCDoDying(false);
                 if ( QuickOnlineGameManager.isPracticeMode ) StatsManager.UpdateKillerStats( coll.gameObject );
                 
                 // ANALYTICS
                 GameAnalytics.DieEnemyEvent( ExpansionManager.curActiveWorld.ToString(), coll.gameObject.name );
-            } else if ( m_killerPlane != this ) {
+            } else if ( killerPlane != this ) {
                 Handheld.Vibrate();
                 RPCDoDying(true);
-                KilledByOtherPlane( m_killerPlane );
+                KilledByOtherPlane( killerPlane );
 
                 GameAnalytics.DieWeaponEvent( coll.gameObject.name );
             }
 
-        } else if ( _OnlinePlane.myStats == PlaneStats.Gaming ) {
-            var hitPosition = new Vector2(transform.position.x - _other.position.x, transform.position.y - _other.position.y);
+        } else if ( otherPlane.myStats == PlaneStats.Gaming ) {
+            var hitPosition = new Vector2(transform.position.x - otherTF.position.x, transform.position.y - otherTF.position.y);
             hitPosition *= 0.6f;
 
             msController.AddHitForce(hitPosition);
             Vector3 opponentForce = (-1f) * hitPosition;
-            _OnlinePlane.GetComponent<NetworkView>().RPC("RPCAddHitForce", RPCMode.Others, opponentForce);
+            otherPlane.GetComponent<NetworkView>().RPC("RPCAddHitForce", RPCMode.Others, opponentForce);
             
         }
     }
