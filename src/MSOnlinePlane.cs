@@ -10,7 +10,7 @@ public class MSOnlinePlane : MonoBehaviour {
 
     private static readonly string HEX_BLUE = "[167ac6]{0}[-]";
     private static readonly string HEX_RED = "[d02525]{0}[-]";
-    private static readonly string HEX_BLACK = "[ffffff]{0}[-]";
+    private static readonly string HEX_WHITE = "[ffffff]{0}[-]";
     public static List<MSOnlinePlane> allPlanes = new List<MSOnlinePlane>();
     public static bool useWeapon = false;
 
@@ -366,7 +366,7 @@ public class MSOnlinePlane : MonoBehaviour {
 
         // Update Top text.
         if ( GetComponent<NetworkView>().isMine ) {
-            UIMiddleText.Set( string.Format( HEX_BLACK,
+            UIMiddleText.Set( string.Format( HEX_WHITE,
                 StringHelper.Localize("Waiting for other players to finish their last game.")
             ));
         }
