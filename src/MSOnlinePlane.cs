@@ -714,7 +714,7 @@ public class MSOnlinePlane : MonoBehaviour {
     public void RPCGenerateKillLoot( Vector3 pos, int num ) {
         if ( Network.isServer )
             return;
-        CoinsGenerator.SpawnHomingCoins((Vector2)pos, transform, num);
+        CoinsGenerator.SpawnHomingCoins(pos, transform, num);
     }
 
     // local event, all client are redirect to spawn coins
@@ -723,7 +723,7 @@ public class MSOnlinePlane : MonoBehaviour {
         if ( isMine ) {
             TokenManager.GenerateGainCoinPopUp(num);
         }
-        CoinsGenerator.SpawnHomingCoins((Vector2)pos, transform, num);
+        CoinsGenerator.SpawnHomingCoins(pos, transform, num);
     }
 
     [ContextMenu("TestingFunction")] 

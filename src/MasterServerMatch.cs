@@ -205,7 +205,7 @@ public class MasterServerMatch : MonoBehaviour {
 				// Rooms already in a match are re-registered as "Closed" and are hidden here.
 				if( hostList[i].comment == "Closed" ){ continue; }
 
-				GameObject serverInfo = Instantiate(serverInfoSlotPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+				GameObject serverInfo = Instantiate(serverInfoSlotPrefab, Vector3.zero, Quaternion.identity);
 				serverInfo.GetComponent<ServerInfoSlot>().SetData(hostList[i]);
 
 				serverList.GetComponent<UIGrid>().AddChild( serverInfo.transform );

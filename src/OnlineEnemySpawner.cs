@@ -15,7 +15,7 @@ public class OnlineEnemySpawner : MonoBehaviour
 	public void CreateEnemyGenGO()
 	{
 		DestroyEnemyGenGO();
-		_enemyGenGO = (GameObject)Instantiate(_enemyGenPrefab);
+		_enemyGenGO = Instantiate(_enemyGenPrefab);
 		NetworkServer.Spawn(_enemyGenGO);
 	}
 
