@@ -191,7 +191,7 @@ public class MSOnlineEnemySpawner : MonoBehaviour
 
                 // Loot times advance from the last schedule, not from now, so late frames do not
                 // shift later drops.
-                nextWeaponLootTime = nextWeaponLootTime + (LASER_GENERATE_INTERVAL);
+                nextWeaponLootTime = nextWeaponLootTime + WEAPON_LOOT_INTERVAL;
             }
         }
         //--------------------------------------------------------------

@@ -185,7 +185,7 @@ public partial class OnlinePlaneController : NetworkBehaviour
             }
         }
 
-        _myRB.velocity = relativeChange * 2;
+        _myRB.velocity = relativeChange * JOYSTICK_SPEED;
 
         if(LobbyManager.isTVOSConnection){
             return;

@@ -367,7 +367,7 @@ public class QuickOnlineGameManager : MonoBehaviour
 			
 			float timeoutTime = Time.unscaledTime + timeout;
 			
-			float secondLeft = 5f;
+			float secondLeft = timeout;
 			//Wait for search
 			while( hostList.Length == 0 && ( secondLeft = ( timeoutTime - Time.unscaledTime ) ) > 0f )
 			{
