@@ -96,8 +96,7 @@ public class MatchPlayerInfo : MonoBehaviour {
         RPCColorChange(myColorIndex);
 
 		// My game rounds default
-        int localGameRounds = PlayerPrefs.GetInt(PREF_MY_LOBBY_GAME_ROUNDS, 3);
-        myGameRounds = localGameRounds;
+        myGameRounds = PlayerPrefs.GetInt(PREF_MY_LOBBY_GAME_ROUNDS, 3);
 		RPCGameRoundsChange (myGameRounds);
 
 		// Share objects from Master Server Match

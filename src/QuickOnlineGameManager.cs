@@ -392,10 +392,9 @@ public class QuickOnlineGameManager : MonoBehaviour
 					
 					// Every ping is started before the single 2 s wait, so all hosts are timed in
 					// parallel rather than one after another.
-					List<HostData> hostsTemp = new List<HostData>( hostList );
 					List<HostDataPlus> hosts = new List<HostDataPlus>();
 					
-					foreach( HostData h in hostsTemp )
+					foreach( HostData h in hostList )
 					{
 						HostDataPlus hp = new HostDataPlus( h );
 						hosts.Add( hp );

@@ -281,8 +281,7 @@ public class UIMultiEnding : MonoBehaviour
         if (item == null)
             return null;
 
-        GameObject newFlyerGO = null;
-        newFlyerGO = FlyerManager.InstantiateFlyer(item);
+        GameObject newFlyerGO = FlyerManager.InstantiateFlyer(item);
         if (newFlyerGO != null)
         {
             // Inactive children are included, so parts enabled later are already on the UI layer.
