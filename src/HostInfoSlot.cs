@@ -24,10 +24,10 @@ public class HostInfoSlot : MonoBehaviour
         myHostData = data;
         
         // A name like "abc-Tom" shows as "Tom's Room". Names without a dash are shown as they are.
-        string[] roomName = data.gameName.Split('-');
-        if(roomName != null && roomName.Length > 1)
+        string[] nameParts = data.gameName.Split('-');
+        if(nameParts != null && nameParts.Length > 1)
         {
-            serverInfoText.text = roomName[1] + "'s Room";
+            serverInfoText.text = nameParts[1] + "'s Room";
         }
         else
         {

@@ -126,17 +126,17 @@ public class UIHostSelection : MonoBehaviour {
 		yield return new WaitForSeconds(3.5f);
 		HostData[] hostList = MasterServer.PollHostList();
 
-		string temp = string.Empty;
-		temp += "Current avaliable host: \n";
+		string hostListText = string.Empty;
+		hostListText += "Current avaliable host: \n";
 		if (hostList != null && hostList.Length > 0) {
 			for (int i = 0 ; i < hostList.Length ; i++) {
-				temp += "Name: " + hostList[i].gameName +" Players: " + hostList[i].connectedPlayers +"/" + hostList[i].playerLimit + " comment: " +hostList[i].comment+ "\n";
+				hostListText += "Name: " + hostList[i].gameName +" Players: " + hostList[i].connectedPlayers +"/" + hostList[i].playerLimit + " comment: " +hostList[i].comment+ "\n";
 			}	
 		} else {
-			 temp += "Host list is EMPTY!";
+			 hostListText += "Host list is EMPTY!";
 		}
 		
-		Debug.LogError(temp);
+		Debug.LogError(hostListText);
 		MasterServer.ClearHostList();
 
 	}

@@ -291,12 +291,12 @@ public class UIMultiEnding : MonoBehaviour
         //Turn on Combo root's renderers for all roots immediately
         if (newFlyerGO != null)
         {
-            ComboPart[] Cparts = newFlyerGO.GetComponentsInChildren<ComboPart>(true);
-            if (Cparts != null)
+            ComboPart[] comboParts = newFlyerGO.GetComponentsInChildren<ComboPart>(true);
+            if (comboParts != null)
             {
-                for (int i = 0; i < Cparts.Length; i++)
+                for (int i = 0; i < comboParts.Length; i++)
                 {
-                    var tfRoot = Cparts[i].transform.Find("Root");
+                    var tfRoot = comboParts[i].transform.Find("Root");
                     if (tfRoot != null)
                     {
                         tfRoot.gameObject.SetActive(true);
