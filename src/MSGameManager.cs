@@ -25,7 +25,7 @@ public class MSGameManager : MonoBehaviour
 	public static bool noMonster = false;
 
 	/// <summary>
-	/// When weapons are on, a plane whose stats layer is Life100 wins over the stored value; with
+	/// When weapons are on, a plane still in the Gaming state wins over the stored value; with
 	/// none found, or weapons off, the last assigned winner is returned.
 	/// </summary>
 	public static MSOnlinePlane lastWinner

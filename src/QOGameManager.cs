@@ -34,7 +34,7 @@ public class QOGameManager : MonoBehaviour {
 	bool isWorldSetted = false;
 
 	/// <summary>
-	/// With weapons on, the first plane still in the PlayerAlive state counts as winner; when none
+	/// With weapons on, the first plane still in the Gaming state counts as winner; when none
 	/// is alive, the one that survived longest. The stored value is used only when weapons are off.
 	/// </summary>
 	public static MSOnlinePlane lastWinner {

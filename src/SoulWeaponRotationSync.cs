@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Resets rotation whenever the linked plane returns to the Init state.
+/// Resets rotation whenever the linked plane returns to the Gaming state.
 /// </summary>
 public class SoulWeaponRotationSync : RotationSyn
 {

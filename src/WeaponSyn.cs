@@ -36,7 +36,7 @@ public class WeaponSyn : RotationSyn {
     }
 
     public void ChangeInSwitchState(object obj, System.EventArgs e) {
-        // The reset runs only when the plane returns to Normal.
+        // The reset runs only when the plane returns to Gaming.
         if (myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Gaming) {
             Reset();
         }
