@@ -24,10 +24,10 @@ public class RobotSoulWeaponController : MonoBehaviour
 		
 		dir.Normalize();
 		
-		// 57.29578 converts radians to degrees. Subtracting 90 points the local up axis at the
+		// Subtracting 90 points the local up axis at the
 		// target, e.g. a target straight right gives -90°.
-		float Angle = Mathf.Atan2(dir.y, dir.x) * 57.29578f;		
-		transform.rotation = Quaternion.Euler(0, 0, Angle - 90f);
+		float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;		
+		transform.rotation = Quaternion.Euler(0, 0, angle - 90f);
 	}
 
 	public Vector3 GetTargetPos()
