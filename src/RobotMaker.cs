@@ -85,8 +85,7 @@ public class RobotMaker : MonoBehaviour
         if (instance != null)
         {
             RobotPlaneController nearestRobot = null;
-            var robotGOs = instance.allRobots;
-            foreach (var robotGO in robotGOs)
+            foreach (var robotGO in instance.allRobots)
             {
                 RobotPlaneController robotPlaneController = robotGO.GetComponent<RobotPlaneController>();
                 // The first unarmed robot is the starting candidate. Later robots replace it only

@@ -179,7 +179,6 @@ public class RobotPlaneController : MonoBehaviour
 
     public void AddHitForce(Vector3 force)
     {
-        Vector2 actualForce = new Vector2(force.x, force.y);
         // The z component is dropped, and a zero force is ignored.
         hitForce = force;
         if (hitForce != Vector2.zero)

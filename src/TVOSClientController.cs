@@ -133,8 +133,6 @@ public class TVOSClientController : MonoBehaviour
 
 	void TouchMove( Vector2 touchPos )
 	{
-		Vector3 lastTouchPos = _myCenterPadTF.localPosition;
-
 		// Offset is taken from world origin, so the pad centre is assumed to sit there.
 		Vector3 deltaPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 		deltaPos.z = 0;

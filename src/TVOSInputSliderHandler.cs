@@ -96,7 +96,6 @@ public class TVOSInputSliderHandler : MonoBehaviour
 		
 		Vector2 touchPos = touch.currentTouchPosition;
 		float deltaX = Mathf.Abs( touchPos.x - _lastTouchPos.x );
-		float deltaY = Mathf.Abs( touchPos.y - _lastTouchPos.y );
 		
 		// 如果水平滑動太小，則忽略此次滑動訊息
 		if( deltaX < _maxDragDistance ) {
