@@ -47,13 +47,13 @@ public class BroadcastListener : MonoBehaviour
 
         try
         {
-            byte[] Recbytes = udpClient.Receive(ref groupEP);
+            byte[] receivedBytes = udpClient.Receive(ref groupEP);
             // A socket closed at the timeout can end the receive with no datagram and no sender: no address then.
             if (groupEP.Port == 0) return;
-            string host = Encoding.ASCII.GetString(Recbytes);
+            string message = Encoding.ASCII.GetString(receivedBytes);
             // The payload text only sets the connection-type flag; the address comes from the
             // sender endpoint.
-            LobbyManager.isTVOSConnection = host == "TVOS";
+            LobbyManager.isTVOSConnection = message == "TVOS";
             hostAddress = groupEP.Address.ToString();
         }
         catch (ThreadAbortException e)
