@@ -82,10 +82,10 @@ public class RobotPlaneController : MonoBehaviour
             step = speed * Time.deltaTime;
             if (planeModel.myWeaponState == MSOnlinePlane.WeaponState.Hide)
             {
-                Vector3 targetPos = GetTargetPos();
+                Vector3 playerPos = GetTargetPos();
                 // The robot stops 0.8 units short of the player instead of overlapping it. At
                 // speed 1 it covers 1 unit per second.
-                if (Vector3.Distance(transform.position, targetPos) > 0.8f)
+                if (Vector3.Distance(transform.position, playerPos) > 0.8f)
                 {
                     transform.position = Vector3.MoveTowards(transform.position, GetTargetPos(), step);
                 }
