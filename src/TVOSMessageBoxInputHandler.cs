@@ -111,14 +111,14 @@ public class TVOSMessageBoxInputHandler : MonoBehaviour
 		}
 
 		// A button may carry any of the three click components. Every one that is present fires.
-		UIEventTrigger tvosNGUIButton = _currentButton.GetComponent<UIEventTrigger>();
-		if( tvosNGUIButton != null ) {
-			EventDelegate.Execute( tvosNGUIButton.onClick );
+		UIEventTrigger tvosEventTrigger = _currentButton.GetComponent<UIEventTrigger>();
+		if( tvosEventTrigger != null ) {
+			EventDelegate.Execute( tvosEventTrigger.onClick );
 		}
 
-		UIButton tvosNGUIButtonB = _currentButton.GetComponent<UIButton>();
-		if( tvosNGUIButtonB != null ) {
-			EventDelegate.Execute( tvosNGUIButtonB.onClick );
+		UIButton tvosNGUIButton = _currentButton.GetComponent<UIButton>();
+		if( tvosNGUIButton != null ) {
+			EventDelegate.Execute( tvosNGUIButton.onClick );
 		}
 
 		UnityEngine.UI.Button tvosUIButton = _currentButton.GetComponent<UnityEngine.UI.Button>();
