@@ -101,7 +101,7 @@ public class TVOSMessageBoxInputHandler : MonoBehaviour
 
 	protected virtual void ButtonEventHandler( ButtonClick inputClick )
 	{
-		// Only quick presses of the left button that have a focused button are acted on.
+		// Only quick presses of the A button that have a focused button are acted on.
 		if( inputClick.clickType != EasyInputConstants.CLICK_TYPE.QuickPress || inputClick.button != EasyInputConstants.CONTROLLER_BUTTON.AButton || _currentButton == null ) return;
 
 		if( !_allowInput ) {
