@@ -48,8 +48,7 @@ public class ControllerIndicatorUpdate : MonoBehaviour
 			areaRadius = _swipeAreaWidget.width * 0.5f;
 			inidcatorRadius = _indicatorWidget.width * 0.5f;
 
-			// This is the farthest the dot's centre may go while staying inside the area. With
-			// widths 200 and 40 the limits are ±80.
+			// This is the farthest the dot's centre may go while staying inside the area.
 			maxX = areaRadius - inidcatorRadius;
 			minX = -1 * maxX;
 
@@ -64,7 +63,6 @@ public class ControllerIndicatorUpdate : MonoBehaviour
     {
 		if( Input.GetMouseButtonDown(0) ) {
 			ShowIndicator();
-			// Only runs when more than one instance has started.
 			if( count > 1 ) StopIndicatorAnimAndReset();
 		}
 

@@ -83,8 +83,7 @@ public class RobotPlaneController : MonoBehaviour
             if (planeModel.myWeaponState == MSOnlinePlane.WeaponState.Hide)
             {
                 Vector3 playerPos = GetTargetPos();
-                // The robot stops 0.8 units short of the player instead of overlapping it. At
-                // speed 1 it covers 1 unit per second.
+                // The robot stops 0.8 units short of the player instead of overlapping it.
                 if (Vector3.Distance(transform.position, playerPos) > 0.8f)
                 {
                     transform.position = Vector3.MoveTowards(transform.position, GetTargetPos(), step);
@@ -103,8 +102,7 @@ public class RobotPlaneController : MonoBehaviour
         }
         else //Charing (Got hit by enemy)
         {
-            // Knockback moves the body directly by hitForce every frame for 0.2 s. At 60 fps,
-            // (0.05, 0) adds up to about 0.6 units.
+            // Knockback moves the body directly by hitForce every frame for 0.2 s.
             _myRB.position += hitForce;
             _myRB.WakeUp();
         }

@@ -461,8 +461,7 @@ public class TVOSInputHandler : MonoBehaviour
         }
         else // Hero and Bird Selection
         {
-            // The scale is saved before enlarging so the restore on unfocus is exact; for example
-            // (1,1,1) becomes (1.25,1.25,1.25) and then returns to (1,1,1).
+            // The scale is saved before enlarging so the restore on unfocus is exact.
             _previousButtonScale = _currentSelectedTF.localScale;
             _currentSelectedTF.localScale = _previousButtonScale * 1.25f;
         }

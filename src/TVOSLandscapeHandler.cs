@@ -5,9 +5,6 @@ using UnityEngine;
 
 public class TVOSLandscapeHandler : MonoBehaviour 
 {
-	/// <summary>
-	/// This component removes itself as soon as it wakes.
-	/// </summary>
 	void Awake()
 	{
 		Destroy( this );

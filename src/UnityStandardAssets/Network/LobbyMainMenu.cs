@@ -146,7 +146,6 @@ namespace UnityStandardAssets.Network
         {
             get
             {
-                // Looked up lazily on first use and then cached.
                 if (_instance == null )
                 {
                     _instance = FindObjectOfType<LobbyMainMenu>();
