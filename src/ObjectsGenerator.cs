@@ -229,18 +229,18 @@ public class ObjectsGenerator : MonoBehaviour {
 		if (totalBullets < totalBulletNum && Time.time - lastBulletTime > 1f / bulletPerSecond) {
 			lastBulletTime = Time.time;
 			// Bounds are scaled by 100 to draw integers, giving positions to 0.01 units.
-			float minX = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minXAllRatio * 100), Mathf.FloorToInt(ScreenHelper.maxXAllRatio * 100)) / 100f;
-			float minY = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minY * 100), Mathf.FloorToInt(ScreenHelper.maxY * 100)) / 100f;
+			float spawnX = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minXAllRatio * 100), Mathf.FloorToInt(ScreenHelper.maxXAllRatio * 100)) / 100f;
+			float spawnY = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minY * 100), Mathf.FloorToInt(ScreenHelper.maxY * 100)) / 100f;
 			int side = onlineRandom.Next() % 4;
 			switch (side) {
-				case 0: minX = ScreenHelper.minXAllRatio; break;
-				case 1: minX = ScreenHelper.maxXAllRatio; break;
-				case 2: minY = ScreenHelper.minY; break;
-				case 3: minY = ScreenHelper.maxY; break;
+				case 0: spawnX = ScreenHelper.minXAllRatio; break;
+				case 1: spawnX = ScreenHelper.maxXAllRatio; break;
+				case 2: spawnY = ScreenHelper.minY; break;
+				case 3: spawnY = ScreenHelper.maxY; break;
 				default: break;
 			}
 
-			Vector2 point = new Vector2(minX, minY);
+			Vector2 point = new Vector2(spawnX, spawnY);
 			var bullet = SpawnObject(point, bulletsToSpawn);
 			float size = bulletScale[onlineRandom.Next() % 8];
 			bullet.localScale = Vector3.one * size;
@@ -312,18 +312,18 @@ public class ObjectsGenerator : MonoBehaviour {
 	public void OnlineBulletGenerate(int seed, int bulletNum) {
 		System.Random onlineRandom = new System.Random(seed);
 		for (int i = bulletNum; i > 0; i--) {
-			float minX = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minXAllRatio * 100), Mathf.FloorToInt(ScreenHelper.maxXAllRatio * 100)) / 100f;
-			float minY = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minY * 100), Mathf.FloorToInt(ScreenHelper.maxY * 100)) / 100f;
+			float spawnX = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minXAllRatio * 100), Mathf.FloorToInt(ScreenHelper.maxXAllRatio * 100)) / 100f;
+			float spawnY = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minY * 100), Mathf.FloorToInt(ScreenHelper.maxY * 100)) / 100f;
 			int side = onlineRandom.Next() % 4;
 			switch (side) {
-				case 0: minX = ScreenHelper.minXAllRatio; break;
-				case 1: minX = ScreenHelper.maxXAllRatio; break;
-				case 2: minY = ScreenHelper.minY; break;
-				case 3: minY = ScreenHelper.maxY; break;
+				case 0: spawnX = ScreenHelper.minXAllRatio; break;
+				case 1: spawnX = ScreenHelper.maxXAllRatio; break;
+				case 2: spawnY = ScreenHelper.minY; break;
+				case 3: spawnY = ScreenHelper.maxY; break;
 				default: break;
 			}
 			
-			Vector2 point = new Vector2(minX, minY);
+			Vector2 point = new Vector2(spawnX, spawnY);
 			var bullet = SpawnObject(point, bulletsToSpawn);
 			float size = bulletScale[onlineRandom.Next() % 8];
 			bullet.localScale = new Vector3(size, size, size);
