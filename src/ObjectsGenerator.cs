@@ -310,11 +310,11 @@ public class ObjectsGenerator : MonoBehaviour {
 	/// on every client, independent of the field onlineRandom.
 	/// </summary>
 	public void OnlineBulletGenerate(int seed, int bulletNum) {
-		System.Random onlineRandom = new System.Random(seed);
+		System.Random seededRandom = new System.Random(seed);
 		for (int i = bulletNum; i > 0; i--) {
-			float spawnX = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minXAllRatio * 100), Mathf.FloorToInt(ScreenHelper.maxXAllRatio * 100)) / 100f;
-			float spawnY = onlineRandom.Next(Mathf.FloorToInt(ScreenHelper.minY * 100), Mathf.FloorToInt(ScreenHelper.maxY * 100)) / 100f;
-			int side = onlineRandom.Next() % 4;
+			float spawnX = seededRandom.Next(Mathf.FloorToInt(ScreenHelper.minXAllRatio * 100), Mathf.FloorToInt(ScreenHelper.maxXAllRatio * 100)) / 100f;
+			float spawnY = seededRandom.Next(Mathf.FloorToInt(ScreenHelper.minY * 100), Mathf.FloorToInt(ScreenHelper.maxY * 100)) / 100f;
+			int side = seededRandom.Next() % 4;
 			switch (side) {
 				case 0: spawnX = ScreenHelper.minXAllRatio; break;
 				case 1: spawnX = ScreenHelper.maxXAllRatio; break;
@@ -325,13 +325,13 @@ public class ObjectsGenerator : MonoBehaviour {
 			
 			Vector2 point = new Vector2(spawnX, spawnY);
 			var bullet = SpawnObject(point, bulletsToSpawn);
-			float size = bulletScale[onlineRandom.Next() % 8];
+			float size = bulletScale[seededRandom.Next() % 8];
 			bullet.localScale = new Vector3(size, size, size);
 
 			Vector2 direction = Vector2.zero;
 			// Aims at a seeded point on the y axis between 0 and 5.99 instead of the player,
 			// keeping the result client-independent.
-			direction.y = (onlineRandom.Next() % 600) / 100f;
+			direction.y = (seededRandom.Next() % 600) / 100f;
 			direction = (direction - point).normalized;
 			bullet.GetComponent<Rigidbody2D>().velocity = direction * bulletSpeed * bulletSpeedMultiplier * bulletSpeedMultiplierByFlyerItem;
 			bullet.eulerAngles = new Vector3(0, 0, Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg - 90);
@@ -408,10 +408,10 @@ public class ObjectsGenerator : MonoBehaviour {
 	}
 
 	public void OnlineSpawnLaserBurst(int seed, int laserNum) {
-		System.Random onlineRandom = new System.Random(seed);
+		System.Random seededRandom = new System.Random(seed);
 		for (int i = 0; i < laserNum; i++) {
-			Vector3 spawnPoint = new Vector2(onlineRandom.Next(-200, 200) * 0.01f, onlineRandom.Next(-300, 300) * 0.01f);
-			SpawnOneLaser(spawnPoint, onlineRandom.Next(0, 360));
+			Vector3 spawnPoint = new Vector2(seededRandom.Next(-200, 200) * 0.01f, seededRandom.Next(-300, 300) * 0.01f);
+			SpawnOneLaser(spawnPoint, seededRandom.Next(0, 360));
 		}
 	}
 
