@@ -96,7 +96,7 @@ public class ObjectsGenerator : MonoBehaviour {
 	}
 
 	static int initBulletNumOffset = 90;
-	static float initBulletSpeedOffset = 1.0f;
+	static float initBulletSpeedMultiplier = 1.0f;
 	static int initLaserNumFix = 25;
 
 
@@ -105,7 +105,7 @@ public class ObjectsGenerator : MonoBehaviour {
 		// The inspector values are kept as the baseline that ResetObjects restores after
 		// SetBullets has changed them.
 		initBulletNumOffset = bulletNumOffset;
-		initBulletSpeedOffset = bulletSpeedMultiplier;
+		initBulletSpeedMultiplier = bulletSpeedMultiplier;
 		initLaserNumFix = laserNumFix;
 	}
 
@@ -475,7 +475,7 @@ public class ObjectsGenerator : MonoBehaviour {
 		instance.nextEventTime = Time.time + 3.0f;
 		instance.laserNumFix = initLaserNumFix;
 		instance.bulletNumOffset = initBulletNumOffset;
-		instance.bulletSpeedMultiplier = initBulletSpeedOffset;
+		instance.bulletSpeedMultiplier = initBulletSpeedMultiplier;
 	}
 
 	public static void ClearScreen() {
