@@ -550,8 +550,7 @@ public class ObjectsGenerator : MonoBehaviour {
 	}
 
 	public Transform SpawnCountOutObject(Vector2 pos, Transform bullet) {
-		var bulletTF = SpawnObject(pos, bullet);
-		return bulletTF;
+		return SpawnObject(pos, bullet);
 	}
 
 	public void DespawnCoin(Transform tf) {
