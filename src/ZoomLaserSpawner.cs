@@ -32,9 +32,8 @@ public class ZoomLaserSpawner : LaserSpawner
     /// </summary>
     private Vector2 FindOffsetPosFromCenter(float rot)
     {
-        float inX = rot * 0.0174532924f; // 1 degree = PI/180 radian = 0.0174532924 radian
-        Vector2 pos = new Vector2(Mathf.Cos(inX), Mathf.Sin(inX)) * laserLength;
-        return pos;
+        float radians = rot * Mathf.Deg2Rad;
+        return new Vector2(Mathf.Cos(radians), Mathf.Sin(radians)) * laserLength;
     }
 
     public override void DoRandomSetLaser()
