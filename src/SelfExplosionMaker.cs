@@ -33,7 +33,7 @@ public class SelfExplosionMaker : MonoBehaviour
 	}
 
 
-	public void DoExplosion(object obj, EventArgs e)
+	public void DoExplosion(object sender, EventArgs e)
 	{
 		// Debris is spread evenly: 20 pieces gives 18 degrees apart, with angle 0 pointing up
 		// along local y.
@@ -44,10 +44,10 @@ public class SelfExplosionMaker : MonoBehaviour
 			float y = debrisSpawnRaduis * Mathf.Cos(Mathf.Deg2Rad * curAngle);
 			Vector3 localPos = new Vector3(x, y, 0);
 			// Each piece aims outward at twice unit length along its own angle.
-			Vector3 localPos2 = localPos.normalized * 2;
-			Vector3 targetPos = myTransform.TransformPoint(localPos);
-			Vector3 targetPos2 = myTransform.TransformPoint(localPos2);
-			ObjectsGenerator.instance.ShootBullet(targetPos, targetPos2, debrisPrefab, speed);
+			Vector3 localAimPos = localPos.normalized * 2;
+			Vector3 spawnPos = myTransform.TransformPoint(localPos);
+			Vector3 aimPos = myTransform.TransformPoint(localAimPos);
+			ObjectsGenerator.instance.ShootBullet(spawnPos, aimPos, debrisPrefab, speed);
 		}
 	}
 }
