@@ -112,7 +112,7 @@ public class BossHandler : MonoBehaviour
     /// <summary>
     /// SetAnchor the boss based on BossAnchor
     /// </summary>
-    private void SetAnchor(BossAnchor _anchor)
+    private void SetAnchor(BossAnchor anchor)
     {
         if (_myTF == null)
             _myTF = transform;
@@ -127,7 +127,7 @@ public class BossHandler : MonoBehaviour
         Vector3 worldTopRight = Camera.main.ViewportToWorldPoint(Vector2.one);
 
 
-        switch (_anchor)
+        switch (anchor)
         {
             case BossAnchor.Top:
                 
