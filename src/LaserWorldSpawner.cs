@@ -9,7 +9,7 @@ public class LaserWorldSpawner : LaserSpawner {
 
     public bool demo = true;
 
-    private int maxBullet;
+    private int savedMaxBullets;
 
     private System.Collections.IEnumerator DoPatternLaser()
     {
@@ -51,7 +51,7 @@ public class LaserWorldSpawner : LaserSpawner {
         {
             // Outside demo mode, normal bullets are paused while this is enabled and the saved
             // limit is restored in OnDisable.
-            maxBullet = ObjectsGenerator.instance.maxBullets;
+            savedMaxBullets = ObjectsGenerator.instance.maxBullets;
             ObjectsGenerator.instance.maxBullets = 0;
         }
     }
@@ -59,7 +59,7 @@ public class LaserWorldSpawner : LaserSpawner {
     {
         if (!demo)
         {
-            ObjectsGenerator.instance.maxBullets = maxBullet;
+            ObjectsGenerator.instance.maxBullets = savedMaxBullets;
         }
     }
     private void FixedUpdate()
