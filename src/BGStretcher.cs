@@ -5,9 +5,9 @@ public class BGStretcher : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         Vector3 newScale = transform.localScale;
-        float scale = (float)Screen.width / Screen.height;
+        float aspect = (float)Screen.width / Screen.height;
         // Width is the screen aspect times height: at 16:9 with y of 1, x becomes about 1.78.
-        newScale.x = scale * newScale.y;
+        newScale.x = aspect * newScale.y;
         transform.localScale = newScale;
 	}
 }
