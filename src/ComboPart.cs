@@ -7,7 +7,7 @@ public abstract class ComboPart : MonoBehaviour
 
 	public MSOnlinePlane shooterPlayer;
 
-	protected bool akn = false;
+	protected bool isComboEnabled = false;
 
 
     public abstract void EnableCombo();
@@ -17,7 +17,7 @@ public abstract class ComboPart : MonoBehaviour
 	{
 	}
 
-	public void SetPlayerShooter(MSOnlinePlane p){
-		shooterPlayer = p;
+	public void SetPlayerShooter(MSOnlinePlane player){
+		shooterPlayer = player;
 	}
 }

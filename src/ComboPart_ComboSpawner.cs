@@ -37,7 +37,7 @@ public class ComboPart_ComboSpawner : ComboPart
 
     void FixedUpdate()
     {
-        if (!this.akn) {
+        if (!this.isComboEnabled) {
             return;
         }
 
@@ -70,15 +70,15 @@ public class ComboPart_ComboSpawner : ComboPart
 
         nextSpawnTime = Time.time + this.timeWaitForFirstSpawn;
 
-        akn = true;
+        isComboEnabled = true;
     }
 
     public override void DisableCombo()
     {
-        if (akn)
+        if (isComboEnabled)
         {
             nextSpawnTime = 0;
-            akn = false;
+            isComboEnabled = false;
         }
     }
 

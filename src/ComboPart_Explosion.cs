@@ -22,19 +22,19 @@ public class ComboPart_Explosion : ComboPart
 
     public override void EnableCombo()
     {
-        if (shooterPlayer && selfExplosion && !akn)
+        if (shooterPlayer && selfExplosion && !isComboEnabled)
         {
             shooterPlayer.onDyingEvent += selfExplosion.DoExplosion;
-            akn = true;
+            isComboEnabled = true;
         }
     }
 
     public override void DisableCombo()
     {
-        if (shooterPlayer && selfExplosion && akn)
+        if (shooterPlayer && selfExplosion && isComboEnabled)
         {
             shooterPlayer.onDyingEvent -= selfExplosion.DoExplosion;
-            akn = false;
+            isComboEnabled = false;
         }
     }
 
