@@ -26,9 +26,7 @@ public class CoinsGenerator : MonoBehaviour
     {
         var pfCoin = NightMode.isNight ? instance.nightcoinTF : instance.coinTF;
 
-        var tf = PoolManager.Pools[POOL_COIN].Spawn(pfCoin, pos, Quaternion.identity);
-
-        return tf;
+        return PoolManager.Pools[POOL_COIN].Spawn(pfCoin, pos, Quaternion.identity);
     }
 
     public static void SpawnMultipleCoins(Vector3 pos, int num)
