@@ -29,13 +29,13 @@ public class CoinsGenerator : MonoBehaviour
         return PoolManager.Pools[POOL_COIN].Spawn(pfCoin, pos, Quaternion.identity);
     }
 
-    public static void SpawnMultipleCoins(Vector3 pos, int num)
+    public static void SpawnMultipleCoins(Vector3 pos, int count)
     {
         // Scatter uses the seeded generator, so nothing spawns until SetRandom has been called.
         if (instance.onlineRandom == null)
             return;
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < count; i++)
         {
             var tf = SpawnCoin(pos);
             tf.position = pos;
