@@ -35,7 +35,7 @@ public class CoinMaker : MonoBehaviour
         // about a second; fireRate 5 gives five coins 0.2s apart.
         for (var i = 0; i < fireTime; i++)
         {
-            for (var y = 0; y < fireRate; y++)
+            for (var j = 0; j < fireRate; j++)
             {
                 Shoot();
                 yield return new WaitForSeconds(1 / fireRate);
