@@ -127,16 +127,16 @@ public class SpaceShip : MonoBehaviour
         if (_explosionParticle == null)
         {
             if (_explosionPrefab == null) {
-                GameObject _GO = (GameObject)Instantiate(Resources.Load(PREFAB_EXPLOSION_FILE_LOCATON));
-                if (_GO == null) {
+                GameObject explosionGO = (GameObject)Instantiate(Resources.Load(PREFAB_EXPLOSION_FILE_LOCATON));
+                if (explosionGO == null) {
                     Debug.LogError("SpaceShip.Reset() cannot instantiate the file location " + PREFAB_EXPLOSION_FILE_LOCATON);
                     return;
                 }
-                _explosionParticle = _GO.GetComponent<ParticleSystem>();
+                _explosionParticle = explosionGO.GetComponent<ParticleSystem>();
             }
             else {
-                GameObject _GO = (GameObject)GameObject.Instantiate(_explosionPrefab);
-                _explosionParticle = _GO.GetComponent<ParticleSystem>();
+                GameObject explosionGO = (GameObject)GameObject.Instantiate(_explosionPrefab);
+                _explosionParticle = explosionGO.GetComponent<ParticleSystem>();
             }
         }
 
@@ -219,9 +219,9 @@ public class SpaceShip : MonoBehaviour
 
     public void EnableComboPart()
     {
-        ShipCombo comobo = GetComponent<ShipCombo>();
-        if (comobo != null) {
-            comobo.EnableComboDisplay();
+        ShipCombo shipCombo = GetComponent<ShipCombo>();
+        if (shipCombo != null) {
+            shipCombo.EnableComboDisplay();
         }
     }
 
