@@ -135,7 +135,7 @@ public class SpaceShip : MonoBehaviour
                 _explosionParticle = explosionGO.GetComponent<ParticleSystem>();
             }
             else {
-                GameObject explosionGO = (GameObject)GameObject.Instantiate(_explosionPrefab);
+                GameObject explosionGO = GameObject.Instantiate(_explosionPrefab);
                 _explosionParticle = explosionGO.GetComponent<ParticleSystem>();
             }
         }
