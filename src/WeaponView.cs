@@ -43,7 +43,7 @@ public class WeaponView : MonoBehaviour {
     }
 
     public void ChangeInWeaponState(object obj, System.EventArgs e) {
-        // The weapon is shown again only when it is Off while the plane is Normal. Hide conceals
+        // The weapon is shown again only when it is Show while the plane is Gaming. Hide conceals
         // it, and other states leave it unchanged.
         if (myPlaneModel.myWeaponState == MSOnlinePlane.WeaponState.Show && myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Gaming) {
             if (weaponGO != null)
@@ -58,7 +58,7 @@ public class WeaponView : MonoBehaviour {
     public void ChangeInSwitchState(object obj, System.EventArgs e) {
         if (myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Died) {
             // The body is kinematic while dead so physics stops moving it, and dynamic again on
-            // Normal.
+            // Gaming.
             myRigidbody2D.isKinematic = true;
         }
         if (myPlaneModel.myStats == MSOnlinePlane.PlaneStats.Gaming) {
