@@ -117,7 +117,6 @@ public class UISingleEnding : MonoBehaviour
 
 	static void SetWorld()
 	{
-		// The world label is hidden only on Earth with no unlocked worlds.
 		_instance._currentWorldLoalize.gameObject.SetActive( ExpansionManager.curActiveWorld != World.Original || ExpansionManager.hasUnlockedWorlds );			//Hide Expansion label if on the Earth and no unlocked worlds
 		_instance._currentWorldLoalize.SetTerm( StringHelper.CamelCase2Space( ExpansionManager.curActiveWorld.ToString() ), null );
 	}
