@@ -13,9 +13,9 @@ public class UICombo : MonoBehaviour
 	#region INNER VARIABLES
 
 	[SerializeField]
-	UnityEngine.GameObject[] reqireIconGO = new UnityEngine.GameObject[6];
+	GameObject[] reqireIconGO = new GameObject[6];
 	[SerializeField]
-	UnityEngine.Transform comboIconHolder;
+	Transform comboIconHolder;
 
 	#endregion
 
