@@ -129,11 +129,11 @@ public class StatsItem {
     /// world, which concatenate as empty: "3|||0".
     /// </summary>
     private void SetData(string statsRawData) {
-        string[] arr = DatabaseHelper.GetStringArrayBy(statsRawData);
-        statsID = DatabaseHelper.GetInt(arr[0]);
-        statsName = arr[1];
-        worldType = arr[2];
-        statsValue = DatabaseHelper.GetInt(arr[3]);
+        string[] fields = DatabaseHelper.GetStringArrayBy(statsRawData);
+        statsID = DatabaseHelper.GetInt(fields[0]);
+        statsName = fields[1];
+        worldType = fields[2];
+        statsValue = DatabaseHelper.GetInt(fields[3]);
     }
     
     private string playerPrefsData {
