@@ -44,7 +44,7 @@ public class ExpansionManager : MonoBehaviour
 				_curActiveWorldIndex = PlayerPrefs.GetInt(PREF_CURRENT_EXPANSION);
 		
 				//Safe check for current world, not to change saved value
-		        if (_curActiveWorldIndex >= 7)
+		        if (_curActiveWorldIndex >= (int)World._LastDoNotUse)
 		        {
 		            // Values of 7 or more fall back to world 0 in memory only; the saved pref
 		            // keeps its value.

@@ -32,8 +32,8 @@ public class MoneyManager : MonoBehaviour {
         // New installs start with 50 coins, once.
         if (GameManager.isNewInstall && PlayerPrefs.GetInt(PREF_START_BONUS_GIVEN) == 0) {
             PlayerPrefs.SetInt(PREF_START_BONUS_GIVEN, 1);
-            AddCoins(50);
-            GameAnalytics.CoinsStartBonus(50);
+            AddCoins(Constants.STARTING_COINS);
+            GameAnalytics.CoinsStartBonus(Constants.STARTING_COINS);
         }
     }
     

@@ -159,7 +159,7 @@ public class RewardManager : MonoBehaviour {
     }
     
     private static void ShowFirstComboUnlockReward() {
-        int rewardCoins = 150;
+        int rewardCoins = Constants.FIRST_COMBO_UNLOCK_REWARD_COINS;
         MoneyManager.AddCoins(rewardCoins);
         GameAnalytics.GetCoinsRewardEvent(rewardCoins, "first_combo_unlock");
         UIMessageBox.ShowSmallMessageBox(StringHelper.Localize("Received {0}G for unlocking first combo", ""+rewardCoins), OnCollectedFirstComboUnlockReward, true, rewardCoins);

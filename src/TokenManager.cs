@@ -184,15 +184,15 @@ public class TokenManager : MonoBehaviour {
 
 		switch(rank){
 		case 15:
-			return difficultyRating * 1;
+			return difficultyRating * Constants.COINS_REWARD_FULL_TOKEN_TIER_1;
 		case 25:
-			return difficultyRating * 2;
+			return difficultyRating * Constants.COINS_REWARD_FULL_TOKEN_TIER_2;
 		case 35:
-			return difficultyRating * 3;
+			return difficultyRating * Constants.COINS_REWARD_FULL_TOKEN_TIER_3;
 		case 45:
-			return difficultyRating * 5;
+			return difficultyRating * Constants.COINS_REWARD_FULL_TOKEN_TIER_4;
 		case 55:
-			return difficultyRating * 10;
+			return difficultyRating * Constants.COINS_REWARD_FULL_TOKEN_TIER_5;
 		default:
 			//Handle values that don't match any of the above cases
 			break;

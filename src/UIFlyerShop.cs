@@ -718,7 +718,7 @@ public class UIFlyerShop : UIShop
 		// Give 200 coins for this rank
 		if (tokenItem.rank == 55)
 		{
-			MoneyManager.AddCoins(200, false);
+			MoneyManager.AddCoins(Constants.COINS_BONUS_TIER_5, false);
 		}
 		OnIAPRedeemSucceed();
 

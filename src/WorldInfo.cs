@@ -168,7 +168,7 @@ public class WorldInfo : MonoBehaviour
 	public static int GetCoinCost(World w)
 	{
 		// BigBang costs 1000 coins, every other world 500.
-		return w == World.BigBang ? 1000 : 500;
+		return w == World.BigBang ? Constants.COINS_COST_EXPANSION_TIER_2 : Constants.COINS_COST_EXPANSION_TIER_1;
 	}
 	#endregion
 
