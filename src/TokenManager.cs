@@ -136,7 +136,7 @@ public class TokenManager : MonoBehaviour {
 			return;
 		}
 
-		ticketGO = (GameObject) Instantiate( GetTokenGO(tokenId) );
+		ticketGO = Instantiate( GetTokenGO(tokenId) );
 
 		if( autoCollect ){
 			// auto collect
@@ -206,7 +206,7 @@ public class TokenManager : MonoBehaviour {
 		if( _instance == null ){
 			Debug.LogError("ToKenManager:GenerateGainCoinPopUp - _instance is NULL!");
 		}
-		GameObject gainCoinPopUpGO = (GameObject) Instantiate( _instance._gainCoinPopUpPrefab );
+		GameObject gainCoinPopUpGO = Instantiate( _instance._gainCoinPopUpPrefab );
 		CoinPopUp coinPopUp = gainCoinPopUpGO.GetComponent<CoinPopUp>();
 		if( coinPopUp != null ){
 			coinPopUp.SetAmount(amount);

@@ -126,7 +126,7 @@ public class UIExpansions : MonoBehaviour
 	
 	private void ChangeWorldToCurrent()
 	{
-		ExpansionManager.ChangeWorld((int)curWorld, true);
+		ExpansionManager.ChangeWorld(curWorld, true);
 	}
 	
 	public void OnShowInfoClick()
