@@ -38,8 +38,7 @@ public abstract class Database<T> where T : DatabaseItem, new()
     protected virtual void ReadDatabase(TextAsset csv)
     {
         // Collecting datas from file.
-        bool hasEncrypted = isEncrypted == true;
-        string[] rows = DatabaseHelper.SplitCsvToRows(csv, hasEncrypted, false);
+        string[] rows = DatabaseHelper.SplitCsvToRows(csv, isEncrypted, false);
 
         // Starts at 1 because the first row is the header.
         for (int i = 1; i < rows.Length; i++)

@@ -177,14 +177,12 @@ public class FlyerDatabase : Database<FlyerItem>
 
     public static List<FlyerItemGroup> GetAllRankFlyerItemGroups()
     {
-        List<FlyerItemGroup> result = new List<FlyerItemGroup>(_flyerItemGroupsDictByRank.Values);
-        return result;
+        return new List<FlyerItemGroup>(_flyerItemGroupsDictByRank.Values);
     }
 
     public static List<FlyerItemGroup> GetAllUnlockKeyFlyerItemGroups()
     {
-        List<FlyerItemGroup> result = new List<FlyerItemGroup>(_flyerItemGroupsDictByUnlockKey.Values);
-        return result;
+        return new List<FlyerItemGroup>(_flyerItemGroupsDictByUnlockKey.Values);
     }
 
     /// <summary>

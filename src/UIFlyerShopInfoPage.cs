@@ -194,7 +194,6 @@ public class UIFlyerShopInfoPage : MonoBehaviour
 			int prereqirementCount = comboReqire.preReqirements == null ? 0 : comboReqire.preReqirements.Count;
 			// iconIndex counts only the icons actually drawn. Items that cannot be found are
 			// skipped without leaving a gap.
-			int iconCount = requirementCount + prereqirementCount;
 			int iconIndex = 0;
 
 

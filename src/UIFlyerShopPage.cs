@@ -242,10 +242,7 @@ public class UIFlyerShopPage : MonoBehaviour
         {
             // The rank is used as the seconds value, for example rank 25 gives a "25 seconds"
             // title.
-            _titleLable.text = StringHelper.Localize("{0} seconds", new object[]
-            {
-                rank.ToString()
-            });
+            _titleLable.text = StringHelper.Localize("{0} seconds", rank.ToString());
             _subtitleLable.text = StringHelper.Localize("Survive");
             int tokenAmount = TokenManager.GetTokenAmount(rank);
             // Token animation and count are only updated while the group still has unowned ships;

@@ -397,8 +397,7 @@ public class UIFlyerShopSlot : UIShopSlot
         {
             return null;
         }
-        GameObject iconGO = null;
-        iconGO = FlyerManager.InstantiateFlyer(item);
+        GameObject iconGO = FlyerManager.InstantiateFlyer(item);
         if (iconGO != null)
         {
             ChangeToUILayerRecursively(iconGO);

@@ -50,7 +50,7 @@ public class UIWeaponShopSlot : UIShopSlot
 			_weaponShop.FeedDescription( itemName, itemDesc );
 		}
 	
-		ToggleSelected( isSelected? true : false );
+		ToggleSelected( isSelected );
 	}
 
 	public void UpdateSlotIcon()
