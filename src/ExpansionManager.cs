@@ -140,10 +140,10 @@ public class ExpansionManager : MonoBehaviour
 	    }
 	
 		// Spawns a new copy under ObjectsGenerator; the dictionary keeps the prefab entry.
-		GameObject wi = NGUITools.AddChild (ObjectsGenerator.instance.gameObject, worldInfosDict[w].gameObject);
-		WorldInfo wiData = wi.GetComponent<WorldInfo>();
-		curWorldInfo = wiData;
-		wiData.EnterWorld();
+		GameObject worldGO = NGUITools.AddChild (ObjectsGenerator.instance.gameObject, worldInfosDict[w].gameObject);
+		WorldInfo worldInfo = worldGO.GetComponent<WorldInfo>();
+		curWorldInfo = worldInfo;
+		worldInfo.EnterWorld();
 		
 		// With doSetActive false the world shows without saving the choice or raising the event.
 		if (doSetActive)

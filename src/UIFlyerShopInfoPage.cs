@@ -340,13 +340,13 @@ public class UIFlyerShopInfoPage : MonoBehaviour
 			{
 				for (int i = 0; i < comboParts.Length; i++)
 				{
-					Transform RootTF = comboParts[i].transform.Find("Root");
+					Transform rootTF = comboParts[i].transform.Find("Root");
 
-					if (RootTF != null)
+					if (rootTF != null)
 					{
 						// Combo part roots may be inactive on the source object. They are turned
 						// on so the whole combo shows as an icon.
-						RootTF.gameObject.SetActive(true);
+						rootTF.gameObject.SetActive(true);
 					}
 				}
 			}

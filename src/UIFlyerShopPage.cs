@@ -294,9 +294,9 @@ public class UIFlyerShopPage : MonoBehaviour
         if (!ownAll)
         {
             // Example: 3 of 8 owned gives 0.375, shown as 38% and a bar 62 pixels wide out of 165.
-            float num = 1f * itemGroup.ownedCount / itemGroup.memberCount;
-            _collectProgressLabel.text = string.Format("{0}%", Mathf.RoundToInt(100f * num));
-            _collectProgressSprite.width = Mathf.RoundToInt(165f * num);
+            float progress = 1f * itemGroup.ownedCount / itemGroup.memberCount;
+            _collectProgressLabel.text = string.Format("{0}%", Mathf.RoundToInt(100f * progress));
+            _collectProgressSprite.width = Mathf.RoundToInt(165f * progress);
         }
     }
 

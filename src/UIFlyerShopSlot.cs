@@ -103,8 +103,8 @@ public class UIFlyerShopSlot : UIShopSlot
     {
         item = flyerItem;
         _flyerShop = flyerShop;
-        bool doDefaultIcon = false;
-        // An unlocked combo shows a live ship instance in place of the flat icon; doDefaultIcon is
+        bool hasComboIcon = false;
+        // An unlocked combo shows a live ship instance in place of the flat icon; hasComboIcon is
         // true when that instance was attached.
         if (flyerItem.combo != null && flyerItem.combo.isUnlocked)
         {
@@ -115,10 +115,10 @@ public class UIFlyerShopSlot : UIShopSlot
                 comboIconGO.transform.localPosition = Vector3.zero;
                 comboIconGO.transform.localScale = Vector3.one;
                 comboIconGO.transform.localRotation = Quaternion.identity;
-                doDefaultIcon = true;
+                hasComboIcon = true;
             }
         }
-        if (!doDefaultIcon)
+        if (!hasComboIcon)
         {
             if (_iconSprite != null && _iconSprite.enabled)
             {

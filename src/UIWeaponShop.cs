@@ -130,14 +130,14 @@ public class UIWeaponShop : UIShop
 		newWeaponTF = null;
 		foreach( Transform child in _gridHoldGO.transform )
 		{
-			UIWeaponShopSlot newWeapon = child.GetComponent<UIWeaponShopSlot>();
+			UIWeaponShopSlot slot = child.GetComponent<UIWeaponShopSlot>();
 
-			if( newWeapon.item.id == WeaponManager.currentWeaponItem.id )
+			if( slot.item.id == WeaponManager.currentWeaponItem.id )
 			{
 				curWeaponTF = child;
 			}
 
-			if( newWeapon.item.isNew )
+			if( slot.item.isNew )
 			{
 				newWeaponTF = child;
 				break;
