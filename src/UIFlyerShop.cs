@@ -267,7 +267,7 @@ public class UIFlyerShop : UIShop
 	}
 
 
-	// 1. Instantiate page
+	// Instantiate page
 	private GameObject AddPage(string pageName)
 	{
 		GameObject pageGO = NGUITools.AddChild(pageGridHodlerGO, pagePrefab);
