@@ -197,7 +197,7 @@ public class FlyerDatabase : Database<FlyerItem>
                 FlyerItem item = items[i];
                 if (item != null)
                 {
-                    if (!items[i].isOwned && item.rank > 0)
+                    if (!item.isOwned && item.rank > 0)
                     {
                         return false;
                     }

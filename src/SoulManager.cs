@@ -41,8 +41,7 @@ public class SoulManager : MonoBehaviour {
     }
 
     public static Transform GenerateSoulTran(int level, int totalKill) {
-        GameObject screenGO = GenerateSoul(level, totalKill);
-        return screenGO.transform;
+        return GenerateSoul(level, totalKill).transform;
     }
 
     public static int CurrentSoulLevel(int totalKill) {
