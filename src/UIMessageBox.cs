@@ -227,25 +227,25 @@ public class UIMessageBox : MonoBehaviour {
 			_instance._rewardItemSR.sprite = sprite;
 		}
 
-		GameObject btn1 = _instance._rewardEquipButtonGO;
-		Transform btn2 = _instance._rewardConfirmButtonTF;
+		GameObject equipButtonGO = _instance._rewardEquipButtonGO;
+		Transform confirmButtonTF = _instance._rewardConfirmButtonTF;
 
 		// The equip label changes only when text is given. Otherwise it keeps whatever text it
 		// last had.
-		if (!string.IsNullOrEmpty(equipBtnText) && btn1 != null)	{
-			UILabel label = btn1.GetComponentInChildren<UILabel>();
+		if (!string.IsNullOrEmpty(equipBtnText) && equipButtonGO != null)	{
+			UILabel label = equipButtonGO.GetComponentInChildren<UILabel>();
 			if (label != null) {
 				label.text = equipBtnText;
 			}
 		}
 
 		if (equippable) {
-			btn1.SetActive(true);
+			equipButtonGO.SetActive(true);
 			// Confirm shifts left when the equip button is shown beside it.
-			btn2.localPosition = new Vector3 (-68, -135.9f, 0);
+			confirmButtonTF.localPosition = new Vector3 (-68, -135.9f, 0);
 		} else {	
-			btn1.SetActive(false);
-			btn2.localPosition = new Vector3 (0, -135.9f, 0);
+			equipButtonGO.SetActive(false);
+			confirmButtonTF.localPosition = new Vector3 (0, -135.9f, 0);
 		}
 		
 		// The reward box reuses the shared confirm callback slot.
