@@ -35,7 +35,7 @@ public class UIConfirm : MonoBehaviour
 	static UnityEngine.Events.UnityAction _onOKClickAction;
 	static UnityEngine.Events.UnityAction _onCancelClickAction;
 
-	public static void ShowAsk(string text, UnityEngine.Events.UnityAction onOKClick, UnityEngine.Events.UnityAction cancleClk = null)
+	public static void ShowAsk(string text, UnityEngine.Events.UnityAction onOKClick, UnityEngine.Events.UnityAction onCancelClick = null)
 	{
 		_instance.gameObject.SetActive( true );
 
@@ -52,7 +52,7 @@ public class UIConfirm : MonoBehaviour
 		_instance._cancelButtonTF.gameObject.SetActive( true );
 		
 		_onOKClickAction = onOKClick;
-		_onCancelClickAction = cancleClk;
+		_onCancelClickAction = onCancelClick;
 	}
 	
 	public static void Show(string text, UnityEngine.Events.UnityAction onOKClick = null, string okText = "OK")
