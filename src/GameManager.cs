@@ -207,11 +207,10 @@ public class GameManager : MonoBehaviour {
       return;
     }
 
-    string marketName = string.Empty;
-    // The "android" entry names the key whose value holds the newest version. A missing or zero
-    // value skips the warning.
-    marketName = ht["android"].ToString();
-    var newestVersion = DatabaseHelper.GetInt(marketName, 0);
+    // The "android" entry holds the newest version code. A zero or unreadable value skips the
+    // warning.
+    string newestVersionText = ht["android"].ToString();
+    var newestVersion = DatabaseHelper.GetInt(newestVersionText, 0);
 
     if (newestVersion > 0 && TrackedBundleVersion.CurrentAndroidBundleVersionCode < newestVersion) {
       ShowUpdateWarning();
