@@ -283,14 +283,14 @@ public class GameManager : MonoBehaviour {
       EveryplayManager.StopRecord();
     }
 
-    var finalScore = finalGameTime;
-    ScoreManager.ReportScore(finalScore);
+    var finalTime = finalGameTime;
+    ScoreManager.ReportScore(finalTime);
     UISingleEnding.SetHighScore(ScoreManager.myTimeScore);
-    UISidePanels.UpdateSlider(finalScore, ScoreManager.myTimeScore);
+    UISidePanels.UpdateSlider(finalTime, ScoreManager.myTimeScore);
 
-    GameCenterPlayGamesManager.ReportSurvivedSecondsAchievements(finalScore);
+    GameCenterPlayGamesManager.ReportSurvivedSecondsAchievements(finalTime);
 
-    GameAnalytics.EndSingleGameEvent(ExpansionManager.curActiveWorld.ToString(), Mathf.RoundToInt(finalScore * 100), ObjectsGenerator.eventsCount);
+    GameAnalytics.EndSingleGameEvent(ExpansionManager.curActiveWorld.ToString(), Mathf.RoundToInt(finalTime * 100), ObjectsGenerator.eventsCount);
   }
 
   public static void EndMultiGame() {
