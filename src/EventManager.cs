@@ -339,7 +339,7 @@ public class EventManager : MonoBehaviour {
     StringHelper.Localize("Starter Pack"),
     "basket",
     StringHelper.Localize("- A lv 4 ticket to redeem a night mode spaceship") + '\n' +
-      StringHelper.Localize("- Extra {0} coins", 300)+ '\n' +
+      StringHelper.Localize("- Extra {0} coins", Constants.NEWBIE_PACK_COINS)+ '\n' +
       removeAdsString,
     BillingManager.GetProductPriceString(PRODUCT_ID_NEWBIE_PACK),
     StringHelper.Localize("Cancel"),
@@ -359,13 +359,13 @@ public class EventManager : MonoBehaviour {
 
   public static void OnIAPStarterPackSucceed() {
     TokenManager.GetTokenItemByRank(45).EarnToken();
-    MoneyManager.AddCoins(300, false);
+    MoneyManager.AddCoins(Constants.NEWBIE_PACK_COINS, false);
 
-    GameAnalytics.CoinsNewbiePackBonus(300);
+    GameAnalytics.CoinsNewbiePackBonus(Constants.NEWBIE_PACK_COINS);
 
     UIMessageBox.ShowSmallMessageBox(
       StringHelper.Localize("Received {0}", StringHelper.Localize("a lv {0} ticket", 4)) + '\n' +
-      StringHelper.Localize("Received {0} {1}", 300, StringHelper.Localize("Coins")) + '\n' +
+      StringHelper.Localize("Received {0} {1}", Constants.NEWBIE_PACK_COINS, StringHelper.Localize("Coins")) + '\n' +
       StringHelper.Localize("Ads removed permanently"),
       CancelEvent, true, 20);
 
