@@ -394,7 +394,7 @@ public class EventManager : MonoBehaviour {
       _numVideoShow = 0;
       _numGamesVideoLastShownAt = GameManager.totalPlayedThisLaunch - 1;
     }
-    else if (AdsManager.isRewardedVideoAvailable && (GameManager.totalPlayedThisLaunch - _numGamesVideoLastShownAt) >= 7) {
+    else if (AdsManager.isRewardedVideoAvailable && (GameManager.totalPlayedThisLaunch - _numGamesVideoLastShownAt) >= Constants.REWARD_VIDEO_TOTAL_GAMES_TO_SHOW) {
       _numVideoShow++;
       AddToEventList(EventType.VideoAd, true);
     }
@@ -410,12 +410,12 @@ public class EventManager : MonoBehaviour {
     // Enters the Event state before the reward box is shown. The reward can arrive from the ad
     // callback while another state is active.
     StateManager.Set(State.Event);
-    MoneyManager.AddCoins(20, false);
-    GameAnalytics.CoinsVideoAdBonus(20);
+    MoneyManager.AddCoins(Constants.VIDEO_REWARD_COINS, false);
+    GameAnalytics.CoinsVideoAdBonus(Constants.VIDEO_REWARD_COINS);
 
     UIMessageBox.ShowSmallMessageBox(
-      StringHelper.Localize("Received {0}", string.Empty + 20 + "G"),
-      CancelEvent, true, 20);
+      StringHelper.Localize("Received {0}", string.Empty + Constants.VIDEO_REWARD_COINS + "G"),
+      CancelEvent, true, Constants.VIDEO_REWARD_COINS);
 
     // Spacing restarts from the current game count only when a reward is actually received.
     _numGamesVideoLastShownAt = GameManager.totalPlayedThisLaunch;
