@@ -113,8 +113,7 @@ public class UIMainMenu : MonoBehaviour
 	
 	public void OnExpansionShopClick()
 	{
-		// Other universes open only after owning 10 ships, the same number shown in the message.
-		if( FlyerManager.numOwned >= 10 )
+		if( FlyerManager.numOwned >= Constants.OWNED_SHIPS_SHOW_MENU_EXPANSION )
 		{
 			Hide();
 			UIExpansions.Show( Show );
@@ -123,7 +122,7 @@ public class UIMainMenu : MonoBehaviour
 		{
 			UIConfirm.Show( StringHelper.Localize( "We need a bigger crew to explore another "
 				+ "Universe, obtain total {0} spaceships for that!",
-				10 ) );
+				Constants.OWNED_SHIPS_SHOW_MENU_EXPANSION ) );
 		}
 	}
 	

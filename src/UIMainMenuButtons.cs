@@ -29,7 +29,7 @@ public class UIMainMenuButtons : MonoBehaviour {
 	void		OnEnable() {
 		// The expansion shop opens at ten owned flyers. Below that its widgets are drawn at half
 		// alpha.
-		bool	openShop = FlyerManager.numOwned >= 10;
+		bool	openShop = FlyerManager.numOwned >= Constants.OWNED_SHIPS_SHOW_MENU_EXPANSION;
 		UIWidget[]	widgets = _expansionShopTF.GetComponentsInChildren<UIWidget>();
 
 		foreach (UIWidget widget in widgets) {
