@@ -18,9 +18,7 @@ public class UIPracticeModeToggle : MonoBehaviour
     {
         get
         {
-            // This literal must stay equal to LIMIT_SPACESHIP_COUNT_FOR_PARTY, which is the number
-            // shown in the refusal message.
-            return FlyerManager.numOwned >= 5;
+            return FlyerManager.numOwned >= LIMIT_SPACESHIP_COUNT_FOR_PARTY;
         }
     }
 
