@@ -44,7 +44,7 @@ public class Tutorial
 		{
 			return false;
 		}
-		_tutorialGO = (GameObject)UnityEngine.Object.Instantiate(prefab);
+		_tutorialGO = UnityEngine.Object.Instantiate(prefab);
 		validator.OnTutorialStart();
 		return true;
 	}
