@@ -40,9 +40,6 @@ public enum World
 
 public enum ComboLevel
 {
-    /// <summary>
-    /// Starts at 1, so 0 is not a defined combo level.
-    /// </summary>
     Low = 1,
     Medium,
     High

@@ -1,7 +1,4 @@
 using UnityEngine;
 
-/// <summary>
-/// No behaviour beyond the base TutorialAssistant.
-/// </summary>
 public class TutorialShowSwipeArea : TutorialAssistant {
 }

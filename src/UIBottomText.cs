@@ -6,7 +6,6 @@ public class UIBottomText : UITextLabel
 
 	protected override void Awake()
 	{
-		// Skipping the base Awake keeps UITextLabel's own setup from running for this label.
 		instance = this;		//Do not call the base awake here
 	}
 

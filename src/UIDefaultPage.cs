@@ -1,8 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Marker component with no behaviour.
-/// </summary>
 public class UIDefaultPage : MonoBehaviour {
 
 }
