@@ -83,7 +83,7 @@ public class TutValidatorComboUnlock : TutorialValidator {
 			return false;
 		}
 		
-        FlyerItem comboFlyer = FlyerDatabase.GetItem(8);
+        FlyerItem comboFlyer = FlyerDatabase.GetItem(FlyerID.PaperPlane);
 		// On meeting requirements, we need to by pass the following conditions to make sure that user will be completed this.
 		if ((StateManager.Compare(State.MainMenu) && !UIMessageBox.isShown && !UINoticeBoard.isShown) || StateManager.Compare(State.SingleEnding)) {
 			// Also requires at least 100 coins, a completed token-redeem tutorial and ownership of
