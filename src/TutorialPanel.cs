@@ -78,7 +78,7 @@ public class TutorialPanel : MonoBehaviour {
 			return myTransform.GetComponent<TutorialPanel>();
 		}
 	
-		GameObject go = GameObjectHelper.InstantiateObjectAndAddChild(PATH, "UI Root");
+		GameObject go = GameObjectHelper.InstantiateObjectAndAddChild(PATH, Constants.TUTORIAL_PANEL_DEFAULT_PARENT);
 		if (go != null) {
 			// Remembers the UI root parent so SetParentToDefault can return the panel there later.
 			defaultParentGO = go.transform.parent.gameObject;
