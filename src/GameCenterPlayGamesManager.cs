@@ -118,7 +118,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 		}
 	}
 
-	static bool SetLeaderboardRetrived (World w)
+	static bool GetLeaderboardRetrived (World w)
 	{
 		if ((int)w >= _isAllTimeLeaderboardRetrivedArray.Length)
 		{
