@@ -291,7 +291,7 @@ public class GameCenterPlayGamesManager : MonoBehaviour
 		if (!PlayerPrefs.HasKey("ResetOriginalScore"))
 		{
 			// This can lower the local Original score to the server value.
-			if ((int)world == (int)World.Original && ScoreManager.GetMyScore(world) > myServerLeaderboardScore.score)
+			if (world == World.Original && ScoreManager.GetMyScore(world) > myServerLeaderboardScore.score)
 			{
 				ScoreManager.SetMyLeaderboardScore(world, myServerLeaderboardScore);
 			}

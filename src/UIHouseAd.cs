@@ -60,7 +60,7 @@ public class UIHouseAd : MonoBehaviour
 		Toggle();
 		
 		houseAdInfo = hai;
-		imageTexture.mainTexture = (Texture)hai.texture;
+		imageTexture.mainTexture = hai.texture;
 		
 		// The decline button exists only for URL ads; other ads close through the yes button
 		// alone.
