@@ -85,8 +85,7 @@ public class ServerGameSave : GameSave
 	}
 
 	private static List<int> DistinctList(List<int> list) {
-		list = list.Distinct().ToList();
-		return list;
+		return list.Distinct().ToList();
 	}
 	
 	public bool Merge(byte[] bytes){
@@ -110,8 +109,7 @@ public class ServerGameSave : GameSave
 			try {
 				BinaryFormatter bf = new BinaryFormatter();
 				bf.Binder = new GameSaveSerializationBinder();
-				ServerGameSave info = (ServerGameSave)bf.Deserialize(stream);
-				return info;
+				return (ServerGameSave)bf.Deserialize(stream);
 			} catch (Exception e) {
 				Debug.LogError ("SavedGameData:FromBytes - Error when reading stream: " + e.Message);
 				return null;

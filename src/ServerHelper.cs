@@ -137,8 +137,7 @@ public class ServerHelper
 
     public static Hashtable GetHashtable(string str)
     {
-        Hashtable returnParam = (Hashtable)MiniJSON.jsonDecode(str);
-        return returnParam;
+        return (Hashtable)MiniJSON.jsonDecode(str);
     }
 
     public static bool ValidateReturnParam(Hashtable returnParam, string checksumRaw, string functionName, string url, bool askSynOnError = true, bool printError = true)
