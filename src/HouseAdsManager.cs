@@ -317,12 +317,11 @@ public class HouseAdsManager : MonoBehaviour
 				yield return www;
 				
 				// A null path or an error skips saving but still keeps the texture for this launch.
-				string filePath = imagePath;
-				if(filePath != null && www.error == null)
+				if(imagePath != null && www.error == null)
 				{
-					File.WriteAllBytes(filePath, www.texture.EncodeToPNG());
+					File.WriteAllBytes(imagePath, www.texture.EncodeToPNG());
 					
-					if(_debugMode) Debug.Log(string.Format("Saving to {0}", filePath));
+					if(_debugMode) Debug.Log(string.Format("Saving to {0}", imagePath));
 				}
 				
 				hai.SetTexture(www.texture);
