@@ -79,7 +79,7 @@ public class ShareManager : MonoBehaviour {
         string title = GetTitle(GameManager.finalGameTime);
         string content = StringHelper.Localize(SHARE_CONTENT, StringHelper.Localize(title), "" + GameManager.finalGameTime);
         
-		Share("NoHumanityScreenshot.png", content);
+		Share(ScreenshotCamera.FILENAME_CAMERA_SCREENSHOT, content);
 	}
     
     /// <summary>
