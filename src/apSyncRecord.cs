@@ -2,9 +2,6 @@ using UnityEngine;
 
 public enum SyncBehaviour
 {
-    /// <summary>
-    /// NoSync is 0, the default value of this enum.
-    /// </summary>
     NoSync,
     AutoSync,
     MannualSync
@@ -12,9 +9,6 @@ public enum SyncBehaviour
 
 public enum ClawRewardRank
 {
-    /// <summary>
-    /// Gold is 0 and Weapon is 4; these values follow declaration order.
-    /// </summary>
     Gold = 0,
     Rare,
     Green,
